@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DesktopEnabler : MonoBehaviour
+{
+public DesktopEnabler(){
+}
+ 
+void Start () {
+    gameObject.active = !Input.multiTouchEnabled;
+}
+}

@@ -1,0 +1,22 @@
+/*
+ * Keeps the object active only when the running platform is in the platforms list, checking again
+ * on every start and enable. An empty list always hides the object.
+ */
+using UnityEngine;
+
+public class IfPlatform : MonoBehaviour {
+
+	public RuntimePlatform[] platforms;
+
+	void Start () {
+		bool b = false;
+		foreach (RuntimePlatform p in platforms)
+			if (Application.platform == p)
+				b = true;
+		gameObject.SetActiveRecursively(b);
+	}
+	
+	void OnEnable(){
+		Start();
+	}
+}

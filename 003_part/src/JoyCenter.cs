@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class JoyCenter : MonoBehaviour {
+
+    public Transform t;
+    public UIJoystick joy;
+    public GameObject collider;
+
+    public void OnPress(bool pressed) {
+        if (pressed && t != null)
+        {
+
+            // Calculate the position of the mouse in world coordinates
+            Ray ray = UICamera.currentCamera.ScreenPointToRay(UICamera.lastTouchPosition);
+            float dist = 0f;
+            Vector3 world = ray.GetPoint(dist);
+
+            // ... then assign this world position to the target.
+            Vector3 pos = world;
+            pos.z = 0;
+            Vector3 parentPos = t.parent.position;
+            Vector3 offset = pos - parentPos;
+            pos = parentPos + offset;
+            t.position = pos;
+            if (joy != null)
+            {
+                UICamera.currentTouch.pressed = collider;
+                joy.OnPress(true);
+            }
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+
+public class LocklessQueue<T> : IQueue<T> {
+	private class Item {
+		public Item Next;
+		int _pos;
+		int _count;
+		readonly T[] _values;
+
+		public Item(int capacity) {
+			_pos = _count = 0;
+			_values = new T[capacity];
+			Next = null;
+		}
+
+		public bool IsValid {
+			get { return _pos < _count; }
+		}
+
+		public bool PutValue(T value) {
+			if (_count < _values.Length) {
+				_values[_count++] = value;
+				return true;
+			}
+			return false;
+		}
+
+		public T TakeValue() {
+			int index = _pos++;
+			var value = _values[index];
+			_values[index] = default(T);
+			return value;
+		}
+	}
+
+	private readonly int _allocSize;
+	
+	private Item _first;
+	private Item _last;
+	
+	public LocklessQueue(int allocSize) {
+		_allocSize = Math.Max(1, allocSize);
+		_first = _last = new Item(_allocSize);
+	}
+	
+	public bool IsEmpty {
+		get {
+			while (!_first.IsValid && _first.Next != null)
+				_first = _first.Next;
+			
+			return !_first.IsValid;
+		}
+	}
+	
+	public void Enqueue(T value) {
+		if (!_last.PutValue(value)) {
+			var newItem = new Item(_allocSize);
+			newItem.PutValue(value);
+			_last.Next = newItem;
+			_last = newItem;
+		}
+	}
+	
+	public T Dequeue() {
+		while (!_first.IsValid && _first.Next != null) {
+			_first = _first.Next;
+		}
+		
+		if (!_first.IsValid)
+			throw new InvalidOperationException();
+		
+		return _first.TakeValue();
+	}
+
+	public int count() {
+		while (!_first.IsValid && _first.Next != null)
+			_first = _first.Next;
+
+		return _first.IsValid ? 1 : 0;
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using Blocksters.Terrain;
+using Blocksters.MathLib;
+using Blocksters.Terrain.chunk;
+
+public class OrientedPlacer : Placer
+{
+	public OrientedPlacer()
+	{
+	}
+	
+	protected override void PlaceBlock(IWorld world, Vector3i placePos, GameObject player){
+        var block = TakeEquippedBlock();
+        int selFace = this.selectedFace;
+        if(selFace == 0 || selFace == 1 ) {
+            selFace = 4;
+        }
+        block = new Block(block.type, (byte)selFace, block.light);
+        world[placePos.X, placePos.Y, placePos.Z] = block;
+        questEventsController.SendMessage("Placed", block, SendMessageOptions.DontRequireReceiver);
+    }
+}

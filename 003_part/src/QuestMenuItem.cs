@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class QuestMenuItem : MonoBehaviour {
+	public Step.Action action;
+
+	void OnClick ()
+	{
+		GameObject.FindWithTag("NPCScrollPanel").SendMessage("ResetPosition");
+        GameObject.FindGameObjectWithTag("Quests").SendMessage("OnAction", action);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class QuestResetScroll : MonoBehaviour
+{
+	public UIDraggablePanel dragPanel;
+
+	void OnClick () 
+	{
+        dragPanel.ResetPosition();
+	}
+}

@@ -1,0 +1,106 @@
+/*
+ * Runs a timed teleport. Teleport starts a coroutine and consumes the item. The coroutine makes
+ * the player unhittable, fades the screen, shakes the GUI and plays a sound. After two seconds it
+ * respawns the player, and two seconds later it restores hittability, fades back and stops the
+ * shaking.
+ */
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+///  Teleporting tool control settings.
+/// </summary>
+public class TeleportTool : MonoBehaviour {
+
+	public InventoryCollector inventoryCollector;
+	public InvEquipment equipment;
+		
+	public GameSettings settings;
+	public GUIShaking guiShaking;
+	
+	public GameObject useButton;
+	public GameObject player;
+	public GameObject soundSource;
+	
+	public AudioClip[] teleportSounds;	
+	public Color teleportFadeColor;
+	
+	/// <summary>
+	/// Teleporting.
+	/// </summary>
+	public void Teleport()
+	{
+		// The coroutine runs up to its first wait before StartCoroutine returns, so the fade and
+		// invulnerability begin before the item is consumed.
+		StartCoroutine(UseTeleport());
+		
+		inventoryCollector.Consume();
+	}
+
+	/// <summary>
+	/// Uses the teleport.
+	/// </summary>
+	/// <returns>
+	/// The flow control enumerator.
+	/// </returns>
+	private IEnumerator UseTeleport()
+	{
+		
+		// The player is looked up by tag only when no object was assigned.
+		if(player==null)
+		player = GameObject.FindGameObjectWithTag("Player"); 
+	
+		PlayerHealth health = player.GetComponent<PlayerHealth>();
+		health.hittable =false;
+		FadeDie.DoFade(teleportFadeColor, 2.0f);
+		
+		 guiShaking.enabled=true;
+         guiShaking.shake=true;
+
+		if(settings.enableSound)
+		{
+			soundSource.audio.clip=teleportSounds[Random.Range(0,teleportSounds.Length)];
+			soundSource.audio.Play();
+		}
+		
+		// Respawn waits for the two-second fade to finish; the second wait keeps the player
+		// unhittable for two more seconds after respawning.
+		yield return new WaitForSeconds(2);
+		 	
+		 player.SendMessage("Respawn");
+		
+		yield return new WaitForSeconds(2);
+		
+		
+		player.SendMessage("Hittable");
+	
+		 // The fade object is found by tag, not through a field.
+		 GameObject fade = GameObject.FindWithTag("Fade");
+		
+		 FadeDie f = fade.GetComponent<FadeDie>();
+		 f.FadeBack(2.0f);
+		
+		 guiShaking.shake=false;
+         guiShaking.enabled=false;
+		
+		
+	}
+	
+	/// <summary>
+	/// Raises the enable event.
+	/// </summary>
+	void OnEnable()
+	{
+		useButton.SetActiveRecursively(true);
+	}
+	
+	/// <summary>
+	/// Raises the disable event.
+	/// </summary>
+	void OnDisable()
+	{	
+		if(useButton!=null)
+		useButton.SetActiveRecursively(false);
+	}
+	
+}

@@ -1,0 +1,20 @@
+/*
+ * Plain record of one trail point: its position, an up direction, and a time value.
+ */
+using UnityEngine;
+
+class TronTrailSection {
+	public Vector3 point;
+	public Vector3 upDir;
+	public float time;
+	
+	public TronTrailSection() {}
+	
+	/// <summary>
+	/// upDir is not set here and keeps its default zero vector.
+	/// </summary>
+	public TronTrailSection(Vector3 p, float t) {
+		point = p;
+		time = t;
+	}
+}

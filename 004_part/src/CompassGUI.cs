@@ -1,0 +1,28 @@
+/*
+ * Rotates a compass arrow every frame to follow the player's heading. The player's yaw minus 180
+ * becomes the arrow's z angle, so a player facing 90 degrees gives -90, which Unity stores as 270.
+ */
+using UnityEngine;
+
+[System.Serializable]
+public class CompassGUI : MonoBehaviour
+{
+	public Transform compasArrowTransform;
+	public Transform player;
+	
+	public virtual void Update ()
+	{
+		float rotation = (float)((Transform)player.transform).eulerAngles.y - 180;
+		float v = (float)rotation;
+		Vector3 arrowAngles = ((Transform)compasArrowTransform.transform).eulerAngles;
+		float arrowZ = v;
+		arrowAngles.z = arrowZ;
+		Vector3 newArrowAngles = arrowAngles;
+		((Transform)compasArrowTransform.transform).eulerAngles = newArrowAngles;
+	}
+	
+	public virtual void Main ()
+	{
+	}
+	
+}
