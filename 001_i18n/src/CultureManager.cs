@@ -15,7 +15,7 @@ namespace i18n
 
             foreach (CultureInfo culture in CultureInfo.GetCultures(CultureTypes.AllCultures))
             {
-                ResourceSet rs = LocalizedStrings.ResourceManager.GetResourceSet(culture, true, false);
+                ResourceSet rs = T.ResourceManager.GetResourceSet(culture, true, false);
                 if (rs != null && culture != CultureInfo.InvariantCulture)
                 {
                     result.Add(culture);

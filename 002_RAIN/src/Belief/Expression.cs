@@ -332,13 +332,16 @@ namespace RAIN.Belief
 				// Make sure that both the left and right hand sides are set, and that the right hand side is not atomic.
 				if (leftHandSide_ != null && rightHandSide_ != null && (rightHandSide_.isolated_ == false)) 
 				{
-					// If the right hand side uses an additive operator, then we can proceed.
-					if (rightHandSide_.operator_ == OperatorType.MINUS || rightHandSide_.operator_ == OperatorType.PLUS) 
+					// If the right hand side uses an additive operator, or one of the same precedence as this op
+					// (a chain such as 8 / 4 / 2 is evaluated from the left), then we can proceed.
+					if (rightHandSide_.operator_ == OperatorType.MINUS || rightHandSide_.operator_ == OperatorType.PLUS ||
+						operator_ == OperatorType.TIMES || operator_ == OperatorType.DIVIDEDBY) 
 					{
 						// Take the left hand subexpression of the right hand complex subexpression, and combine it with this 
 						// op, as a new left hand side subexpression. 
 						Expression newSubexpression = new Expression();
 						newSubexpression.SetExpression(leftHandSide_, operator_, rightHandSide_.leftHandSide_, false);
+						newSubexpression.FixOperatorPrecedence();
 
 						// Reassign this binary by swapping the operators, and copying the LHS and RHS.
 						this.operator_ = rightHandSide_.operator_;
