@@ -1,10 +1,21 @@
 // The level builders: each creates its level's objects and components in code and sets the
 // references the inspector would hold, as the missing scene files would. Each part of the game
-// adds its objects to the level in its own file.
+// adds its objects to the level in its own file; Level holds what the parts share.
 using UnityEngine;
 
 public static partial class Scenes
 {
+    // The objects of the level being built that other parts refer to.
+    public class Level
+    {
+        public TerrainLoader terrain;
+        public GameObject player;
+        public Camera camera;
+        public GameObject ui;
+    }
+
+    public static Level Current;
+
     public static void Register()
     {
         Levels.Add("Menu", Menu);
@@ -14,15 +25,45 @@ public static partial class Scenes
 
     public static void Menu()
     {
-        new GameObject("LangSwitcher").AddComponent<LangSwitcher>();
+        Level level = Current = new Level();
+        Make("LangSwitcher").AddComponent<LangSwitcher>();
+        level.camera = Make("Main Camera", null, "MainCamera").AddComponent<Camera>();
+        level.camera.transform.position = new Vector3(0, 40, 0);
+        level.terrain = Terrain(level, "Menu", level.camera.transform);
     }
 
     public static void PlayingMobile()
     {
-        new GameObject("LangSwitcher").AddComponent<LangSwitcher>();
+        Level level = Current = new Level();
+        Make("LangSwitcher").AddComponent<LangSwitcher>();
+        Make("Log").AddComponent<ConfigureLog4net>();
+        level.terrain = Terrain(level, null, null);
+        Player(level);
+        level.terrain.player = level.player.transform;
+        ColliderLoader(level);
+        Hud(level);
     }
 
     public static void Exit()
     {
+        Current = new Level();
+    }
+
+    public static GameObject Make(string name, Transform parent = null, string tag = null)
+    {
+        var go = new GameObject(name);
+        if (parent != null)
+        {
+            go.transform.parent = parent;
+            go.transform.localPosition = Vector3.zero;
+        }
+        if (tag != null)
+            go.tag = tag;
+        return go;
+    }
+
+    public static T Add<T>(GameObject go) where T : Component
+    {
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class GameSettings : MonoBehaviour
+public partial class GameSettings : MonoBehaviour
 {
 
     public Shader earthShader;

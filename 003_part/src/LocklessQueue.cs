@@ -19,7 +19,8 @@ public class LocklessQueue<T> : IQueue<T> {
 
 		public bool PutValue(T value) {
 			if (_count < _values.Length) {
-				_values[_count++] = value;
+				_values[_count] = value;
+				System.Threading.Volatile.Write(ref _count, _count + 1);
 				return true;
 			}
 			return false;

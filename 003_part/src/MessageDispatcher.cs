@@ -11,13 +11,13 @@ public class MessageDispatcher: MonoBehaviour
 
 	void Update()
 	{
-		float dispatchStart = Time.time;
+		float dispatchStart = Time.realtimeSinceStartup;
 		do {
 			if (!queue.dispatch()) {
 				break;
 			}
 		}
-		while (Time.time - dispatchStart < maxLatency);
+		while (Time.realtimeSinceStartup - dispatchStart < maxLatency);
 	}
 
 	public void Send(string go, string method, object key, object data) {

@@ -9,7 +9,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class PlayerSoundController : MonoBehaviour
+public partial class PlayerSoundController : MonoBehaviour
 {
 	public float audioStepLength = 0.3f;
 	public CharacterMotor motor;

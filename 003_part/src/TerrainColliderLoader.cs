@@ -35,6 +35,7 @@ public class TerrainColliderLoader : MonoBehaviour
 	private int basex = 0;
 	private int basey = 0;
 	private int basez = 0;
+	private bool loaded;
 	/// <summary>
 	/// Colliders are created only in Start; afterwards they only move between this pool and the
 	/// colliders array.
@@ -155,7 +156,8 @@ public class TerrainColliderLoader : MonoBehaviour
 		var newbasex = playerx-MAXX/2;
 		var newbasey = playery-MAXY/2;
 		var newbasez = playerz-MAXZ/2;
-		if(newbasex == basex && newbasey == basey && newbasez == basez) return;
+		if(loaded && newbasex == basex && newbasey == basey && newbasez == basez) return;
+		loaded = true;
 		shift(newbasex-basex, newbasey-basey, newbasez-basez);
 		basex = newbasex;
 		basey = newbasey;

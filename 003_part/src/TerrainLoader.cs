@@ -70,7 +70,8 @@ public class TerrainLoader : MonoBehaviour {
 			}
 			// Send message to mob manager so that monsters could be removed if too far
 			GameObject mobmanager = GameObject.FindGameObjectWithTag("MOBManager");
-			mobmanager.BroadcastMessage("OnChunkDropped", chunk, SendMessageOptions.DontRequireReceiver);
+			if (mobmanager != null)
+				mobmanager.BroadcastMessage("OnChunkDropped", chunk, SendMessageOptions.DontRequireReceiver);
 		});
 	}
 
@@ -105,8 +106,8 @@ public class TerrainLoader : MonoBehaviour {
 					chunkGO.transform.parent = transform;
 				}
 
-				chunkGO.Load(key.X, key.Y, key.Z, chunk, chunkMesh);
 				chunkGO.gameObject.active = true;
+				chunkGO.Load(key.X, key.Y, key.Z, chunk, chunkMesh);
 				chunkMap[key] = chunkGO;
 			}
 			if (chunkLoaded != null) {

@@ -5,7 +5,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class GameSettings : MonoBehaviour
+public partial class GameSettings : MonoBehaviour
 {
 	public virtual void SetTextureresolution (int resolution)
 	{

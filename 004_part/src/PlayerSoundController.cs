@@ -1,34 +1,15 @@
 /*
- * Plays random ambient and footstep clips through audio sources on other game objects. Awake
- * starts two endless coroutines: one swaps in a new background clip at a fixed interval, the other
- * plays a random step clip while the character controller is grounded and moving. MorningSounds
- * plays one random morning clip and then waits five seconds.
+ * The part of PlayerSoundController that the other part lacks: a step-sound loop that plays a
+ * random step clip while the character controller is grounded and moving.
  */
 using UnityEngine;
 using System.Collections;
 
 [System.Serializable]
-public class PlayerSoundController : MonoBehaviour
+public partial class PlayerSoundController : MonoBehaviour
 {
 	public Transform player;
-	public AudioClip[] walkSounds;
-	public GameObject walkSoundsSource;
-	/// <summary>
-	/// Seconds between step clips; the next movement check only happens after this wait.
-	/// </summary>
-	public float audioStepLength = 0.3f;
-	public AudioClip[] backgroundSounds;
-	public GameObject backgroundSoundsSource;
 	public float backgrounSoundLength = 1.0f;
-	public AudioClip[] morningSounds;
-	public GameObject morningSoundsSource;
-	
-	public virtual void Awake ()
-	{
-		StartCoroutine(BackgroundSounds());
-		StartCoroutine(PlayStepSounds());
-		return;
-	}
 	
 	public virtual IEnumerator PlayStepSounds ()
 	{
@@ -49,24 +30,6 @@ public class PlayerSoundController : MonoBehaviour
 				yield return null;
 			}
 		}
-	}
-	
-	public virtual IEnumerator BackgroundSounds ()
-	{
-		while (true) {
-			backgroundSoundsSource.audio.clip = backgroundSounds[UnityEngine.Random.Range(0, backgroundSounds.Length)];
-			backgroundSoundsSource.audio.Play();
-			// The next clip starts after this fixed interval whether or not the previous one has
-			// finished.
-			yield return new WaitForSeconds(backgrounSoundLength);
-		}
-	}
-	
-	public virtual IEnumerator MorningSounds ()
-	{
-		morningSoundsSource.audio.clip = morningSounds[UnityEngine.Random.Range(0, morningSounds.Length)];
-		morningSoundsSource.audio.Play();
-		yield return new WaitForSeconds(5);
 	}
 	
 	public virtual void Main ()

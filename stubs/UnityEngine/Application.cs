@@ -1,6 +1,7 @@
 /*
  * Stand-in for the Unity engine's Application, Time and Debug. Time is advanced by the frame loop
- * (a fixed step of 1/captureFramerate seconds, scaled by timeScale); the log goes to the console
+ * (a fixed step of 1/captureFramerate seconds, scaled by timeScale; realtimeSinceStartup also
+ * moves with the real time spent within a frame); the log goes to the console
  * and to logMessageReceived. persistentDataPath comes from the UNITY_PERSISTENT_DATA_PATH
  * environment variable (or the start's option), so each run can use its own folder.
  */
@@ -121,9 +122,16 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float smoothDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
+        static float realStart;
+        static readonly System.Diagnostics.Stopwatch inFrame = System.Diagnostics.Stopwatch.StartNew();
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; internal set; }
+
+        // The loop's clock, which also moves with the real time spent within a frame.
+        public static float realtimeSinceStartup
+        {
+            get { return realStart + (float)inFrame.Elapsed.TotalSeconds; }
+        }
 
         internal static void Advance()
         {
@@ -133,7 +141,8 @@ namespace UnityEngine
             fixedDeltaTime = step;
             time += deltaTime;
             timeSinceLevelLoad += deltaTime;
-            realtimeSinceStartup += step;
+            realStart = Math.Max(realStart + step, realtimeSinceStartup);
+            inFrame.Restart();
             frameCount++;
         }
     }
