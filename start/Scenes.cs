@@ -6,7 +6,7 @@ using UnityEngine;
 public static partial class Scenes
 {
     // The objects of the level being built that other parts refer to.
-    public class Level
+    public partial class Level
     {
         public TerrainLoader terrain;
         public GameObject player;
@@ -23,15 +23,6 @@ public static partial class Scenes
         Levels.Add("Exit", Exit);
     }
 
-    public static void Menu()
-    {
-        Level level = Current = new Level();
-        Make("LangSwitcher").AddComponent<LangSwitcher>();
-        level.camera = Make("Main Camera", null, "MainCamera").AddComponent<Camera>();
-        level.camera.transform.position = new Vector3(0, 40, 0);
-        level.terrain = Terrain(level, "Menu", level.camera.transform);
-    }
-
     public static void PlayingMobile()
     {
         Level level = Current = new Level();
@@ -42,11 +33,6 @@ public static partial class Scenes
         level.terrain.player = level.player.transform;
         ColliderLoader(level);
         Hud(level);
-    }
-
-    public static void Exit()
-    {
-        Current = new Level();
     }
 
     public static GameObject Make(string name, Transform parent = null, string tag = null)
