@@ -12,6 +12,16 @@ public static partial class Scenes
         public GameObject player;
         public Camera camera;
         public GameObject ui;
+        public GameObject settings;
+        public GameObject inventory;
+        public GameObject quests;
+        public GameObject mobs;
+        public GameObject spawner;
+        public GameObject items;
+        public GameObject hand;
+        public GameObject fallThrough;
+        public Camera guiCamera;
+        public Camera settingsCamera;
     }
 
     public static Level Current;
@@ -33,6 +43,58 @@ public static partial class Scenes
         level.terrain.player = level.player.transform;
         ColliderLoader(level);
         Hud(level);
+        Core(level);
+        // Each part first makes its objects, then points its components at the other parts'.
+        BuildSettings(level);
+        BuildInventory(level);
+        BuildPlayer(level);
+        BuildTools(level);
+        BuildQuests(level);
+        BuildCreatures(level);
+        BuildSky(level);
+        WireSettings(level);
+        WireInventory(level);
+        WirePlayer(level);
+        WireTools(level);
+        WireQuests(level);
+        WireCreatures(level);
+        WireSky(level);
+    }
+
+    static partial void BuildSettings(Level level);
+    static partial void BuildInventory(Level level);
+    static partial void BuildPlayer(Level level);
+    static partial void BuildTools(Level level);
+    static partial void BuildQuests(Level level);
+    static partial void BuildCreatures(Level level);
+    static partial void BuildSky(Level level);
+    static partial void WireSettings(Level level);
+    static partial void WireInventory(Level level);
+    static partial void WirePlayer(Level level);
+    static partial void WireTools(Level level);
+    static partial void WireQuests(Level level);
+    static partial void WireCreatures(Level level);
+    static partial void WireSky(Level level);
+
+    // The objects that scripts find by name or tag, which the parts fill with their components.
+    static void Core(Level level)
+    {
+        level.settings = Make("InventoryScript", null, "Settings");
+        level.inventory = Make("Inventory", null, "Inventory");
+        level.quests = Make("Quests", null, "Quests");
+        level.mobs = Make("MOBManager", null, "MOBManager");
+        level.spawner = Make("Spawner", null, "Spawner");
+        level.items = Make("Items");
+        Make("LootSounds", null, "LootSounds").AddComponent<AudioSource>();
+        Make("Fade", null, "Fade").AddComponent<GUITexture>();
+        level.hand = Make("Hand", level.camera.transform, "Sword");
+        level.guiCamera = Make("GUI Camera", level.ui.transform).AddComponent<Camera>();
+        level.guiCamera.gameObject.AddComponent<UICamera>();
+        level.settingsCamera = Make("Settings Camera", level.ui.transform).AddComponent<Camera>();
+        level.settingsCamera.enabled = false;
+        level.settingsCamera.gameObject.AddComponent<UICamera>().enabled = false;
+        level.fallThrough = Make("FallThrough", level.ui.transform);
+        UICamera.fallThrough = level.fallThrough;
     }
 
     public static GameObject Make(string name, Transform parent = null, string tag = null)
