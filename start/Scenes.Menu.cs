@@ -1,5 +1,6 @@
 // The menu part of the levels: the Menu level (the world list and its panels over the terrain
-// backdrop) and the Exit level.
+// backdrop) and the Exit level. A button is an object whose OnClick sends its handler's name to
+// its target (UIButtonMessage) or switches panels (UIButtonActivate).
 using UnityEngine;
 
 public static partial class Scenes
@@ -11,10 +12,156 @@ public static partial class Scenes
         level.camera = Make("Main Camera", null, "MainCamera").AddComponent<Camera>();
         level.camera.transform.position = new Vector3(0, 40, 0);
         level.terrain = Terrain(level, "Menu", level.camera.transform);
+        var start = level.camera.gameObject.AddComponent<MenuStartPosition>();
+        start.player = level.camera.transform;
+        start.startPosition = new[] { new Vector3(0, 40, 0), new Vector3(60, 45, -40), new Vector3(-50, 42, 70) };
+        Make("Vendor", null, "Vendor").AddComponent<Vendor>().store = Vendor.Store.GooglePlay;
+
+        GameObject settings = Make("Game Settings");
+        var gameSettings = settings.AddComponent<GameSettings>();
+        gameSettings.resolutions = settings.AddComponent<UIPopupList>();
+        GameObject sound = Make("Back Sound");
+        sound.AddComponent<AudioSource>().clip = new AudioClip { name = "menu music", length = 120f };
+        var soundController = sound.AddComponent<MenuSoundController>();
+        soundController.backgroundSoundsSource = sound;
+        soundController.settings = gameSettings;
+
+        GameObject ui = level.ui = Make("UI Root");
+        GameObject menu = Make("Menu", ui.transform);
+        var actions = menu.AddComponent<MenuActions>();
+        var manager = actions.worldManager = menu.AddComponent<WorldManager>();
+        var iap = actions.iap = manager.iap = menu.AddComponent<IAPManager>();
+        iap.MoVendWorldProduct = "world";
+        menu.AddComponent<IAPListener>();
+        menu.AddComponent<CheckLVLButton>();
+        actions.backSound = sound;
+
+        GameObject main = actions.mainGamePanel = MenuPanel("Main Panel", ui, true);
+        GameObject create = actions.newGamePanel = MenuPanel("New World Panel", ui, false);
+        GameObject options = actions.settingsGamePanel = MenuPanel("Settings Panel", ui, false);
+        GameObject reset = actions.resetProgressPanel = MenuPanel("Reset Question", ui, false);
+        GameObject error = actions.exeption = MenuPanel("Error Panel", ui, false);
+        GameObject question = actions.question = MenuPanel("Delete Question", ui, false);
+        GameObject unlock = actions.unlockWindow = MenuPanel("Unlock Window", ui, false);
+        actions.loadingScreen = MenuPanel("Loading Screen", ui, false);
+        MenuLabel("Loading", actions.loadingScreen, i18n.T.Loading_Lable);
+
+        MenuSwitch("New", main, create);
+        MenuSwitch("Settings", main, options);
+        MenuButton("Exit", main, menu, "Exit");
+        MenuStore("Google Play", main, menu, "ByFull", Vendor.Store.GooglePlay);
+        MenuStore("Amazon", main, menu, "ByFullAmazon", Vendor.Store.Amazon_Appstore);
+        MenuStore("Apple", main, menu, "ByFullApple", Vendor.Store.Apple_Appstore);
+        MenuStore("Barnes & Noble", main, menu, "ByFullBarnesAndNobles", Vendor.Store.BarnsAndNobles);
+        MenuLabel("Purchases", main, "").gameObject.AddComponent<IfIAP>();
+
+        actions.worldName = MenuLabel("Name", create, "");
+        var unique = actions.worldName.gameObject.AddComponent<UniqueWorldName>();
+        unique.worldManager = manager;
+        unique.label = actions.worldName;
+        actions.worldSeed = MenuLabel("Seed", create, "");
+        actions.worldType = Make("Story", create.transform).AddComponent<UICheckbox>();
+        MenuButton("Create", create, menu, "NewWorld");
+        MenuSwitch("Back", create, main);
+
+        var menuSettings = options.AddComponent<MenuSettings>();
+        menuSettings.earthShader = Shader.Find("Terrain");
+        menuSettings.waterShader = Shader.Find("Water");
+        menuSettings.selectorShader = Shader.Find("Selector");
+        menuSettings.skyboxMaterials = new[]
+        {
+            new Material(Shader.Find("Skybox")) { name = "Sky Low" },
+            new Material(Shader.Find("Skybox")) { name = "Sky High" }
+        };
+        var mute = Make("Sound", options.transform).AddComponent<UICheckbox>();
+        mute.startsChecked = true;
+        mute.eventReceiver = settings;
+        mute.functionName = "Mute";
+        MenuButton("Reset", options, menu, "ShowResetQuestion");
+        MenuSwitch("Back", options, main);
+        MenuButton("Yes", reset, menu, "DoReset");
+        MenuButton("No", reset, menu, "HideResetQuestion");
+
+        actions.exeptionMessage = MenuLabel("Message", error, "");
+        MenuButton("Ok", error, menu, "Ok");
+        MenuLabel("Text", unlock, "");
+        MenuButton("Buy", unlock, menu, "PurchaseWorld");
+        MenuButton("Cancel", unlock, menu, "HideUnlockWorld");
+
+        GameObject listObject = Make("World List", main.transform);
+        var list = actions.worldList = listObject.AddComponent<UIWorldStorage>();
+        list.worldManager = manager;
+        list.spacing = 60f;
+        list.background = Make("Background", listObject.transform).AddComponent<UISprite>();
+        UILabel questionLabel = MenuLabel("Question", question, "");
+        var remover = question.AddComponent<WorldRemuver>();
+        remover.lableObj = questionLabel.gameObject;
+        remover.worldManager = manager;
+        remover.exeption = error;
+        remover.exeptionMessage = actions.exeptionMessage;
+        remover.menuAction = menu;
+        remover.worldList = list;
+        MenuButton("Yes", question, question, "DeleteWorld");
+        MenuButton("No", question, menu, "HideQuestion");
+
+        // The list's template: a slot that loads or unlocks its world when clicked, with a padlock
+        // and the cross that asks to delete it.
+        GameObject slot = Make("World");
+        var display = slot.AddComponent<WorldDisplay>();
+        display.menuManager = menu;
+        display.label = MenuLabel("Name", slot, "");
+        display.padlock = Make("Padlock", slot.transform);
+        display.padlock.AddComponent<UISprite>().spriteName = "padlock";
+        slot.AddComponent<UIButtonMessage>().functionName = "OnWorldClick";
+        var cross = Make("Cross", slot.transform).AddComponent<MenuCross>();
+        cross.question = question;
+        cross.menuAction = menu;
+        cross.label = display.label;
+        cross.questionPanelLabel = questionLabel;
+        list.template = Levels.Asset(slot);
     }
 
     public static void Exit()
     {
         Current = new Level();
+        Make("Exit").AddComponent<Exit>();
+    }
+
+    static GameObject MenuPanel(string name, GameObject ui, bool active)
+    {
+        GameObject panel = Make(name, ui.transform);
+        panel.SetActive(active);
+        return panel;
+    }
+
+    static UILabel MenuLabel(string name, GameObject parent, string text)
+    {
+        var label = Make(name, parent.transform).AddComponent<UILabel>();
+        label.text = text;
+        return label;
+    }
+
+    static GameObject MenuButton(string name, GameObject panel, GameObject target, string handler)
+    {
+        var button = Make(name, panel.transform).AddComponent<UIButtonMessage>();
+        button.target = target;
+        button.functionName = handler;
+        return button.gameObject;
+    }
+
+    // A store link, shown only when the Vendor object's store is the given one.
+    static void MenuStore(string name, GameObject panel, GameObject target, string handler, Vendor.Store store)
+    {
+        MenuButton(name, panel, target, handler).AddComponent<IfVendor>().stores = new[] { store };
+    }
+
+    // A button that opens one panel and closes its own.
+    static void MenuSwitch(string name, GameObject from, GameObject to)
+    {
+        GameObject button = Make(name, from.transform);
+        button.AddComponent<UIButtonActivate>().target = to;
+        var close = button.AddComponent<UIButtonActivate>();
+        close.target = from;
+        close.state = false;
     }
 }

@@ -32,6 +32,7 @@ public class UIWorldStorage : MonoBehaviour
         {
             Destroy(slot);
         }
+        slots.Clear();
 	}
     public void Start()
     {

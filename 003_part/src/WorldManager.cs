@@ -1,8 +1,8 @@
 /*
  * Checks world names and creates, loads and lists world storage. ValidateName accepts a name only
- * if every character is in ValidCharacters and the name has no directory part. Create and Load
- * return in-memory persistence objects, and WorldDescription carries what the menus show for each
- * world.
+ * if every character is in ValidCharacters and the name has no directory part. A world is a folder
+ * under Application.persistentDataPath held by FSWorldPersistence, and WorldDescription carries
+ * what the menus show for each world.
  */
 using System;
 using System.Collections.Generic;
@@ -37,8 +37,8 @@ public class WorldManager : MonoBehaviour
             }
         }
         // GetFileName keeps only the last path segment, so a name such as "saves/x" would become
-        // "x" and fail this comparison.
-        if (w1 != text)
+        // "x" and fail this comparison; ".", ".." and "" name no folder of their own.
+        if (w1 != text || w1.Trim('.') == "")
         {
             throw new Exception("Invalid world name: " + text);
         }
@@ -59,16 +59,23 @@ public class WorldManager : MonoBehaviour
 
     public IWorldPersistence Create(String name, String seed, String mode)
     {
-        // The seed builds the store, and the mode is saved under the key type.
-        MemoryWorldPersistence wp = new MemoryWorldPersistence(seed);
+        // The seed builds the store, and the mode is saved under the key mode that TerrainLoader
+        // reads.
+        ValidateName(name);
+        DirectoryInfo d = new DirectoryInfo(Path.Combine(Application.persistentDataPath, name));
+        if (d.Exists)
+        {
+            throw new Exception("World " + name + " already exists.");
+        }
+        FSWorldPersistence wp = FSWorldPersistence.Create(d, seed);
         //Save mode
-        wp.Save("type", mode);
+        wp.Save("mode", mode);
         return wp;
     }
 
     public IWorldPersistence Load(String name)
     {
-        return new MemoryWorldPersistence(name);
+        return new FSWorldPersistence(new DirectoryInfo(Path.Combine(Application.persistentDataPath, name)));
     }
 
     private String getSeed(DirectoryInfo d)
@@ -88,11 +95,24 @@ public class WorldManager : MonoBehaviour
 
     public List<WorldDescription> List()
     {
-        return new List<WorldDescription>();
+        List<WorldDescription> worlds = new List<WorldDescription>();
+        foreach (DirectoryInfo d in new DirectoryInfo(Application.persistentDataPath).GetDirectories())
+        {
+            // A folder without a world (such as the screenshots) has no seed.
+            String seed = getSeed(d);
+            if (seed != null)
+            {
+                worlds.Add(new WorldDescription { name = d.Name, path = d.FullName, seed = seed,
+                    lastAccessTime = d.LastAccessTime, provisioned = iap.isProvisioned(seed) });
+            }
+        }
+        return worlds;
     }
 
     public void Delete(String name)
     {
+        ValidateName(name);
+        Directory.Delete(Path.Combine(Application.persistentDataPath, name), true);
     }
 
     private static bool IsFull()

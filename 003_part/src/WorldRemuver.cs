@@ -40,11 +40,12 @@ public class WorldRemuver : MonoBehaviour
     IEnumerator UpdateList()
     {
         worldList.ClearList();
-        // ClearList's Destroy calls take effect later. The wait lets them finish before Start
-        // refills the list and the question is hidden.
+        // ClearList's Destroy calls take effect later. The wait lets them finish before the
+        // question is hidden and Start refills the list, once the list is active again so that
+        // its new slots receive ShowWorld.
         yield return new WaitForSeconds(0.3f);
 
-        worldList.Start();
         menuAction.SendMessage("HideQuestion");
+        worldList.Start();
     }
 }
