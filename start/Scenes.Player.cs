@@ -1,0 +1,321 @@
+// The player part of the play level: the movement and look scripts on the player and its camera
+// with the touch controls of the HUD, the boat and the car (each with its own motor, inactive
+// until used), health, mana, experience with their HUD bars, the upgrade panel's labels and
+// buttons, saving, the spawner, the player's sound sources and the old touch textures.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    public partial class Level
+    {
+        public PlayerHealth playerHealth;
+        public PlayerStateSave playerState;
+        public StatsCollector statsCollector;
+        public GameObject statsLabels;
+        public GameObject playerHud;
+        public GameObject boat;
+        public GameObject car;
+    }
+
+    static partial void BuildPlayer(Level level)
+    {
+        GameObject player = level.player;
+        GameObject cam = level.camera.gameObject;
+        Transform ui = level.ui.transform;
+        var motor = player.GetComponent<CharacterMotor>();
+        Transform sounds = Make("Sounds", player.transform).transform;
+
+        // The vehicles: the tools put the player in them; each moves by its own motor.
+        level.boat = PlayerVehicle("Boat");
+        level.car = PlayerVehicle("Car");
+        for (int i = 0; i < 4; i++)
+            Make("Wheel " + i, level.car.transform);
+        Make("Body", level.car.transform).AddComponent<Animation>();
+        PlayerSound("Engine", level.car.transform).GetComponent<AudioSource>().loop = true;
+
+        // The touch controls: a move joystick the player can re-centre, the move cross it swaps
+        // with, a rotation joystick, jump and fly.
+        Transform controls = Make("Controls", ui).transform;
+        UIJoystick moveJoystick = PlayerJoystick("Move", controls);
+        GameObject area = Make("Move Joystick Area", controls);
+        area.AddComponent<BoxCollider>();
+        var center = area.AddComponent<JoyCenter>();
+        center.t = moveJoystick.transform;
+        center.joy = moveJoystick;
+        center.collider = moveJoystick.gameObject;
+        GameObject cross = Make("Move Cross", controls);
+        foreach (string arrow in new[] { "Up", "Down", "Left", "Right" })
+            PlayerButton(arrow, cross.transform, null, null).gameObject.AddComponent<CrossController>();
+        cross.SetActive(false);
+        UIJoystick rotationJoystick = PlayerJoystick("Rotation", controls);
+        var jump = PlayerButton("Jump", controls, null, null).gameObject.AddComponent<JumpController>();
+        jump.motor = motor;
+        UISprite flyButton = PlayerButton("Fly", controls, null, null);
+        var flyCheckbox = flyButton.gameObject.AddComponent<UICheckbox>();
+        flyCheckbox.eventReceiver = player;
+        flyCheckbox.functionName = "OnFly";
+
+        // Movement and look. TouchControl comes before FPSInputController, which sets the motor's
+        // input after it in the same frame.
+        var touch = player.AddComponent<TouchControl>();
+        touch.moveJoystick = moveJoystick;
+        touch.rotationJoystick = rotationJoystick;
+        touch.motor = motor;
+        var input = player.AddComponent<FPSInputController>();
+        input.boatObj = level.boat;
+        input.carObj = level.car;
+        input.playerCamera = level.camera;
+        input.jumpButton = jump;
+        var mana = player.AddComponent<PlayerMana>();
+        var fly = player.AddComponent<FlyController>();
+        fly.manaConsumingSpeed = 5;
+        fly.flyingIndicator = flyCheckbox;
+        fly.flyingColor = flyButton;
+        PlayerLook<MouseLook>(player, InputLook.RotationAxes.MouseX, level);
+        TouchLook touchYaw = PlayerLook<TouchLook>(player, InputLook.RotationAxes.MouseX, level);
+        PlayerLook<XPlayLook>(player, InputLook.RotationAxes.MouseX, level);
+        PlayerLook<MouseLook>(cam, InputLook.RotationAxes.MouseY, level);
+        TouchLook touchPitch = PlayerLook<TouchLook>(cam, InputLook.RotationAxes.MouseY, level);
+        player.AddComponent<Pause>();
+        var effect = cam.AddComponent<CameraEffect>();
+        effect.motor = motor;
+        var bobbling = cam.AddComponent<CameraBobbling>();
+        bobbling.motor = motor;
+        bobbling.initialLocalPos = cam.transform.localPosition;
+
+        // The HUD bars, which shake when the player is hurt.
+        GameObject hud = level.playerHud = Make("HUD", ui);
+        var shaking = hud.AddComponent<GUIShaking>();
+        shaking.enabled = false;
+        GameObject bubbles = Make("Bubbles", hud.transform);
+        UIWidget[] bubbleIcons = PlayerIcons("Bubble", bubbles.transform);
+        bubbles.SetActive(false);
+        GameObject bubblesEffect = Make("Bubbles Effect", cam.transform);
+        bubblesEffect.SetActive(false);
+        GameObject lavaEffect = Make("Lava Effect", cam.transform);
+        lavaEffect.SetActive(false);
+        GameObject saving = Make("Saving", hud.transform);
+        UILabel savingLabel = PlayerLabel("Saving Label", saving.transform);
+        saving.SetActive(false);
+
+        var health = level.playerHealth = player.AddComponent<PlayerHealth>();
+        health.warning = PlayerLabel("Warning", hud.transform);
+        health.worldLoader = level.terrain;
+        health.cameraEffect = effect;
+        health.Player = player.transform;
+        health.hearts = PlayerIcons("Heart", Make("Hearts", hud.transform).transform).Select(h => h.gameObject).ToArray();
+        health.breathBarObj = bubbles;
+        health.breathBubblesBar = bubbleIcons;
+        health.bubblesEffect = bubblesEffect;
+        health.underLavaEffect = lavaEffect;
+        health.earthQuakeMinFreaquency = 300;
+        health.earthQuakeMaxFreaquency = 900;
+        health.motor = motor;
+        health.guiShaking = shaking;
+        health.mana = mana;
+        health.damageSounds = PlayerClips("Damage", 3);
+        health.dieSounds = PlayerClips("Die", 1);
+        health.soundSource = PlayerSound("Damage Sound", sounds);
+        health.earthQuakeSoundSource = PlayerSound("Earthquake Sound", sounds);
+        health.shieldsTools = new GameObject[0];
+        mana.manaIcons = PlayerIcons("Mana", Make("Mana", hud.transform).transform).Select(m => m.gameObject).ToArray();
+
+        var experience = player.AddComponent<Experience>();
+        Transform expBar = Make("Experience", hud.transform).transform;
+        experience.expBar = PlayerSprite("Experience Bar", expBar).gameObject;
+        experience.label = PlayerLabel("Level", expBar);
+        experience.levelUpSoundSource = PlayerSound("Level Up Sound", sounds);
+        experience.levelUpSound = new AudioClip { name = "Level Up" };
+        experience.levelUpEffects = new[] { Levels.Asset(Make("Level Up Effect")) };
+        experience.effectOffset = 1;
+
+        var fall = player.AddComponent<FallCheck>();
+        fall.motor = motor;
+        fall.health = health;
+
+        // The upgrade panel: a label per stat and a button per level-up, for the Stats Panel.
+        var stats = level.statsCollector = level.settings.AddComponent<StatsCollector>();
+        Transform rows = (level.statsLabels = Make("Stats", ui)).transform;
+        stats.health = health;
+        stats.experience = experience;
+        stats.mana = mana;
+        stats.motor = motor;
+        stats.currentLevel = PlayerLabel("Current Level", rows);
+        stats.healthStats = PlayerLabel("Health", rows);
+        stats.experienceStats = PlayerLabel("Experience", rows);
+        stats.manaStats = PlayerLabel("Mana", rows);
+        stats.flySpeedStats = PlayerLabel("Fly Speed", rows);
+        stats.swordAttackStats = PlayerLabel("Sword Damage", rows);
+        stats.magicAttackStats = PlayerLabel("Magic Damage", rows);
+        stats.bowAttackStats = PlayerLabel("Arrow Damage", rows);
+        stats.skillPointsStats = PlayerLabel("Skill Points", rows);
+        stats.lootStats = PlayerLabel("Loot Distance", rows);
+        stats.controlStats = PlayerLabel("Walk Speed", rows);
+        stats.bowStats = PlayerLabel("Bow Shoot Force", rows);
+        stats.breathStats = PlayerLabel("Breath", rows);
+        stats.daysPassed = PlayerLabel("Days Passed", rows);
+        stats.buttons = new[] { "HealthLevelUp", "BreathSkillLevelUp", "ManaLevelUp", "FlySkillLevelUp",
+            "SwordAttackLevelUp", "MagicAttackLevelUp", "BowAttackLevelUp", "BowShootPowerLevelUp",
+            "LootSkillLevelUp", "MoveSpeedLevelUp" }.Select(f => (UIWidget)PlayerButton(f, rows, level.settings, f)).ToArray();
+        stats.activeColor = Color.green;
+        stats.notActiveColor = Color.gray;
+
+        var state = level.playerState = player.AddComponent<PlayerStateSave>();
+        state.saving = saving;
+        state.label = savingLabel;
+        state.inventories = new[] { level.ui, level.quests };
+        state.player = player.transform;
+        state.touchLook = new[] { touchYaw, touchPitch };
+        state.terrain = level.terrain;
+        state.stats = stats;
+        state.defPosition = player.transform.position;
+
+        var spawner = level.spawner.AddComponent<TerrainAwareSpawner>();
+        spawner.terrain = level.terrain;
+        spawner.spawnOffset = 2;
+        spawner.state = state;
+
+        var sound = player.AddComponent<PlayerSoundController>();
+        sound.motor = motor;
+        sound.cameraEffect = effect;
+        sound.player = player.transform;
+        sound.walkSounds = PlayerClips("Step", 4);
+        sound.jumpSound = new AudioClip { name = "Jump" };
+        sound.walkSoundsSource = PlayerSound("Walk Sound", sounds).GetComponent<AudioSource>();
+        sound.backgroundSounds = PlayerClips("Background", 3);
+        sound.backgroundSoundsSource = PlayerSound("Background Sound", sounds);
+        sound.morningSounds = PlayerClips("Morning", 2);
+        sound.morningSoundsSource = PlayerSound("Morning Sound", sounds);
+        sound.waterSoundsSource = PlayerSound("Water Sound", sounds);
+        sound.waterSplashSoundSource = PlayerSound("Water Splash Sound", sounds);
+        sound.waterBreathSoundSource = PlayerSound("Water Breath Sound", sounds);
+        sound.torch = level.hand;
+
+        // The old touch textures: the joystick backs, the mouse back, the jump button and the ray
+        // filter.
+        Transform textures = Make("Touch Textures").transform;
+        textures.gameObject.AddComponent<JoyBack>().joybackButton = PlayerTexture("Joy Back", textures);
+        textures.gameObject.AddComponent<JoystickEffect>().gui = PlayerTexture("Joystick", textures);
+        textures.gameObject.AddComponent<MouseBack>().mouseBack = PlayerTexture("Mouse Back", textures);
+        textures.gameObject.AddComponent<j>().jumpButton = PlayerTexture("Jump Button", textures);
+        textures.gameObject.AddComponent<RayFilter>().rayFilter = PlayerTexture("Ray Filter", textures);
+    }
+
+    static partial void WirePlayer(Level level)
+    {
+        var settings = level.settings.GetComponent<GameSettings>();
+        var equipment = level.player.GetComponent<InvEquipment>();
+        level.playerHealth.settings = settings;
+        level.playerState.settings = settings;
+        level.playerHealth.equipment = equipment;
+        level.player.GetComponent<PlayerMana>().equipment = equipment;
+        level.statsCollector.equipment = equipment;
+
+        // The weapons the upgrade panel raises and the save keeps: the tool prefabs of the items.
+        var tools = new List<GameObject>();
+        InvDatabase database = level.items.GetComponent<InvDatabase>();
+        if (database != null)
+            foreach (InvBaseItem item in database.items)
+                if (item != null && item.attachment != null)
+                    tools.Add(item.attachment);
+        SwordAttack[] swords = tools.SelectMany(t => t.GetComponentsInChildren<SwordAttack>(true)).Distinct().ToArray();
+        MagicAttack[] magic = tools.SelectMany(t => t.GetComponentsInChildren<MagicAttack>(true)).Distinct().ToArray();
+        Bow bow = tools.SelectMany(t => t.GetComponentsInChildren<Bow>(true)).FirstOrDefault();
+        Arrow arrow = bow != null && bow.arrow != null ? bow.arrow.GetComponent<Arrow>() : null;
+        level.statsCollector.swordAttacks = level.playerState.swordAttacks = swords;
+        level.statsCollector.magicAttacks = level.playerState.magicAttacks = magic;
+        level.statsCollector.bow = level.playerState.bow = bow;
+        level.statsCollector.arrow = level.playerState.arrow = arrow;
+
+        foreach (Transform t in level.ui.GetComponentsInChildren<Transform>(true))
+            if (t.name == "Stats Panel")
+            {
+                level.statsLabels.transform.parent = t;
+                break;
+            }
+    }
+
+    static GameObject PlayerVehicle(string name)
+    {
+        GameObject go = Make(name);
+        go.AddComponent<EllipseCharacterController>();
+        go.AddComponent<CharacterMotor>();
+        go.SetActive(false);
+        return go;
+    }
+
+    // A joystick (with its thumb) under a base that the move area re-centres.
+    static UIJoystick PlayerJoystick(string name, Transform parent)
+    {
+        GameObject go = Make(name + " Joystick", Make(name + " Joy", parent).transform);
+        go.AddComponent<BoxCollider>();
+        var joystick = go.AddComponent<UIJoystick>();
+        joystick.target = PlayerSprite("Thumb", go.transform).transform;
+        return joystick;
+    }
+
+    static T PlayerLook<T>(GameObject go, InputLook.RotationAxes axes, Level level) where T : InputLook
+    {
+        T look = go.AddComponent<T>();
+        look.axes = axes;
+        look.handTools = level.hand.transform;
+        return look;
+    }
+
+    static UILabel PlayerLabel(string name, Transform parent)
+    {
+        return Make(name, parent).AddComponent<UILabel>();
+    }
+
+    static UISprite PlayerSprite(string name, Transform parent)
+    {
+        var sprite = Make(name, parent).AddComponent<UISprite>();
+        sprite.spriteName = name;
+        return sprite;
+    }
+
+    static UISprite[] PlayerIcons(string name, Transform parent)
+    {
+        var icons = new UISprite[10];
+        for (int i = 0; i < icons.Length; i++)
+            icons[i] = PlayerSprite(name + " " + i, parent);
+        return icons;
+    }
+
+    // A button: its sprite, a collider and, when given, the message it sends.
+    static UISprite PlayerButton(string name, Transform parent, GameObject target, string function)
+    {
+        UISprite sprite = PlayerSprite(name, parent);
+        sprite.gameObject.AddComponent<BoxCollider>();
+        if (function != null)
+        {
+            var message = sprite.gameObject.AddComponent<UIButtonMessage>();
+            message.target = target;
+            message.functionName = function;
+        }
+        return sprite;
+    }
+
+    static GameObject PlayerSound(string name, Transform parent)
+    {
+        GameObject go = Make(name, parent);
+        var source = go.AddComponent<AudioSource>();
+        source.playOnAwake = false;
+        source.clip = new AudioClip { name = name };
+        return go;
+    }
+
+    static AudioClip[] PlayerClips(string name, int count)
+    {
+        return Enumerable.Range(0, count).Select(i => new AudioClip { name = name + " " + i }).ToArray();
+    }
+
+    static GUITexture PlayerTexture(string name, Transform parent)
+    {
+        var texture = Make(name, parent).AddComponent<GUITexture>();
+        texture.texture = Blank(name);
+        return texture;
+    }
+}
