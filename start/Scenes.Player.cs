@@ -172,7 +172,7 @@ public static partial class Scenes
         state.stats = stats;
         state.defPosition = player.transform.position;
 
-        var spawner = level.spawner.AddComponent<TerrainAwareSpawner>();
+        var spawner = level.player.AddComponent<TerrainAwareSpawner>();
         spawner.terrain = level.terrain;
         spawner.spawnOffset = 2;
         spawner.state = state;

@@ -344,8 +344,8 @@ public static partial class Scenes
             crosshair.AddComponent<UISprite>();
         }
         // The vehicles are the player part's.
-        GameObject boat = player.transform.Find("Boat") != null ? player.transform.Find("Boat").gameObject : GameObject.Find("Boat");
-        GameObject car = player.transform.Find("Car") != null ? player.transform.Find("Car").gameObject : GameObject.Find("Car");
+        GameObject boat = level.boat;
+        GameObject car = level.car;
 
         foreach (GameObject part in level.toolParts)
         {

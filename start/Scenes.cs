@@ -16,7 +16,6 @@ public static partial class Scenes
         public GameObject inventory;
         public GameObject quests;
         public GameObject mobs;
-        public GameObject spawner;
         public GameObject items;
         public GameObject hand;
         public GameObject fallThrough;
@@ -83,17 +82,16 @@ public static partial class Scenes
         level.inventory = Make("Inventory", null, "Inventory");
         level.quests = Make("Quests", null, "Quests");
         level.mobs = Make("MOBManager", null, "MOBManager");
-        level.spawner = Make("Spawner", null, "Spawner");
         level.items = Make("Items");
         Make("LootSounds", null, "LootSounds").AddComponent<AudioSource>();
-        Make("Fade", null, "Fade").AddComponent<GUITexture>();
         level.hand = Make("Hand", level.camera.transform, "Sword");
         level.guiCamera = Make("GUI Camera", level.ui.transform).AddComponent<Camera>();
         level.guiCamera.gameObject.AddComponent<UICamera>();
         level.settingsCamera = Make("Settings Camera", level.ui.transform).AddComponent<Camera>();
         level.settingsCamera.enabled = false;
         level.settingsCamera.gameObject.AddComponent<UICamera>().enabled = false;
-        level.fallThrough = Make("FallThrough", level.ui.transform);
+        // Clicks on the game area fall through to the camera, above the hand that holds the tools.
+        level.fallThrough = level.camera.gameObject;
         UICamera.fallThrough = level.fallThrough;
     }
 
