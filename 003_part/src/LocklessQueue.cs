@@ -46,7 +46,8 @@ public class LocklessQueue<T> : IQueue<T> {
 	
 	public bool IsEmpty {
 		get {
-			while (!_first.IsValid && _first.Next != null)
+			// Next is set only once _first is full, so it is read before IsValid.
+			while (_first.Next != null && !_first.IsValid)
 				_first = _first.Next;
 			
 			return !_first.IsValid;
@@ -63,7 +64,7 @@ public class LocklessQueue<T> : IQueue<T> {
 	}
 	
 	public T Dequeue() {
-		while (!_first.IsValid && _first.Next != null) {
+		while (_first.Next != null && !_first.IsValid) {
 			_first = _first.Next;
 		}
 		
@@ -74,7 +75,7 @@ public class LocklessQueue<T> : IQueue<T> {
 	}
 
 	public int count() {
-		while (!_first.IsValid && _first.Next != null)
+		while (_first.Next != null && !_first.IsValid)
 			_first = _first.Next;
 
 		return _first.IsValid ? 1 : 0;
