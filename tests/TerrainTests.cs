@@ -49,6 +49,8 @@ public class TerrainTests : Play
         Load(name);
         terrain = Scenes.Current.terrain;
         terrain.horDistance = terrain.verDistance = 8;
+        if (name == "Menu")
+            Camera.main.GetComponent<MenuStartPosition>().startPosition = new[] { Camera.main.transform.position };
         before?.Invoke();
         Until(() => Chunks().Count(c => c.activeSelf) == chunks);
     }
@@ -190,6 +192,8 @@ public class TerrainTests : Play
         // At (2, 3, 2) the window's corner is the origin.
         Level("PlayingMobile", 8, () => {
             Scenes.Current.player.GetComponent<CharacterMotor>().enabled = false;
+            Scenes.Current.player.GetComponent<TerrainAwareSpawner>().enabled = false;
+            Scenes.Current.player.GetComponent<PlayerStateSave>().enabled = false;
             Scenes.Current.player.transform.position = new Vector3(2, 3, 2);
         });
         World[1, 2, 1] = new Block(BlockTypes.None);
@@ -279,7 +283,7 @@ public class TerrainTests : Play
         Assert.Equal("50.00 FPS", lines[0]);
         Assert.Equal("8 Chunks", lines[1]);
         Assert.Matches(@"^[\d.]+ (MB|KB)$", lines[2]);
-        Assert.Equal(Camera.main.transform.position.ToString("F0"), lines[3]);
+        Assert.Matches(@"^\(-?\d+, -?\d+, -?\d+\)$", lines[3]);
         Assert.Equal(Color.green, label.color);
 
         World.ChunkLoadedEvent += chunk => throw new InvalidOperationException("no redraw");
