@@ -1,9 +1,10 @@
 // The settings part of the play level: GameSettings with GUISettingsPC and the compass on
 // InventoryScript, the settings pages (control, graphics, sound, theme, misc, exit) and their tab
-// bar under the UI root with a preference widget for each setting, the screenshot button, the
-// gates, the profilers and the resource cleaners. Each page starts active so that its preferences
-// send their stored or default values to GameSettings at Start, and hides itself at the end of the
-// first frame (InitAndDisable).
+// bar under the UI root with a widget for each setting, the screenshot button, the gates, the
+// profilers and the resource cleaners. Each setting's preference is a child of InventoryScript,
+// which stays active, so that it sends its stored or default value to GameSettings at Start even
+// when something hides the pages in the first frame (the quest panel that a new player sees); a
+// page hides itself at the end of the first frame (InitAndDisable).
 using UnityEngine;
 
 public static partial class Scenes
@@ -68,18 +69,18 @@ public static partial class Scenes
         Make("Tilt Dot", touch.transform).AddComponent<UISprite>().spriteName = "dot";
 
         GameObject graphics = Page(level, "Graphics Page");
-        Int(graphics, "Terrain Quality", "SetTerrainLOD", 100, 500, 500, s);
-        Int(graphics, "Water Quality", "SetWaterLOD", 100, 400, 400, s);
-        Int(graphics, "Selector Quality", "SetSelectorLOD", 100, 400, 400, s);
-        Int(graphics, "Sky Quality", "SetSkyboxLOD", 100, 400, 400, s);
+        Int(graphics, "Terrain Quality", "SetTerrainLOD", 100, 500, 500, s, 100);
+        Int(graphics, "Water Quality", "SetWaterLOD", 100, 400, 400, s, 100);
+        Int(graphics, "Selector Quality", "SetSelectorLOD", 100, 400, 400, s, 100);
+        Int(graphics, "Sky Quality", "SetSkyboxLOD", 100, 400, 400, s, 100);
         Int(graphics, "Texture Resolution", "TextureResolution", 1, 4, 4, s);
         Int(graphics, "Quality", "SetTextureresolution", 1, 6, 6, s);
         Int(graphics, "Anti Aliasing", "AntiAliasing", 0, 3, 0, s);
         Bool(graphics, "Anisotropic", "Anisotropic", false, s);
-        settings.viewDistance = Float(graphics, "View Distance", "SetViewDistance", 20f, 300f, 200f, s);
+        settings.viewDistance = Float(graphics, "View Distance", "SetViewDistance", 20f, 300f, 200f, s, "Meters_Format");
         Float(graphics, "Fog", "SetFog", 0f, 0.05f, 0.01f, s);
-        settings.hozChunkDistance = Int(graphics, "Horizontal Distance", "ApplyHorDistance", 20, 250, 100, level.terrain.gameObject);
-        settings.verChunkDistance = Int(graphics, "Vertical Distance", "ApplyVerDistance", 20, 150, 100, level.terrain.gameObject);
+        settings.hozChunkDistance = Int(graphics, "Horizontal Distance", "ApplyHorDistance", 20, 250, 100, level.terrain.gameObject, 1, "Meters_Format");
+        settings.verChunkDistance = Int(graphics, "Vertical Distance", "ApplyVerDistance", 20, 150, 100, level.terrain.gameObject, 1, "Meters_Format");
         Bool(graphics, "Motion Blur", "MotionBlur", false, s);
         Int(graphics, "Motion Blur Quality", "MotionBlurQuality", 0, 3, 1, s);
         settings.guiScale = Float(graphics, "GUI Scale", "GUIScale", 0.5f, 2f, 1f, s);
@@ -95,7 +96,7 @@ public static partial class Scenes
 
         GameObject misc = Page(level, "Misc Page");
         Bool(misc, "Auto Save", "AutoSaveActive", true, s);
-        Float(misc, "Save Every", "AutoSaveFrequensy", 30f, 600f, 300f, s);
+        Float(misc, "Save Every", "AutoSaveFrequensy", 30f, 600f, 300f, s, "Seconds_Format");
         Bool(misc, "Unload Assets", "UnloadAssets", false, s);
         Bool(misc, "Weather", "Weather", true, s);
         Bool(misc, "FPS Counter", "FPSCounterActive", true, s);
@@ -191,10 +192,16 @@ public static partial class Scenes
         return go;
     }
 
+    // The preference of a setting, on a child of InventoryScript named by its key.
+    static T Preference<T>(string key) where T : Component
+    {
+        return Make(key, Current.settings.transform).AddComponent<T>();
+    }
+
     static BoolPreference Bool(GameObject page, string key, string function, bool value, GameObject receiver)
     {
         GameObject row = Row(page, key);
-        var pref = row.AddComponent<BoolPreference>();
+        var pref = Preference<BoolPreference>(key);
         pref.checkbox = Widget(row, 0.6f).AddComponent<UICheckbox>();
         pref.Key = key;
         pref.functionName = function;
@@ -203,14 +210,15 @@ public static partial class Scenes
         return pref;
     }
 
-    static FloatPreference Float(GameObject page, string key, string function, float min, float max, float value, GameObject receiver)
+    // A slider's label shows its value through the translated format when one is given.
+    static FloatPreference Float(GameObject page, string key, string function, float min, float max, float value, GameObject receiver, string format = null)
     {
         GameObject row = Row(page, key);
-        var pref = row.AddComponent<FloatPreference>();
+        var pref = Preference<FloatPreference>(key);
         pref.slider = Widget(row, 4f).AddComponent<UISlider>();
         pref.lable = Label("Value", row.transform, 4f, 0f, "");
-        pref.sliderLable = "{0:0.##}";
-        pref.translate = false;
+        pref.sliderLable = format ?? "{0:0.##}";
+        pref.translate = format != null;
         pref.min = min;
         pref.max = max;
         pref.Key = key;
@@ -220,14 +228,15 @@ public static partial class Scenes
         return pref;
     }
 
-    static IntPreference Int(GameObject page, string key, string function, int min, int max, int value, GameObject receiver)
+    static IntPreference Int(GameObject page, string key, string function, int min, int max, int value, GameObject receiver, int step = 1, string format = null)
     {
         GameObject row = Row(page, key);
-        var pref = row.AddComponent<IntPreference>();
+        var pref = Preference<IntPreference>(key);
         pref.slider = Widget(row, 4f).AddComponent<UISlider>();
         pref.lable = Label("Value", row.transform, 4f, 0f, "");
-        pref.sliderLable = "{0}";
-        pref.translate = false;
+        pref.sliderLable = format ?? "{0}";
+        pref.translate = format != null;
+        pref.step = step;
         pref.min = min;
         pref.max = max;
         pref.Key = key;
@@ -240,7 +249,7 @@ public static partial class Scenes
     static ChoicePreference Choice(GameObject page, string key, string function, string value, GameObject receiver)
     {
         GameObject row = Row(page, key);
-        var pref = row.AddComponent<ChoicePreference>();
+        var pref = Preference<ChoicePreference>(key);
         pref.list = Widget(row, 3f).AddComponent<UIPopupList>();
         pref.Key = key;
         pref.functionName = function;

@@ -8,4 +8,8 @@ public DesktopEnabler(){
 void Start () {
     gameObject.active = !Input.multiTouchEnabled;
 }
+
+void OnEnable () {
+    Start();
+}
 }

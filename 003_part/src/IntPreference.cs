@@ -39,7 +39,7 @@ public class IntPreference : MonoBehaviour {
 		eventReceiver.SendMessage(functionName,curVal,SendMessageOptions.DontRequireReceiver);
 
 		OnCultureChange();
-		slider.numberOfSteps = (max - min + 1)/step;
+		slider.numberOfSteps = (max - min)/step + 1;
 		slider.eventReceiver = gameObject;
 		slider.functionName = "OnSliderChange";
 

@@ -18,9 +18,12 @@ public class UIDraggablePanel : MonoBehaviour
         mStartPosition = transform.localPosition;
     }
 
-    // Would fit the scrollbars to the contents; there are none.
+    public int scrollbarUpdates;
+
+    // Would fit the scrollbars to the contents; there are none: it only counts the calls.
     public void UpdateScrollbars(bool recalculateBounds)
     {
+        scrollbarUpdates++;
     }
 
     public void ResetPosition()

@@ -3,7 +3,8 @@
  * and skins) and GUITexture. Nothing is drawn. OnGUI runs once a frame with one event: mouseDown
  * or mouseUp when the left mouse button went down or up in that frame, else repaint. Controls
  * drawn at a Rect are hit by the mouse; layout controls have no place on a screen, so the host
- * clicks one by its text with GUI.Click, for the next frame.
+ * clicks one by its text with GUI.Click, for the next frame. Each drawn control is recorded
+ * (drawn) with the GUI.matrix it was drawn under (drawnMatrices).
  */
 using System.Collections.Generic;
 
@@ -63,6 +64,12 @@ namespace UnityEngine
         internal static void Reset()
         {
             nextControl = 0;
+        }
+
+        // Turns what is drawn next by angle degrees (clockwise on the screen) about the pivot.
+        public static void RotateAroundPivot(float angle, Vector2 pivot)
+        {
+            GUI.matrix = Matrix4x4.Translate(pivot) * Matrix4x4.Rotate(Quaternion.Euler(0f, 0f, angle)) * Matrix4x4.Translate(-pivot) * GUI.matrix;
         }
     }
 
@@ -168,6 +175,7 @@ namespace UnityEngine
         static readonly HashSet<string> clicks = new HashSet<string>();
         static readonly HashSet<string> frameClicks = new HashSet<string>();
         public static readonly List<string> drawn = new List<string>();
+        public static readonly List<Matrix4x4> drawnMatrices = new List<Matrix4x4>();
 
         // Host side: clicks the layout control with this text in the next frame.
         public static void Click(string text)
@@ -186,6 +194,7 @@ namespace UnityEngine
             frameClicks.UnionWith(clicks);
             clicks.Clear();
             drawn.Clear();
+            drawnMatrices.Clear();
             GUIUtility.Reset();
             Event e = Event.current;
             e.mousePosition = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
@@ -195,6 +204,7 @@ namespace UnityEngine
         internal static void Draw(string what)
         {
             drawn.Add(what);
+            drawnMatrices.Add(matrix);
         }
 
         static bool Hit(Rect position)

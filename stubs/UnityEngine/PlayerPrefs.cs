@@ -209,8 +209,12 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        // The assets unloaded so far (nothing is freed).
+        public static readonly List<Object> unloaded = new List<Object>();
+
         public static void UnloadAsset(Object assetToUnload)
         {
+            unloaded.Add(assetToUnload);
         }
 
         public static AsyncOperation UnloadUnusedAssets()
