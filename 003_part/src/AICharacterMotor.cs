@@ -12,9 +12,11 @@ public class AICharacterMotor : CharacterMotor
 
     protected override void Update()
     {
-        // Creatures turn about the vertical axis only, so a target above or below does not tip them over.
+        // Walkers turn about the vertical axis only, so a target above or below does not tip them
+        // over; fliers and swimmers also pitch toward it, as they move along their forward axis.
         Vector3 forward = lookat * Vector3.forward;
-        forward.y = 0;
+        if (!flying.flying && !swimming.swimming)
+            forward.y = 0;
         if (forward.sqrMagnitude > 0.0001f)
         {
             transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(forward), turnSpeed * Time.deltaTime);

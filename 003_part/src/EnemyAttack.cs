@@ -39,7 +39,7 @@ public class EnemyAttack : MonoBehaviour {
 			PlayerHealth playerHealth = (PlayerHealth)target.GetComponent ("PlayerHealth");
 			
             playerHealth.AddjustCurrentHealth(-attackDamage);
-			BroadcastMessage("AttackAnim");
+			BroadcastMessage("AttackAnim", SendMessageOptions.DontRequireReceiver);
 			attackTimer = coolDown;
 		}
 	}
