@@ -52,6 +52,10 @@ public class TerrainTests : Play
         if (name == "Menu")
             Camera.main.GetComponent<MenuStartPosition>().startPosition = new[] { Camera.main.transform.position };
         before?.Invoke();
+        // The chunk distance preferences set the radii at Start.
+        Frames(1);
+        terrain.ApplyHorDistance(8);
+        terrain.ApplyVerDistance(8);
         Until(() => Chunks().Count(c => c.activeSelf) == chunks);
     }
 
