@@ -119,7 +119,6 @@ public static partial class Scenes
         health.dieSounds = PlayerClips("Die", 1);
         health.soundSource = PlayerSound("Damage Sound", sounds);
         health.earthQuakeSoundSource = PlayerSound("Earthquake Sound", sounds);
-        health.shieldsTools = new GameObject[0];
         mana.manaIcons = PlayerIcons("Mana", Make("Mana", hud.transform).transform).Select(m => m.gameObject).ToArray();
 
         var experience = player.AddComponent<Experience>();
@@ -229,11 +228,23 @@ public static partial class Scenes
         level.statsCollector.bow = level.playerState.bow = bow;
         level.statsCollector.arrow = level.playerState.arrow = arrow;
 
+        // The shield model under the hand blocks while its tool shows it.
+        level.playerHealth.shieldsTools = level.hand.GetComponentsInChildren<Shield>(true)
+            .Where(s => s.shieldTool == null).Select(s => s.gameObject).ToArray();
+
         foreach (Transform t in level.ui.GetComponentsInChildren<Transform>(true))
             if (t.name == "Stats Panel")
             {
                 level.statsLabels.transform.parent = t;
                 break;
+            }
+        // The button that opens the upgrade panel also fills it.
+        foreach (UIButtonMessage button in level.ui.GetComponentsInChildren<UIButtonMessage>(true))
+            if (button.functionName == "ShowStatsPanel")
+            {
+                var collect = button.gameObject.AddComponent<UIButtonMessage>();
+                collect.target = level.settings;
+                collect.functionName = "CollectStats";
             }
     }
 

@@ -99,7 +99,8 @@ public static partial class Scenes
         var arrow = LootBody(arrowObject, "Model", false).AddComponent<Arrow>();
         arrowObject.AddComponent<AudioSource>().clip = new AudioClip { name = "Arrow Hit" };
         arrowObject.AddComponent<LootCollect>().delay = true;
-        arrowObject.GetComponent<LootCollect>().delayTime = 0.1f;
+        // Collectable only once it has flown clear of the player.
+        arrowObject.GetComponent<LootCollect>().delayTime = 0.3f;
         arrow.collider = arrowObject.GetComponent<BoxCollider>();
         arrow.hower = arrowObject.GetComponentsInChildren<LootHowering>(true)[0];
         arrow.countLable = Label("Count", arrowObject.transform);

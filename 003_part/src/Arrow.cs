@@ -71,8 +71,8 @@ public class Arrow : MonoBehaviour {
 
 	public void GetCollected() {
 
-		flyToPlayer = true;
-		bow.AdjustArrowCount (count);
+		if (!flyToPlayer && bow.AdjustArrowCount (count))
+			flyToPlayer = true;
 	}
 
 	void Update () 

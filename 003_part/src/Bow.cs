@@ -140,7 +140,7 @@ public class Bow : MonoBehaviour {
         }	
 	}
 
-    public void AdjustArrowCount(int adj)
+    public bool AdjustArrowCount(int adj)
     {
         bool collected = inventory.Collect("Arrow", 0, adj);
 
@@ -148,5 +148,6 @@ public class Bow : MonoBehaviour {
         {
             UpdateCount();
         }
+        return collected;
     }
 }

@@ -113,6 +113,9 @@ UICamera.MouseOrTouch touch;
             if(bType.model == 6){
                 GameObject.FindWithTag("Player").SendMessage("StopClimbing", SendMessageOptions.DontRequireReceiver);
             }
+            if(bType == BlockTypes.Bed){
+                player.SendMessage("OnBedRemoved");
+            }
             InvBaseItem item = InvDatabase.FindByName(block.type.name);
             if (item != null && item.collectable) {
                 // If the item has loot property, put the item as a prefab, otherwise, put the drops.

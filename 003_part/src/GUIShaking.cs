@@ -1,6 +1,6 @@
 /*
  * While shake is set, moves this element around its initial local position along a looping path,
- * and holds it at rest when shake is cleared.
+ * and holds it at rest when shake is cleared or the script is disabled.
  */
 using UnityEngine;
 
@@ -39,6 +39,12 @@ public class GUIShaking: MonoBehaviour
 			
 			t.localPosition=new Vector3(vxx, vyy, t.localPosition.z);
 		}
+	}
+	
+	void OnDisable()
+	{
+		if(guiShake)
+			t.localPosition=new Vector3(initialLocalPos.x, initialLocalPos.y, t.localPosition.z);
 	}
 	
 }

@@ -28,6 +28,7 @@ public class PlayerHealth : MonoBehaviour
     bool underwater; //means bubbles effect, check if player is underwater, then show bubbles effect
     bool underlava; //means lavaEffect, check if player is under lava, then show lava effect
     bool underswamp; //means bubbleEffect, check if player is in swamp, then show bubbles effect
+    bool drowning, burning; //a BreathOverDamage or LavaDamage loop is running
 
     public float _maxHealth = 100;        // base max health for player, 
     public float curHealth = 100;   //current health
@@ -138,7 +139,7 @@ public class PlayerHealth : MonoBehaviour
             soundSource.audio.clip = damageSounds[UnityEngine.Random.Range(0, damageSounds.Length)]; //the array in damageSounds could be music clip
             soundSource.audio.Play();       //play the music for taking damage at the place where player is
         }
-        BroadcastMessage("GetHit", adj * 0.01);//get hitted from enemy, the damage will time the adjustment value to reduce the current health
+        BroadcastMessage("GetHit", adj * 0.01f);//get hitted from enemy, the damage will time the adjustment value to reduce the current health
         if (!guiShaking.shake)//GUIShaking.cs
         {
             StartCoroutine(GUIShake()); //make the shaking actions when player is get damage
@@ -251,13 +252,15 @@ public class PlayerHealth : MonoBehaviour
             {
                 bubblesEffect.SetActiveRecursively(true);
                 curBreath -= 1;  //if player under the water, then for player which breath value will begin decrease, from maxBreath
-                if (curBreath <= 0)
+                if (curBreath <= 0 && !drowning)
                 { //if player is under the water long enough time, which breath value is less than 0, then player will snap wounded, player will be in injured state
+                    drowning = true;
                     StartCoroutine("BreathOverDamage");     //Takes Damage if out of Air, player will start snap wounds, until he reaches the surface of water or he die
                 }
             }
             else
             {
+                drowning = false;
                 StopCoroutine("BreathOverDamage");          //Stop breathOverDamage function from working, 
                 bubblesEffect.SetActiveRecursively(false);
 
@@ -271,10 +274,13 @@ public class PlayerHealth : MonoBehaviour
             if (underlava)
             {
                 underLavaEffect.SetActiveRecursively(true);
-                StartCoroutine("LavaDamage");
+                if (!burning)
+                    StartCoroutine("LavaDamage");
+                burning = true;
             }
             else
             {
+                burning = false;
                 underLavaEffect.SetActiveRecursively(false);
                 StopCoroutine("LavaDamage");
             }

@@ -186,7 +186,7 @@ public class StatsCollector : MonoBehaviour {
 		{
 			// Mana works the same way as health: a message carrying 10 to the object tagged
 			// Player.
-			GameObject.FindWithTag("Player").SendMessage("AddjustMaxMana",10);
+			GameObject.FindWithTag("Player").SendMessage("AddjustMaxMana",10f);
 			experience.skillPoints--;
 			CollectStats();
 		}

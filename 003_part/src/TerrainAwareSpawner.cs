@@ -1,8 +1,8 @@
 /*
  * Keeps the player's position across sessions and decides where to respawn. A bed position saved
  * under spawn.pos is used when present; otherwise the player goes to a clear column over the
- * generated terrain. Start restores last.pos and respawns only when that load throws. The position
- * is saved back on disable and destroy.
+ * generated terrain. Start restores position, the key the save also writes, and respawns only when
+ * that load throws. The position is saved back on disable and destroy.
  */
 using UnityEngine;
 using Blocksters.MathLib;
@@ -31,12 +31,12 @@ public class TerrainAwareSpawner : MonoBehaviour
 
 	void Respawn()
 	{
-		// Without a bed, scans up from the generated height at column 0,0 until two stacked blocks
-		// are both non-solid. For example, height 12 with blocks 12 and 13 solid gives y 14. The
-		// player is then placed spawnOffset above that, at the default x and z.
+		// Without a bed, scans up from the generated height at the default x and z until two stacked
+		// blocks are both non-solid. For example, height 12 with blocks 12 and 13 solid gives y 14.
+		// The player is then placed spawnOffset above that, at the default x and z.
 		if(!spawnPosition.HasValue) {
 			var generator = terrain.generator;
-			int x = 0, z = 0;
+			int x = Mathf.FloorToInt(state.defPosition.x), z = Mathf.FloorToInt(state.defPosition.z);
 			float sy = (float) generator.GetTerrainHeight(x, z);
 			int y = (int) (sy);
 			var block0 = generator.get(x, y, z);
@@ -69,7 +69,7 @@ public class TerrainAwareSpawner : MonoBehaviour
 			spawnPosition = null;
 		}
 		try {
-			Vector3 last = terrain.world.persistence.Load("last.pos");
+			Vector3 last = terrain.world.persistence.Load("position");
 			transform.position = last;
 		} catch (System.Exception) {
 			Respawn();
@@ -79,11 +79,11 @@ public class TerrainAwareSpawner : MonoBehaviour
 	void OnDisable() 
 	{
 		if(terrain != null && terrain.world != null)
-			terrain.world.persistence.Save("last.pos", transform.position);
+			terrain.world.persistence.Save("position", transform.position);
 	}
 
 	void OnDestroy()
 	{
-		terrain.world.persistence.Save("last.pos", transform.position);
+		terrain.world.persistence.Save("position", transform.position);
 	}	
 }

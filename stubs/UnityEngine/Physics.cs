@@ -1,9 +1,10 @@
 /*
  * Stand-in for the Unity engine's physics, kept plain: colliders have axis-aligned bounds from
  * their transform and size; Physics.Raycast hits the nearest enabled collider on the ray within
- * the layer mask; OnTriggerEnter and OnTriggerExit are sent when a collider's bounds begin or stop
- * overlapping a trigger's; a CharacterController moves its object and is stopped by the other
- * solid colliders; a Rigidbody that is not kinematic falls and moves by its velocity.
+ * the layer mask, but not one the ray starts inside; OnTriggerEnter and OnTriggerExit are sent
+ * when a collider's bounds begin or stop overlapping a trigger's; a CharacterController moves its
+ * object and is stopped by the other solid colliders; a Rigidbody that is not kinematic falls and
+ * moves by its velocity.
  */
 using System;
 using System.Collections.Generic;
@@ -295,6 +296,8 @@ namespace UnityEngine
                     continue;
                 Bounds b = c.bounds;
                 float d;
+                if (b.Contains(ray.origin))
+                    continue;
                 if (!b.IntersectRay(ray, out d) || d > distance || (found && d >= hitInfo.distance))
                     continue;
                 found = true;
