@@ -18,6 +18,7 @@ public class CombatTests : Play
     {
         Input.Hold("mouse 0", false);
         Input.touches = new Touch[0];
+        Input.mousePosition = Vector3.zero;
         base.Dispose();
         TerrainLoader.GlobalPersistence = null;
     }
@@ -499,9 +500,13 @@ public class CombatTests : Play
         Assert.True(spawn.y > 34);
     }
 
-    [Fact]
-    public void EyesWatchAtNightUnlessForbidden()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void EyesWatchAtNightUnlessForbidden(bool forbidden)
     {
+        if (forbidden)
+            File.WriteAllText(Path.Combine(Data, "no_herobrine"), "");
         Scenes.Level level = Enter(before: l =>
         {
             EyeManager eyes = UnityEngine.Object.FindObjectOfType(typeof(EyeManager)) as EyeManager;
@@ -509,6 +514,12 @@ public class CombatTests : Play
             l.dayTimeManager.dayStart = 0.9f;
         });
         EyeManager manager = UnityEngine.Object.FindObjectOfType(typeof(EyeManager)) as EyeManager;
+        if (forbidden)
+        {
+            Frames(200);
+            Assert.Equal(0, manager.transform.childCount);
+            return;
+        }
         Until(() => manager.transform.childCount > 0);
         float distance = (manager.transform.GetChild(0).position - level.player.transform.position).magnitude;
         Assert.InRange(distance, 59f, 101f);
@@ -524,19 +535,5 @@ public class CombatTests : Play
         HealthBar bar = zombie.GetComponent<HealthBar>();
         bar.AddjustCurrentHealth(-50);
         Assert.Equal(Screen.width / 3 / 2f, bar.healthBarLength, 0);
-    }
-
-    [Fact]
-    public void NoEyesWhenTheDataFolderSaysSo()
-    {
-        File.WriteAllText(Path.Combine(Data, "no_herobrine"), "");
-        Scenes.Level level = Enter(before: l =>
-        {
-            EyeManager eyes = UnityEngine.Object.FindObjectOfType(typeof(EyeManager)) as EyeManager;
-            eyes.minSpawnFrequency = eyes.maxSpawnFrequency = 1;
-            l.dayTimeManager.dayStart = 0.9f;
-        });
-        Frames(200);
-        Assert.Equal(0, (UnityEngine.Object.FindObjectOfType(typeof(EyeManager)) as EyeManager).transform.childCount);
     }
 }
