@@ -81,8 +81,11 @@ public static partial class Scenes
         Button("Close", window, 6f, 4f, s, "GameMode");
 
         inventory.statsGameObject = Panel(level, "Stats Panel", true);
-        inventory.questGameObject = Panel(level, "Quest Panel", true);
-        inventory.questNPCGameObject = Panel(level, "NPC Quest Panel", true);
+        // The quest panels start hidden: the quests open them at their Start when needed.
+        inventory.questGameObject = Panel(level, "Quest Panel", false);
+        inventory.questNPCGameObject = Panel(level, "NPC Quest Panel", false);
+        inventory.questGameObject.SetActive(false);
+        inventory.questNPCGameObject.SetActive(false);
         GameObject die = inventory.dieGameObject = Panel(level, "Die Panel", false);
         Label("Label", die.transform, 0f, 0f, "Game Over");
         die.SetActive(false);

@@ -167,6 +167,7 @@ public static partial class Scenes
         GameObject sword = Make("Sword Tool");
         var swordAttack = sword.AddComponent<SwordAttack>();
         swordAttack.handTool = Model("Model", sword.transform, "Attack", "Idle");
+        swordAttack.handTool.tag = "Sword"; // NPCButton takes no clicks while the sword is out
         swordAttack.handTool.AddComponent<HandToolMovement>();
         swordAttack.soundSource = Sound("Sound", sword.transform);
         swordAttack.attackSounds = new[] { new AudioClip { name = "Sword Hit" } };

@@ -84,7 +84,7 @@ public static partial class Scenes
         level.mobs = Make("MOBManager", null, "MOBManager");
         level.items = Make("Items");
         Make("LootSounds", null, "LootSounds").AddComponent<AudioSource>();
-        level.hand = Make("Hand", level.camera.transform, "Sword");
+        level.hand = Make("Hand", level.camera.transform);
         level.guiCamera = Make("GUI Camera", level.ui.transform).AddComponent<Camera>();
         level.guiCamera.gameObject.AddComponent<UICamera>();
         level.settingsCamera = Make("Settings Camera", level.ui.transform).AddComponent<Camera>();

@@ -1,6 +1,7 @@
 /*
  * Floating block loot that, when the player's trigger touches it, offers its block and count to
- * the InventoryCollector, and only if they are accepted flies toward the player. Once accepted,
+ * the InventoryCollector, and only if they are accepted tells the quest events (Collected) and
+ * flies toward the player. Once accepted,
  * Update disables the ItemMotor each frame and moves the object toward the player. When it is
  * close enough it plays the loot sound if sound is enabled and sends DestroyLoot up the hierarchy.
  * Start must have found the Settings and Inventory objects by tag before any trigger arrives.
@@ -71,6 +72,7 @@ public class BlockLoot : MonoBehaviour
             // false and the loot stays where it is, so it can be tried again on the next entry.
             if (collector.CollectBlock(lootBlock, count)) {
                 flyToPlayer = true;
+                questEventsController.SendMessage("Collected", lootBlock, SendMessageOptions.DontRequireReceiver);
             }
         }
     }

@@ -115,7 +115,8 @@ public class QuestManager : MonoBehaviour
 		switch (action.action)
 		{
 			case Step.ActionType.Accept:
-				activeQuests.Add(quest);
+				if (!activeQuests.Contains(quest))
+					activeQuests.Add(quest);
 				quest.Next(action.next);
 				SaveActiveQuests();
 				OnNPCQuest(quest);
@@ -176,10 +177,10 @@ public class QuestManager : MonoBehaviour
 			quest.Next(quest.step.completeStep);
 		}
 
-        inventory.SendMessage("ShowQuestPanelNPC");
-		
 		QuestTitle.text = quest.GetTitle();
 		QuestContent.text = quest.step.GetStory();
+
+        inventory.SendMessage("ShowQuestPanelNPC");
 
 		Step.Action action1 = null;
 		Step.Action action2 = null;

@@ -81,6 +81,7 @@ public class QuestsController : MonoBehaviour {
 			transform.rotation);
 		
 		curQuest++;
+		PlayerPrefs.SetInt("Current Quest", curQuest);
 	}
 	
 	IEnumerator QuestCompleteLable()

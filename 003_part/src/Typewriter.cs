@@ -1,7 +1,7 @@
 /*
  * Reveals a label's text one character at a time. TypeWrite wraps the label's text once, appends a
- * character whenever its delay has passed, and stops after the last one. Typing clears the cached
- * label and offset, so the next run starts over from the label's current text.
+ * character whenever its delay has passed, and stops after the last one. Typing (also at OnEnable)
+ * clears the cached label and offset, so the next run starts over from the label's current text.
  */
 using UnityEngine;
 using System.Collections;
@@ -65,6 +65,7 @@ public class Typewriter : MonoBehaviour
 
     void OnEnable()
     {
+        Typing();
         drag.Start();
         StartCoroutine("TypeWrite");
     }

@@ -1,7 +1,8 @@
 /*
  * Rebuilds a table of quest entries. ReloadQuests destroys the current children, instantiates
- * template once for each active quest under this transform, has each entry show its quest, and
- * asks the UITable to lay them out. Start caches the table before the first reload, because
+ * template once for each active quest under this transform, has each entry show its quest, scales
+ * the background over a row of spacing per entry within padding, and asks the UITable to lay them
+ * out. Start caches the table before the first reload, because
  * ReloadQuests only repositions when the table is set.
  */
 using UnityEngine;
@@ -17,6 +18,8 @@ public class UIQuestsStorage : MonoBehaviour
     public QuestEntry template;
     public QuestManager questManager;
     public UIWidget background;
+    public int padding = 10;
+    public float spacing = 1.2f;
 
 	UITable table;
 
@@ -43,6 +46,7 @@ public class UIQuestsStorage : MonoBehaviour
             Transform myParent = transform;
             
             Bounds bounds = new Bounds();
+            int index = 0;
             foreach (Quest quest in questManager.activeQuests)
             {
                 QuestEntry slot = Instantiate(template) as QuestEntry;
@@ -52,6 +56,7 @@ public class UIQuestsStorage : MonoBehaviour
                 // Parenting keeps the world scale, so the local scale is reset to 1.
                 myTrans.localScale = new Vector3(1,1,1);
                 slot.ShowQuest(quest);
+                bounds.Encapsulate(new Vector3(padding * 2 + spacing, -padding * 2 - (++index) * spacing, 0f));
             }
 
             // Update menu background's size to encompass everything
