@@ -1,9 +1,10 @@
 // The inventory part of the play level: Inventory on InventoryScript with its panels under the UI
 // root (the inventory with bag, craft grid, craft table, chest and player slots; the stats, quest
 // and NPC quest panels that the player and quests parts fill; the die panel; the recipe book),
-// the HUD (quick slots, bag slots, the right-hand slot, the function buttons, the use button, the
-// crosshair), InventoryCollector and RecipeManager with the built-in recipes (Resources/Recipes)
-// on Inventory, InvEquipment with its attachment points on the player, EventFallthrough.
+// the HUD (quick slots, bag slots, the right-hand slot, the function buttons, the crosshair; the
+// use button is the tools part's), InventoryCollector and RecipeManager with the built-in recipes
+// (Resources/Recipes) on Inventory, InvEquipment with its attachment points on the player,
+// EventFallthrough.
 using UnityEngine;
 
 public static partial class Scenes
@@ -40,6 +41,18 @@ public static partial class Scenes
         inventory.crosshair = Make("Crosshair", ui.transform);
         inventory.crosshair.transform.localPosition = new Vector3(0f, 0f, 10f);
         inventory.crosshair.AddComponent<UISprite>().spriteName = "crosshair";
+        // The inventory window: Inventory hides it at the end of the first frame. Its equipment
+        // slots are made before the storages, so they start first and watch the items that the
+        // storages equip as they load.
+        GameObject window = inventory.inventoryGameObject = collector.inventory = Panel(level, "Inventory", false);
+        inventory.playerSlots = Make("Player Slots", window.transform);
+        collector.playerPanelSlots = new[]
+        {
+            Slot<UIPlayerPanelSlot>("Weapon Slot", inventory.playerSlots, 0.5f, 2.5f, equipment),
+            Slot<UIPlayerPanelSlot>("Left Hand Slot", inventory.playerSlots, 1.5f, 2.5f, equipment)
+        };
+        collector.playerPanelSlots[0].GetComponent<UIPlayerPanelSlot>().slot = InvBaseItem.Slot.Weapon;
+        collector.playerPanelSlots[1].GetComponent<UIPlayerPanelSlot>().slot = InvBaseItem.Slot.LeftHand;
         collector.storage = new UIItemStorage[]
         {
             Storage<UIQuickSlotStorage>("Quick Slots", ui, -2f, -4.5f, 10f, 1, 4, slot, equipment),
@@ -52,14 +65,11 @@ public static partial class Scenes
         rightHand.GetComponent<RightHandPanelSlot>().label = Label("Label", rightHand.transform, 0f, 0.6f, "");
         collector.equipSlot = rightHand.GetComponent<RightHandPanelSlot>();
         inventory.equipSlotTween = Button("Equip Slot", ui, -4.5f, -5f, s, "ShowInventory", 10f);
-        inventory.UseButton = Button("Use", ui, 6.5f, -3f, level.hand, "Use", 10f);
         string[] functions = { "ShowInventory", "ShowPlayerSlots", "ShowStatsPanel", "ShowQuestPanel", "ShowRecipeBook", "MainSettings" };
         inventory.functionButtons = new GameObject[functions.Length];
         for (int i = 0; i < functions.Length; i++)
             inventory.functionButtons[i] = Button(functions[i].Replace("Show", ""), ui, -7f, 4f - i, s, functions[i], 10f);
 
-        // The inventory window: Inventory hides it at the end of the first frame.
-        GameObject window = inventory.inventoryGameObject = collector.inventory = Panel(level, "Inventory", false);
         collector.storage[1] = Storage<UIItemStorage>("Bag", window, -6f, 3f, 0f, 4, 4, slot, equipment);
         inventory.invCraft = Make("Craft", window.transform);
         inventory.invCraftTable = Make("Craft Table", window.transform);
@@ -68,14 +78,11 @@ public static partial class Scenes
         Craft(inventory.invCraftTable, 3, craftSlot, equipment, recipes, collector);
         collector.chestSlot = Storage<UIItemStorage>("Chest", window, 0f, 3f, 0f, 4, 4, slot, equipment);
         inventory.invChest = collector.chestSlot.gameObject;
-        inventory.playerSlots = Make("Player Slots", window.transform);
-        collector.playerPanelSlots = new[]
-        {
-            Slot<UIPlayerPanelSlot>("Weapon Slot", inventory.playerSlots, 0.5f, 2.5f, equipment),
-            Slot<UIPlayerPanelSlot>("Left Hand Slot", inventory.playerSlots, 1.5f, 2.5f, equipment)
-        };
-        collector.playerPanelSlots[0].GetComponent<UIPlayerPanelSlot>().slot = InvBaseItem.Slot.Weapon;
-        collector.playerPanelSlots[1].GetComponent<UIPlayerPanelSlot>().slot = InvBaseItem.Slot.LeftHand;
+        // A button that equips a random item of the database.
+        GameObject random = Make("Random Item", inventory.playerSlots.transform);
+        random.transform.localPosition = new Vector3(1f, 1.5f, 0f);
+        random.AddComponent<BoxCollider>().size = new Vector3(0.9f, 0.9f, 1f);
+        random.AddComponent<EquipRandomItem>().equipment = equipment;
         GameObject filter = Make("Inventory Filter", window.transform);
         filter.AddComponent<InvFilter>().invFilter = filter.AddComponent<GUITexture>();
         Button("Close", window, 6f, 4f, s, "GameMode");
@@ -124,6 +131,10 @@ public static partial class Scenes
         inventory.exitPage = ui.Find("Exit Page").gameObject;
         inventory.mainSettingsButton = ui.Find("Settings Tabs").gameObject;
         inventory.tiltDot = ui.Find("Control Page/Touch Controls/Tilt Dot").gameObject;
+        // Tab and Return press the use button that the potion shows while it is held.
+        inventory.UseButton = ui.Find("Tools HUD/Drink Button").gameObject;
+        // Items dropped on the game area without their own loot fall as the tools part's block drop.
+        level.fallThrough.GetComponent<EventFallthrough>().lootObj = (GameObject)Resources.Load("Loot/Block");
 
         // Slots name spawner items after the mob their data picks.
         var mobs = level.mobs.GetComponent<MOBManagement>();

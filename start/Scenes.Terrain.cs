@@ -78,7 +78,6 @@ public static partial class Scenes
 
     static void Hud(Level level)
     {
-        level.ui = Make("UI Root");
         GameObject fps = Make("FPS", level.ui.transform);
         fps.AddComponent<UILabel>();
         fps.AddComponent<HUDFPS>().terrain = level.terrain;

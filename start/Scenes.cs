@@ -35,6 +35,9 @@ public static partial class Scenes
     public static void PlayingMobile()
     {
         Level level = Current = new Level();
+        // The UI root is made first, so leaving the level tears it down first: the storages save
+        // while the terrain, whose mode picks their keys, and the player's equipment are there.
+        level.ui = Make("UI Root");
         Make("LangSwitcher").AddComponent<LangSwitcher>();
         Make("Log").AddComponent<ConfigureLog4net>();
         level.terrain = Terrain(level, null, null);
@@ -46,6 +49,9 @@ public static partial class Scenes
         // Each part first makes its objects, then points its components at the other parts'.
         BuildSettings(level);
         BuildInventory(level);
+        // Made after the inventory window, so that its storages start before the quests open
+        // their panel (which hides the window) at the start of a game.
+        level.quests = Make("Quests", null, "Quests");
         BuildPlayer(level);
         BuildTools(level);
         BuildQuests(level);
@@ -80,7 +86,6 @@ public static partial class Scenes
     {
         level.settings = Make("InventoryScript", null, "Settings");
         level.inventory = Make("Inventory", null, "Inventory");
-        level.quests = Make("Quests", null, "Quests");
         level.mobs = Make("MOBManager", null, "MOBManager");
         level.items = Make("Items");
         Make("LootSounds", null, "LootSounds").AddComponent<AudioSource>();

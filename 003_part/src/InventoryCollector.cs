@@ -129,7 +129,8 @@ public class InventoryCollector : MonoBehaviour {
     /// </summary>
     public void Remove(string name, byte data, int count) {
         foreach (UIItemStorage store in storage) {
-            foreach (InvGameItem item in store.items) {
+            // A copy, as the repaint of an emptied stack clears its slot in the list.
+            foreach (InvGameItem item in store.items.ToArray()) {
                 if (item != null && item.baseItem.name == name && item.data == data) {
                     if (item.count >= count) {
                         item.count -= count;

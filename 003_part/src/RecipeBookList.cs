@@ -36,6 +36,7 @@ public class RecipeBookList : MonoBehaviour
             
             UILabel label = child.GetComponentInChildren<UILabel>();
             label.text = category;
+            i++;
         }
     }
 
