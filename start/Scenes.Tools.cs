@@ -419,7 +419,6 @@ public static partial class Scenes
             }
             foreach (HandTorch t in part.GetComponentsInChildren<HandTorch>(true))
             {
-                t.inventory = collector;
                 t.inventoryCollector = collector;
                 t.motor = motor;
                 t.groundMaterials = ground;
@@ -519,16 +518,23 @@ public static partial class Scenes
             }
         }
 
-        // The use and fire buttons act on the tool instance that equipping attaches to the hand.
+        // An item without loot of its own that is dragged out of the inventory drops as a block.
+        level.fallThrough.GetComponent<EventFallthrough>().lootObj = (GameObject)Resources.Load("Loot/Block");
+
+        // The use and fire buttons act on the weapon tool instance that equipping attaches to the
+        // hand; the player's sounds put out and relight the torch held in the left hand.
+        var sound = player.GetComponent<PlayerSoundController>();
         if (equipment != null)
             equipment.ItemEquipped += (slot, item) =>
             {
                 foreach (InvAttachmentPoint point in equipment.GetComponentsInChildren<InvAttachmentPoint>(true))
                 {
                     GameObject tool = point.slot == slot ? point.Attach(item != null ? item.baseItem.attachment : null) : null;
-                    if (tool != null)
+                    if (tool != null && slot == InvBaseItem.Slot.Weapon)
                         foreach (UIButtonMessage button in level.toolButtons)
                             button.target = tool;
+                    if (point.slot == slot && slot == InvBaseItem.Slot.LeftHand && sound != null)
+                        sound.torch = tool != null && tool.GetComponent<HandTorch>() != null ? tool : level.hand;
                 }
             };
     }

@@ -1,7 +1,7 @@
 /*
  * Spawns a burst of particle objects when a block breaks. Awake creates detail*count copies of
  * effectObject around this object, each with a random size and an outward velocity for its
- * ItemMotor. The copies are parented here, and timers destroy this object, and with it every
+ * ItemMotor. The copies are parented here, and a timer destroys this object, and with it every
  * particle, after timeBeforeDestroy.
  */
 using UnityEngine;
@@ -52,8 +52,8 @@ public class BlockDestroyParticle : MonoBehaviour
             // Scale multiplies per axis, so the outward direction is stretched by velocity*size on
             // each axis.
             motor.velocity = Vector3.Scale(dir.normalized, velo);
-            StartCoroutine(Kill());
         }
+        StartCoroutine(Kill());
     }
 
     IEnumerator Kill()

@@ -93,7 +93,7 @@ public abstract class BlockSelector : MonoBehaviour {
 				if (capsule.CollidesVoxel(pos, out intersection, out depth)) {
 					Debug.Log("Cannot place block, it overlaps player");
 					if (intersection.Y > 0.1) {
-						if (world[(int)capsulePos.X,(int)capsulePos.Y+1,(int)capsulePos.Z].IsSolid) {
+						if (world[Mathf.FloorToInt(pos2.x),Mathf.FloorToInt(pos2.y)+1,Mathf.FloorToInt(pos2.z)].IsSolid) {
 							return;
 						}
 						player.SendMessage("DoAutojump");

@@ -11,7 +11,6 @@ using System.Collections;
 public class HandTorch : MonoBehaviour 
 {
 	public GameObject handTool;
-    public InventoryCollector inventory;
 	public CharacterMotor motor;
 	public Material[] groundMaterials;
 	

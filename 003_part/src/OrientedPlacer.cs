@@ -17,6 +17,9 @@ public class OrientedPlacer : Placer
         }
         block = new Block(block.type, (byte)selFace, block.light);
         world[placePos.X, placePos.Y, placePos.Z] = block;
+        if(block.type == BlockTypes.Bed) {
+            player.SendMessage("OnBedPlaced", new Vector3(placePos.X, placePos.Y, placePos.Z));
+        }
         questEventsController.SendMessage("Placed", block, SendMessageOptions.DontRequireReceiver);
     }
 }

@@ -1,8 +1,8 @@
 /*
- * Runs a timed teleport. Teleport starts a coroutine and consumes the item. The coroutine makes
+ * Runs a timed teleport. Teleport starts a coroutine. The coroutine makes
  * the player unhittable, fades the screen, shakes the GUI and plays a sound. After two seconds it
  * respawns the player, and two seconds later it restores hittability, fades back and stops the
- * shaking.
+ * shaking; only then does it consume the item.
  */
 using UnityEngine;
 using System.Collections;
@@ -30,11 +30,9 @@ public class TeleportTool : MonoBehaviour {
 	/// </summary>
 	public void Teleport()
 	{
-		// The coroutine runs up to its first wait before StartCoroutine returns, so the fade and
-		// invulnerability begin before the item is consumed.
+		// The item is consumed at the end: the last scroll's emptied stack is put away, and this
+		// tool, and its coroutine, with it.
 		StartCoroutine(UseTeleport());
-		
-		inventoryCollector.Consume();
 	}
 
 	/// <summary>
@@ -83,6 +81,7 @@ public class TeleportTool : MonoBehaviour {
 		 guiShaking.shake=false;
          guiShaking.enabled=false;
 		
+		inventoryCollector.Consume();
 		
 	}
 	

@@ -1,7 +1,8 @@
 /*
  * Stand-in for the Unity engine's sound, animation and particle classes. Nothing is heard or
  * drawn: a source plays its clip for the clip's length (or until stopped when it loops), an
- * animation plays a named state for its length, and an emitter keeps its settings.
+ * animation plays a named state for its length in the state's layer (replacing the one playing
+ * in that layer; the highest layer's playing state shows), and an emitter keeps its settings.
  */
 using System.Collections.Generic;
 
@@ -106,8 +107,8 @@ namespace UnityEngine
         public WrapMode wrapMode;
         public List<AnimationClip> clips = new List<AnimationClip>();
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-        AnimationState playing;
-        float startedAt;
+        // The state playing in each layer, with the time it started.
+        readonly SortedDictionary<int, KeyValuePair<AnimationState, float>> layers = new SortedDictionary<int, KeyValuePair<AnimationState, float>>();
 
         public AnimationState this[string name]
         {
@@ -123,26 +124,36 @@ namespace UnityEngine
             }
         }
 
+        bool Running(KeyValuePair<AnimationState, float> entry)
+        {
+            AnimationState playing = entry.Key;
+            WrapMode mode = playing.wrapMode == WrapMode.Default ? wrapMode : playing.wrapMode;
+            return mode == WrapMode.Loop || mode == WrapMode.PingPong || mode == WrapMode.ClampForever ||
+                (Time.time - entry.Value) * Mathf.Abs(playing.speed) < playing.length;
+        }
+
         public bool isPlaying
+        {
+            get { return playingName != null; }
+        }
+
+        // The playing state of the highest layer.
+        public string playingName
         {
             get
             {
-                if (playing == null)
-                    return false;
-                WrapMode mode = playing.wrapMode == WrapMode.Default ? wrapMode : playing.wrapMode;
-                return mode == WrapMode.Loop || mode == WrapMode.PingPong || mode == WrapMode.ClampForever ||
-                    (Time.time - startedAt) * Mathf.Abs(playing.speed) < playing.length;
+                string name = null;
+                foreach (KeyValuePair<AnimationState, float> entry in layers.Values)
+                    if (Running(entry))
+                        name = entry.Key.name;
+                return name;
             }
-        }
-
-        public string playingName
-        {
-            get { return isPlaying ? playing.name : null; }
         }
 
         public bool IsPlaying(string name)
         {
-            return isPlaying && playing.name == name;
+            KeyValuePair<AnimationState, float> entry;
+            return states.ContainsKey(name) && layers.TryGetValue(states[name].layer, out entry) && entry.Key.name == name && Running(entry);
         }
 
         public bool Play()
@@ -152,10 +163,10 @@ namespace UnityEngine
 
         public bool Play(string animation)
         {
-            playing = this[animation];
+            AnimationState playing = this[animation];
             playing.enabled = true;
             playing.time = 0f;
-            startedAt = Time.time;
+            layers[playing.layer] = new KeyValuePair<AnimationState, float>(playing, Time.time);
             return true;
         }
 
@@ -171,13 +182,13 @@ namespace UnityEngine
 
         public void Stop()
         {
-            playing = null;
+            layers.Clear();
         }
 
         public void Stop(string name)
         {
-            if (playing != null && playing.name == name)
-                playing = null;
+            if (IsPlaying(name))
+                layers.Remove(states[name].layer);
         }
     }
 
