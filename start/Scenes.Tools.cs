@@ -111,8 +111,6 @@ public static partial class Scenes
         Prefab(level, arrowObject, "Projectiles/Arrow");
 
         // Tools.
-        GameObject blockTool = BlockTool(level, "Block", false, dig, place, particles, drops);
-        GameObject orientedTool = BlockTool(level, "Oriented Block", true, dig, place, particles, drops);
 
         GameObject pickaxe = Make("Pickaxe Tool");
         GameObject model = Model("Model", pickaxe.transform, "Dig", "Idle");
@@ -292,7 +290,7 @@ public static partial class Scenes
             BlockTypes.Bed, BlockTypes.Spawner })
         {
             GameObject tool = type.liquid ? LiquidBucket(level, type.name, place)
-                : type.model != 0 ? orientedTool : blockTool;
+                : BlockTool(level, type.name, type.model != 0, dig, place, particles, drops);
             Item(db, atlas, type.name, InvBaseItem.Slot.Weapon, tool, null).spawner = type == BlockTypes.Spawner;
         }
         Item(db, atlas, "Arrow", InvBaseItem.Slot.None, null, arrowObject);

@@ -298,8 +298,9 @@ public class TerrainTests : Play
     [Fact]
     public void JobsFromAnotherThreadRunOnTheMainThreadOnePerFrame()
     {
-        Level("PlayingMobile");
-        var worker = terrain.GetComponent<FGWorker>();
+        Load("Exit");
+        var worker = new GameObject("Worker").AddComponent<FGWorker>();
+        Frames(1);
         Thread main = Thread.CurrentThread;
         var ran = new List<int>();
         var other = new Thread(() => {
