@@ -191,7 +191,7 @@ public static partial class Scenes
         sound.waterSoundsSource = PlayerSound("Water Sound", sounds);
         sound.waterSplashSoundSource = PlayerSound("Water Splash Sound", sounds);
         sound.waterBreathSoundSource = PlayerSound("Water Breath Sound", sounds);
-        sound.torch = level.hand;
+        sound.torch = level.hand; // the torch tool hangs below the hand while it is held
 
         // The old touch textures: the joystick backs, the mouse back, the jump button and the ray
         // filter.

@@ -150,11 +150,11 @@ public class DayTimeManager : MonoBehaviour
             realFog = light * underLavaFogColor;
         }
 
-        // Lava and swamp both add mudFogDensity to the base density, while water adds
+        // Lava adds lavaFogDensity to the base density, swamp mudFogDensity and water
         // waterFogDensity.
         if (inLava)
         {
-            RenderSettings.fogDensity = mudFogDensity + fogDensity;
+            RenderSettings.fogDensity = lavaFogDensity + fogDensity;
         }
         else if (inMud)
         {
@@ -185,11 +185,12 @@ public class DayTimeManager : MonoBehaviour
         }
 
         // Works out the hour of the day for the last frame and this one, so the morning message is
-        // sent only on the frame where the hour crosses 5.
+        // sent only on the frame where the hour crosses 5; the first frame has no last hour (time
+        // is still 0).
         float eventOld = (oldTime - Mathf.FloorToInt(oldTime)) * 24;
         float eventNew = (this.time - Mathf.FloorToInt(this.time)) * 24;
 
-        if ((eventOld < 5) && (eventNew >= 5))
+        if ((oldTime != 0) && (eventOld < 5) && (eventNew >= 5))
         {
             GameObject playerObject = GameObject.FindWithTag("Player");
 

@@ -4,7 +4,8 @@
  * random gaps. The other stops that source every second while sound or background sound is off.
  * Each frame a camera-effect step callback is installed that plays a random walk clip when
  * grounded. Water, jump and morning handlers play or stop their sources. Entering water puts the
- * torch out and leaving water relights it, both by SendMessage.
+ * torch out and leaving water relights it, both by BroadcastMessage to the torch tool held under
+ * torch.
  */
 using UnityEngine;
 using System.Collections;
@@ -121,7 +122,7 @@ public partial class PlayerSoundController : MonoBehaviour
 		}
 		
 		// extinguish torch
-		torch.SendMessage("EndTorch", SendMessageOptions.DontRequireReceiver);
+		torch.BroadcastMessage("EndTorch", SendMessageOptions.DontRequireReceiver);
 	}
 	
 	// Water leave
@@ -132,7 +133,7 @@ public partial class PlayerSoundController : MonoBehaviour
 		waterSplashSoundSource.audio.Stop();
 		
 		// Relight torch
-		torch.SendMessage("StartTorch", SendMessageOptions.DontRequireReceiver);
+		torch.BroadcastMessage("StartTorch", SendMessageOptions.DontRequireReceiver);
 	}
 	
 	// Water surface
