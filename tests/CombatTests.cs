@@ -511,6 +511,7 @@ public class CombatTests : Play
         {
             EyeManager eyes = UnityEngine.Object.FindObjectOfType(typeof(EyeManager)) as EyeManager;
             eyes.minSpawnFrequency = eyes.maxSpawnFrequency = 1;
+            l.dayTimeManager.dayCycleInMinutes = 1e6f;
             l.dayTimeManager.dayStart = 0.9f;
         });
         EyeManager manager = UnityEngine.Object.FindObjectOfType(typeof(EyeManager)) as EyeManager;

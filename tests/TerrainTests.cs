@@ -98,7 +98,7 @@ public class TerrainTests : Play
         World[5, y0 + 70, 5] = new Block(BlockTypes.Bed);
         Until(() => Bed(Chunk(0, y0 + 64, 0)) != null);
         Assert.Equal(new Vector3(5.5f, 6.5f, 5.5f), Bed(Chunk(0, y0 + 64, 0)).transform.localPosition);
-        Until(() => World.Pending() == 0 && Chunks().Count == World.ChunkCount);
+        Until(() => World.Pending() == 0 && Chunks().Count(c => c.activeSelf) == World.ChunkCount);
         int made = Chunks().Count;
 
         // Past the max radius of 24 the chunk is dropped, saved and its object pooled; it comes

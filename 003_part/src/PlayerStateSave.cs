@@ -211,7 +211,8 @@ public class PlayerStateSave : MonoBehaviour
     public void LoadTime() {
         IWorldPersistence persistence = terrain.world.persistence;
         try {
-            time.dayStart = persistence.LoadFloat("time.dat");
+            // The clock adds the real time since startup, so that part is taken off the saved time.
+            time.dayStart = persistence.LoadFloat("time.dat") - Time.realtimeSinceStartup / (time.dayCycleInMinutes * 60);
         }
         catch (Exception) { }
     }
