@@ -33,26 +33,38 @@ public static partial class Scenes
         for (int i = 0; i < 4; i++)
             Make("Wheel " + i, level.car.transform);
         Make("Body", level.car.transform).AddComponent<Animation>();
-        PlayerSound("Engine", level.car.transform).GetComponent<AudioSource>().loop = true;
 
-        // The touch controls: a move joystick the player can re-centre, the move cross it swaps
-        // with, a rotation joystick, jump and fly.
+        // The touch controls, in front of the GUI camera and off the middle of the screen (where
+        // taps go to the world): low on the left a move joystick the player can re-centre in its
+        // area (just behind it) and the move cross it swaps with; on the right a rotation
+        // joystick, jump and fly.
         Transform controls = Make("Controls", ui).transform;
-        UIJoystick moveJoystick = PlayerJoystick("Move", controls);
+        controls.localPosition = new Vector3(0, 0, 10);
+        UIJoystick moveJoystick = PlayerJoystick("Move", controls, -5, -2.5f);
         GameObject area = Make("Move Joystick Area", controls);
-        area.AddComponent<BoxCollider>();
+        area.transform.localPosition = new Vector3(-5, -2.5f, 0.5f);
+        area.AddComponent<BoxCollider>().size = new Vector3(3, 2.5f, 1);
         var center = area.AddComponent<JoyCenter>();
         center.t = moveJoystick.transform;
         center.joy = moveJoystick;
         center.collider = moveJoystick.gameObject;
         GameObject cross = Make("Move Cross", controls);
-        foreach (string arrow in new[] { "Up", "Down", "Left", "Right" })
-            PlayerButton(arrow, cross.transform, null, null).gameObject.AddComponent<CrossController>();
+        cross.transform.localPosition = new Vector3(-5, -2.5f, 0);
+        string[] arrows = { "Up", "Down", "Left", "Right" };
+        Vector3[] ways = { Vector3.up, Vector3.down, Vector3.left, Vector3.right };
+        for (int i = 0; i < arrows.Length; i++)
+        {
+            UISprite button = PlayerButton(arrows[i], cross.transform, null, null);
+            button.transform.localPosition = ways[i];
+            button.gameObject.AddComponent<CrossController>();
+        }
         cross.SetActive(false);
-        UIJoystick rotationJoystick = PlayerJoystick("Rotation", controls);
+        UIJoystick rotationJoystick = PlayerJoystick("Rotation", controls, 3, -2.5f);
         var jump = PlayerButton("Jump", controls, null, null).gameObject.AddComponent<JumpController>();
+        jump.transform.localPosition = new Vector3(5, -2.5f, 0);
         jump.motor = motor;
         UISprite flyButton = PlayerButton("Fly", controls, null, null);
+        flyButton.transform.localPosition = new Vector3(5, -1, 0);
         var flyCheckbox = flyButton.gameObject.AddComponent<UICheckbox>();
         flyCheckbox.eventReceiver = player;
         flyCheckbox.functionName = "OnFly";
@@ -79,11 +91,16 @@ public static partial class Scenes
         PlayerLook<MouseLook>(cam, InputLook.RotationAxes.MouseY, level);
         TouchLook touchPitch = PlayerLook<TouchLook>(cam, InputLook.RotationAxes.MouseY, level);
         player.AddComponent<Pause>();
-        var effect = cam.AddComponent<CameraEffect>();
-        effect.motor = motor;
+        // The head bob sets the camera's height each frame; the effects' springs step after its
+        // own, so their depth and roll show.
         var bobbling = cam.AddComponent<CameraBobbling>();
         bobbling.motor = motor;
         bobbling.initialLocalPos = cam.transform.localPosition;
+        var effect = cam.AddComponent<CameraEffect>();
+        effect.motor = motor;
+        // A bob that times the footsteps, about one and a half steps a second while walking.
+        effect.BobRate = new Vector4(0.5f, 1, 0, 0);
+        effect.BobAmplitude = new Vector4(0.5f, 1, 0, 0);
 
         // The HUD bars, which shake when the player is hurt.
         GameObject hud = level.playerHud = Make("HUD", ui);
@@ -131,9 +148,13 @@ public static partial class Scenes
         experience.levelUpEffects = new[] { Levels.Asset(Make("Level Up Effect")) };
         experience.effectOffset = 1;
 
-        var fall = player.AddComponent<FallCheck>();
-        fall.motor = motor;
-        fall.health = health;
+        // A vehicle's hard landing hurts the player; PlayerHealth itself checks the player's falls.
+        foreach (GameObject vehicle in new[] { level.boat, level.car })
+        {
+            var fall = vehicle.AddComponent<FallCheck>();
+            fall.motor = vehicle.GetComponent<CharacterMotor>();
+            fall.health = health;
+        }
 
         // The upgrade panel: a label per stat and a button per level-up, for the Stats Panel.
         var stats = level.statsCollector = level.settings.AddComponent<StatsCollector>();
@@ -197,7 +218,9 @@ public static partial class Scenes
         // filter.
         Transform textures = Make("Touch Textures").transform;
         textures.gameObject.AddComponent<JoyBack>().joybackButton = PlayerTexture("Joy Back", textures);
-        textures.gameObject.AddComponent<JoystickEffect>().gui = PlayerTexture("Joystick", textures);
+        GUITexture thumb = PlayerTexture("Joystick", textures);
+        thumb.pixelInset = new Rect(0, 0, 128, 128);
+        textures.gameObject.AddComponent<JoystickEffect>().gui = thumb;
         textures.gameObject.AddComponent<MouseBack>().mouseBack = PlayerTexture("Mouse Back", textures);
         textures.gameObject.AddComponent<j>().jumpButton = PlayerTexture("Jump Button", textures);
         textures.gameObject.AddComponent<RayFilter>().rayFilter = PlayerTexture("Ray Filter", textures);
@@ -205,6 +228,9 @@ public static partial class Scenes
 
     static partial void WirePlayer(Level level)
     {
+        // The player's input asks the car tool's Car (under the hand) whether the car can drive.
+        level.player.GetComponent<FPSInputController>().carTool = level.hand.GetComponentsInChildren<Car>(true)[0];
+
         var settings = level.settings.GetComponent<GameSettings>();
         var equipment = level.player.GetComponent<InvEquipment>();
         level.playerHealth.settings = settings;
@@ -247,9 +273,11 @@ public static partial class Scenes
     }
 
     // A joystick (with its thumb) under a base that the move area re-centres.
-    static UIJoystick PlayerJoystick(string name, Transform parent)
+    static UIJoystick PlayerJoystick(string name, Transform parent, float x, float y)
     {
-        GameObject go = Make(name + " Joystick", Make(name + " Joy", parent).transform);
+        GameObject joy = Make(name + " Joy", parent);
+        joy.transform.localPosition = new Vector3(x, y, 0);
+        GameObject go = Make(name + " Joystick", joy.transform);
         go.AddComponent<BoxCollider>();
         var joystick = go.AddComponent<UIJoystick>();
         joystick.target = PlayerSprite("Thumb", go.transform).transform;

@@ -254,9 +254,11 @@ public static partial class Scenes
         boat.smoothRotationSpeed = 2;
         Prefab(level, boatTool, "Tools/Boat");
 
-        GameObject carTool = Make("Car Tool");
-        var car = carTool.AddComponent<Car>();
-        car.audioSource = Sound("Engine Sound", carTool.transform);
+        // The Car that the player's input asks whether it can drive is a scene object under the
+        // hand, shown by the equipped car tool (Enabler).
+        GameObject carDriver = Make("Car Driver", level.hand.transform);
+        var car = carDriver.AddComponent<Car>();
+        car.audioSource = Sound("Engine Sound", carDriver.transform);
         car.audioSource.GetComponent<AudioSource>().loop = true;
         car.lable = coal;
         car.coalCountObj = coal.gameObject;
@@ -265,6 +267,10 @@ public static partial class Scenes
         car.cameraoffset = new Vector3(0, 0.5f, 0);
         car.smoothRotation = true;
         car.smoothRotationSpeed = 2;
+        carDriver.SetActive(false);
+        level.toolParts.Add(carDriver);
+        GameObject carTool = Make("Car Tool");
+        carTool.AddComponent<Enabler>().enableWith = carDriver;
         Prefab(level, carTool, "Tools/Car");
 
         // The block selectors, each keeping itself only on its platforms.

@@ -132,6 +132,9 @@ public class FPSInputController : MonoBehaviour
 		}
 		else {
 			directionVector = Vector3.zero;
+			// With no input the vehicles stop; on foot TouchControl sets the player's motor.
+			boatMotor.inputMoveDirection = directionVector;
+			carMotor.inputMoveDirection = directionVector;
 		}
 
 		// Input Jump

@@ -53,6 +53,10 @@ public class FlyController : MonoBehaviour {
 				flyingIndicator.isChecked = true;
 			flyingColor.color = Color.red;
 		}
+		else {
+			// Refused: the checkbox that asked is cleared again.
+			flyingIndicator.isChecked = false;
+		}
 	}
 	
 	private void StopFlying() {

@@ -138,7 +138,7 @@ public class PlayerHealth : MonoBehaviour
             soundSource.audio.clip = damageSounds[UnityEngine.Random.Range(0, damageSounds.Length)]; //the array in damageSounds could be music clip
             soundSource.audio.Play();       //play the music for taking damage at the place where player is
         }
-        BroadcastMessage("GetHit", adj * 0.01);//get hitted from enemy, the damage will time the adjustment value to reduce the current health
+        BroadcastMessage("GetHit", adj * 0.01f);//get hitted from enemy, the damage will time the adjustment value to reduce the current health
         if (!guiShaking.shake)//GUIShaking.cs
         {
             StartCoroutine(GUIShake()); //make the shaking actions when player is get damage
