@@ -91,6 +91,14 @@ public static partial class Scenes
         Make("LootSounds", null, "LootSounds").AddComponent<AudioSource>();
         level.hand = Make("Hand", level.camera.transform);
         level.guiCamera = Make("GUI Camera", level.ui.transform).AddComponent<Camera>();
+        // An orthographic UI camera, as NGUI's, whose size is the GUI scale (1.2 by default on
+        // this screen); the UI root's scale shows the widgets where a camera of 60 degrees would
+        // show them at depth 10, seen from the near plane behind them.
+        level.guiCamera.orthographic = true;
+        level.guiCamera.orthographicSize = 1.2f;
+        level.ui.transform.localScale = Vector3.one * (1.2f / (10f * Mathf.Tan(30f * Mathf.Deg2Rad)));
+        level.guiCamera.nearClipPlane = -10f;
+        level.guiCamera.farClipPlane = 100f;
         level.guiCamera.gameObject.AddComponent<UICamera>();
         level.settingsCamera = Make("Settings Camera", level.ui.transform).AddComponent<Camera>();
         level.settingsCamera.enabled = false;
@@ -105,8 +113,7 @@ public static partial class Scenes
         var go = new GameObject(name);
         if (parent != null)
         {
-            go.transform.parent = parent;
-            go.transform.localPosition = Vector3.zero;
+            go.transform.SetParent(parent, false);
         }
         if (tag != null)
             go.tag = tag;

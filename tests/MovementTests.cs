@@ -242,10 +242,11 @@ public class MovementTests : Play
         Frames(1);
         Assert.Equal(0.3f, back.joybackButton.color.a);
 
-        // A press anywhere in the move area hands the touch to the joystick.
+        // A press anywhere in the move area re-centres the joystick under it and hands it the touch.
         Vector2 area = OnScreen("Move Joystick Area") + new Vector2(60, 40);
         Drag(area, new Vector2(0, -10), 20);
         Assert.InRange(player.transform.position.x, x - 1.5f, x - 0.5f);
+        Assert.InRange((OnScreen("Move Joystick") - area).magnitude, 0, 1);
     }
 
     [Fact]

@@ -572,33 +572,35 @@ namespace UnityEngine
             get { return targetTexture != null ? targetTexture.height : (int)(Screen.height * rect.height); }
         }
 
-        // The direction through a screen point, in camera space at depth 1.
-        Vector3 Through(Vector3 screen)
+        // The point of a screen position at a depth, in camera space.
+        Vector3 Local(Vector3 screen, float depth)
         {
-            float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float x = (screen.x / pixelWidth * 2f - 1f) * h * aspect;
-            float y = (screen.y / pixelHeight * 2f - 1f) * h;
-            return new Vector3(x, y, 1f);
+            float x = screen.x / pixelWidth * 2f - 1f, y = screen.y / pixelHeight * 2f - 1f;
+            float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * depth;
+            return new Vector3(x * h * aspect, y * h, depth);
         }
 
+        // From the near plane, through the screen point.
         public Ray ScreenPointToRay(Vector3 position)
         {
-            return new Ray(transform.position, transform.TransformDirection(Through(position)));
+            Vector3 start = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+            return new Ray(start, ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane + 1f)) - start);
         }
 
+        // A camera's view does not scale with its transform.
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            return transform.TransformPoint(Through(position) * position.z);
+            return transform.position + transform.rotation * Local(position, position.z);
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            Vector3 local = transform.InverseTransformPoint(position);
-            float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            if (Mathf.Abs(local.z) < 1e-6f)
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * local.z;
+            if (Mathf.Abs(h) < 1e-6f)
                 return new Vector3(0, 0, local.z);
-            float x = (local.x / local.z / (h * aspect) + 1f) * 0.5f * pixelWidth;
-            float y = (local.y / local.z / h + 1f) * 0.5f * pixelHeight;
+            float x = (local.x / (h * aspect) + 1f) * 0.5f * pixelWidth;
+            float y = (local.y / h + 1f) * 0.5f * pixelHeight;
             return new Vector3(x, y, local.z);
         }
 
