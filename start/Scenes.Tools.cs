@@ -527,22 +527,14 @@ public static partial class Scenes
         // An item without loot of its own that is dragged out of the inventory drops as a block.
         level.fallThrough.GetComponent<EventFallthrough>().lootObj = (GameObject)Resources.Load("Loot/Block");
 
-        // The use and fire buttons act on the weapon tool instance that equipping attaches to the
-        // hand; the player's sounds put out and relight the torch held in the left hand.
-        var sound = player.GetComponent<PlayerSoundController>();
-        if (equipment != null)
-            equipment.ItemEquipped += (slot, item) =>
-            {
-                foreach (InvAttachmentPoint point in equipment.GetComponentsInChildren<InvAttachmentPoint>(true))
-                {
-                    GameObject tool = point.slot == slot ? point.Attach(item != null ? item.baseItem.attachment : null) : null;
-                    if (tool != null && slot == InvBaseItem.Slot.Weapon)
-                        foreach (UIButtonMessage button in level.toolButtons)
-                            button.target = tool;
-                    if (point.slot == slot && slot == InvBaseItem.Slot.LeftHand && sound != null)
-                        sound.torch = tool != null && tool.GetComponent<HandTorch>() != null ? tool : level.hand;
-                }
-            };
+        // The use and fire buttons reach the weapon tool that equipping attaches at the hand's
+        // weapon point.
+        Transform weaponPoint = level.hand.transform.Find("Weapon Point");
+        foreach (UIButtonMessage button in level.toolButtons)
+        {
+            button.target = weaponPoint.gameObject;
+            button.includeChildren = true;
+        }
     }
 
     static GameObject Prefab(Level level, GameObject go, string path)
