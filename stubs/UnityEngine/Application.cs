@@ -80,11 +80,6 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
         public static void LoadLevel(string name)
         {
             Levels.Load(name);
@@ -197,22 +192,6 @@ namespace UnityEngine
         public static void LogException(Exception exception)
         {
             Write(exception, LogType.Exception);
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-        {
         }
 
         public static void Break()

@@ -103,7 +103,6 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         public AnimationClip clip;
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
         public List<AnimationClip> clips = new List<AnimationClip>();
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
@@ -194,33 +193,12 @@ namespace UnityEngine
 
     public class ParticleEmitter : Component
     {
-        public bool emit = true;
         public float minSize = 0.1f;
         public float maxSize = 0.1f;
-        public float minEnergy = 1f;
-        public float maxEnergy = 1f;
-        public float minEmission = 10f;
-        public float maxEmission = 10f;
         public Vector3 localVelocity;
         public Vector3 worldVelocity;
         public Vector3 rndVelocity;
         public float angularVelocity;
         public float rndAngularVelocity;
-        public int emitted;
-
-        public void Emit()
-        {
-            emitted += (int)Random.Range(minEmission, maxEmission);
-        }
-
-        public void Emit(int count)
-        {
-            emitted += count;
-        }
-
-        public void ClearParticles()
-        {
-            emitted = 0;
-        }
     }
 }

@@ -259,8 +259,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
-
         public static void print(object message)
         {
             Debug.Log(message);
@@ -300,26 +298,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Coroutines.Start(this, Coroutines.Invoker(this, methodName, time, -1f), "Invoke:" + methodName);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Coroutines.Start(this, Coroutines.Invoker(this, methodName, time, repeatRate), "Invoke:" + methodName);
-        }
-
-        public void CancelInvoke()
-        {
-            Coroutines.StopInvokes(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Coroutines.StopInvokes(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Coroutines.IsRunning(this, "Invoke:" + methodName);
         }
     }
 }

@@ -155,14 +155,6 @@ namespace UnityEngine
                     Finish(c);
         }
 
-        internal static bool IsRunning(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine c in running)
-                if (c.owner == owner && c.methodName == methodName && !c.done)
-                    return true;
-            return false;
-        }
-
         internal static IEnumerator Invoker(MonoBehaviour owner, string methodName, float delay, float repeatRate)
         {
             yield return new WaitForSeconds(delay);

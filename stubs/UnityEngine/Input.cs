@@ -34,9 +34,7 @@ namespace UnityEngine
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public float deltaTime;
-        public int tapCount;
         public TouchPhase phase;
     }
 
@@ -117,16 +115,6 @@ namespace UnityEngine
             return Now(buttonName);
         }
 
-        public static bool GetButtonDown(string buttonName)
-        {
-            return Down(buttonName);
-        }
-
-        public static bool GetButtonUp(string buttonName)
-        {
-            return Up(buttonName);
-        }
-
         public static bool GetMouseButton(int button)
         {
             return Now("mouse " + button);
@@ -146,16 +134,6 @@ namespace UnityEngine
         {
             float value;
             return axes.TryGetValue(axisName, out value) ? value : 0f;
-        }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            return GetAxis(axisName);
-        }
-
-        public static bool anyKey
-        {
-            get { return frameHeld.Count > 0; }
         }
 
         public static int touchCount
@@ -183,7 +161,6 @@ namespace UnityEngine
         public static float dpi = 160f;
         public static bool fullScreen;
         public static bool lockCursor;
-        public static bool showCursor = true;
         public static Resolution[] resolutions =
         {
             new Resolution { width = 800, height = 600, refreshRate = 60 },
@@ -191,11 +168,6 @@ namespace UnityEngine
             new Resolution { width = 1280, height = 720, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 }
         };
-
-        public static Resolution currentResolution
-        {
-            get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
-        }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {

@@ -30,9 +30,6 @@ namespace UnityEngine
 
     public class PhysicMaterial : Object
     {
-        public float dynamicFriction = 0.6f;
-        public float staticFriction = 0.6f;
-        public float bounciness;
     }
 
     public struct RaycastHit
@@ -129,9 +126,6 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f;
         public float height = 2f;
-        public float slopeLimit = 45f;
-        public float stepOffset = 0.3f;
-        public bool detectCollisions = true;
         public Vector3 velocity;
         public CollisionFlags collisionFlags;
 
@@ -177,12 +171,6 @@ namespace UnityEngine
             collisionFlags = flags;
             velocity = Time.deltaTime > 0 ? (transform.position - start) / Time.deltaTime : Vector3.zero;
             return flags;
-        }
-
-        public bool SimpleMove(Vector3 speed)
-        {
-            Move((speed + Physics.gravity) * Time.deltaTime);
-            return isGrounded;
         }
     }
 

@@ -26,13 +26,6 @@ namespace UnityEngine
         Clamp = 1
     }
 
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
-    }
-
     public enum AnisotropicFiltering
     {
         Disable = 0,
@@ -51,7 +44,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
-        public static int globalMaximumLOD = int.MaxValue;
         public int maximumLOD = int.MaxValue;
 
         public static Shader Find(string name)
@@ -141,11 +133,6 @@ namespace UnityEngine
             properties[propertyName] = matrix;
         }
 
-        public Matrix4x4 GetMatrix(string propertyName)
-        {
-            return Get<Matrix4x4>(propertyName);
-        }
-
         public void SetTexture(string propertyName, Texture texture)
         {
             properties[propertyName] = texture;
@@ -162,9 +149,6 @@ namespace UnityEngine
         public int width;
         public int height;
         public TextureWrapMode wrapMode;
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public int anisoLevel = 1;
-        public float mipMapBias;
     }
 
     public class Texture2D : Texture
@@ -190,11 +174,6 @@ namespace UnityEngine
                 pixels[y * width + x] = color;
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        }
-
         public void SetPixels(Color[] colors)
         {
             Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
@@ -204,11 +183,6 @@ namespace UnityEngine
         {
             if (miplevel == 0)
                 SetPixels(colors);
-        }
-
-        public Color[] GetPixels()
-        {
-            return (Color[])pixels.Clone();
         }
 
         public void Apply()
@@ -265,10 +239,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             this.depth = depth;
-        }
-
-        public void Release()
-        {
         }
     }
 
@@ -482,8 +452,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material[] sharedMaterials = new Material[0];
-        public bool castShadows;
-        public bool receiveShadows;
 
         public Material sharedMaterial
         {
@@ -527,7 +495,6 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float depth;
         public int cullingMask = -1;
-        public Color backgroundColor;
         public RenderTexture targetTexture;
         public Rect rect = new Rect(0, 0, 1, 1);
         public int renders;
