@@ -46,8 +46,8 @@ public static partial class Scenes
         chunk.AddComponent<MeshFilter>();
         chunk.AddComponent<MeshRenderer>().materials = new[] { terrainMaterial, waterMaterial };
         var chunkLoader = chunk.AddComponent<ChunkLoader>();
-        // Model 0 is a plain model; model 1 is the bed.
-        chunkLoader.modelTemplate = new[] { Levels.Asset(Make("Model")), Levels.Asset(Make("Bed")) };
+        // Model 0 is a plain model; model 1 is the bed and model 6 the ladder.
+        chunkLoader.modelTemplate = new[] { Levels.Asset(Make("Model")), Levels.Asset(Make("Bed")), null, null, null, null, Levels.Asset(Make("Ladder")) };
         loader.chunkPrefab = chunkLoader;
         return loader;
     }

@@ -293,7 +293,7 @@ public static partial class Scenes
         foreach (BlockType type in new[] { BlockTypes.Rock, BlockTypes.Dirt, BlockTypes.Grass,
             BlockTypes.ForgottenGrass, BlockTypes.Sand, BlockTypes.Water, BlockTypes.Lava, BlockTypes.Swamp,
             BlockTypes.Bark, BlockTypes.BirchBark, BlockTypes.PalmBark, BlockTypes.Leaves, BlockTypes.CoalOre,
-            BlockTypes.Bed, BlockTypes.Spawner })
+            BlockTypes.Bed, BlockTypes.Spawner, BlockTypes.Ladder })
         {
             GameObject tool = type.liquid ? LiquidBucket(level, type.name, place)
                 : BlockTool(level, type.name, type.model != 0, dig, place, particles, drops);

@@ -430,9 +430,13 @@ public class InventoryTests : Play
         Assert.Contains("Warning: Can't resolve the item ID of 999", Log);
 
         Message("ShowPlayerSlots");
-        Random.seed = 3; // draws the Bark
+        Random.seed = 3;
+        var items = InvDatabase.list[0].items;
+        InvBaseItem drawn = items[Random.Range(0, items.Count)];
+        Random.seed = 3;
         Tap(Inv.playerSlots.transform.Find("Random Item").gameObject);
-        Assert.Equal("Bark", Weapon.name);
+        Assert.Equal(InvBaseItem.Slot.Weapon, drawn.slot);
+        Assert.Equal(drawn.name, Weapon.name);
         GUITexture filter = Inv.inventoryGameObject.GetComponentInChildren<InvFilter>().invFilter;
         Assert.Equal(new Rect(0, 0, 1024 / 6, 768 / 2.4f), filter.pixelInset);
         Assert.Equal(0f, filter.color.a);

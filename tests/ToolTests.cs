@@ -110,6 +110,31 @@ public class ToolTests : Play
         Assert.Equal("Idle", animation.playingName);
     }
 
+    class Climber : MonoBehaviour
+    {
+        public int stops;
+
+        void StopClimbing()
+        {
+            stops++;
+        }
+    }
+
+    [Fact]
+    public void DiggingAClimbableBlockStopsClimbing()
+    {
+        Start();
+        Equip("Pickaxe");
+        var climber = level.player.AddComponent<Climber>();
+        world[x, y, z + 2] = new Block(BlockTypes.Rock);
+        Hold(50);
+        Assert.Equal(0, climber.stops);
+        world[x, y, z + 2] = new Block(BlockTypes.Ladder);
+        Hold(50);
+        Assert.Equal(BlockTypes.None, world[x, y, z + 2].type);
+        Assert.Equal(1, climber.stops);
+    }
+
     [Theory]
     [InlineData("Story", false)]
     [InlineData("Exploring", true)]

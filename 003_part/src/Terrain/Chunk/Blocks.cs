@@ -116,6 +116,8 @@ namespace Blocksters.Terrain.chunk
         /// <summary>Hidden under the ground and looking like dirt; its data is the id of the mob it
         /// spawns.</summary>
         public static readonly BlockType Spawner = Add("Spawner", true, false, 0, 2, 2, 2);
+        /// <summary>Climbable: drawn by model 6.</summary>
+        public static readonly BlockType Ladder = Add("Ladder", true, false, 6, 6, 6, 6);
 
         private static BlockType Add(string name, bool solid, bool liquid, int model, int top, int bottom, int side)
         {
