@@ -322,10 +322,10 @@ public class ToolTests : Play
         Vector3 stand = level.player.transform.position;
         level.player.transform.position = stand + new Vector3(0, 0, -8);
         Frames(5);
-        level.player.transform.position = stand;
+        int plays = GameObject.FindWithTag("LootSounds").audio.plays;
+        level.player.transform.position = new Vector3(loot.transform.position.x, stand.y, loot.transform.position.z);
         Frames(3);
         Assert.Equal(1, collector.Count("Rock", 0));
-        int plays = GameObject.FindWithTag("LootSounds").audio.plays;
         Until(() => loot == null);
         Assert.Equal(plays + 1, GameObject.FindWithTag("LootSounds").audio.plays);
     }
