@@ -75,19 +75,6 @@ public class CombatTests : Play
         return go.GetComponent<Health>();
     }
 
-    void Press(int frames = 1)
-    {
-        Input.Hold("mouse 0", true);
-        Frames(frames);
-        Input.Hold("mouse 0", false);
-        Frames(1);
-    }
-
-    void Errors()
-    {
-        Assert.DoesNotContain(Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
-    }
-
     [Fact]
     public void SwordPressHitsTheEnemyAheadThenCoolsDown()
     {
@@ -105,7 +92,7 @@ public class CombatTests : Play
         Assert.Equal(90f, enemy.curHealth, 0);
         Frames(10);
         Assert.InRange(enemy.curHealth, 80f, 81f);
-        Errors();
+        NoErrors();
     }
 
     [Fact]
@@ -198,7 +185,7 @@ public class CombatTests : Play
         Assert.Equal(5, Collector.Count("Arrow", 0));
         Until(() => arrow == null);
         Assert.Equal(5, Collector.Count("Arrow", 0));
-        Errors();
+        NoErrors();
     }
 
     [Fact]
@@ -230,7 +217,7 @@ public class CombatTests : Play
         Press();
         Assert.Equal(1, Collector.Count("Bullet", 0));
         Assert.InRange(enemy.curHealth, 90f, 96f);
-        Errors();
+        NoErrors();
     }
 
     [Fact]
@@ -270,7 +257,7 @@ public class CombatTests : Play
         Frames(50);
         Assert.False(hud.GetComponent<GUIShaking>().enabled);
         Assert.Equal(Vector3.zero, hud.localPosition);
-        Errors();
+        NoErrors();
 
         level.player.SendMessage("Attacked", -100f);
         Assert.True(level.settings.GetComponent<Inventory>().dieGameObject.activeSelf);
@@ -395,7 +382,7 @@ public class CombatTests : Play
         exp.curLvl = 29;
         level.player.SendMessage("AddjustCurrentExperience", 132);
         Assert.Equal(new[] { 30, 0, 171, 11 }, new[] { exp.curLvl, exp.curExp, exp.maxExp, exp.skillPoints });
-        Errors();
+        NoErrors();
     }
 
     static GameObject Button(string function)
@@ -427,7 +414,7 @@ public class CombatTests : Play
         Button("SwordAttackLevelUp").SendMessage("OnClick");
         Assert.Equal(10f, stats.swordAttacks[0].damage);
         Assert.Equal(0, exp.skillPoints);
-        Errors();
+        NoErrors();
     }
 
     public class KillProbe : MonoBehaviour

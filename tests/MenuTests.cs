@@ -23,16 +23,9 @@ public class MenuTests : Play
         TerrainLoader.GlobalPersistence = null;
     }
 
-    static GameObject UI(string path)
-    {
-        return Scenes.Current.ui.transform.Find(path).gameObject;
-    }
-
-    // Clicks a button as UICamera would: OnClick, which its UIButtonMessage turns into its handler.
     void Click(string path)
     {
-        UI(path).SendMessage("OnClick");
-        Frames(1);
+        Click(UI(path));
     }
 
     FSWorldPersistence World(string name, string seed, int daysAgo = 0)
@@ -145,7 +138,7 @@ public class MenuTests : Play
         Assert.Equal(new[] { "Kept" }, Slots());
         Assert.True(UI("Main Panel").activeSelf);
         Assert.False(UI("Delete Question").activeSelf);
-        Assert.DoesNotContain(Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
+        NoErrors();
     }
 
     [Fact]

@@ -120,7 +120,7 @@ public class MovementTests : Play
         Input.SetAxis("Vertical", 1);
         Until(() => !motor.swimming.swimming && motor.grounded);
         Assert.True(player.transform.position.z < 11.6f);
-        Assert.DoesNotContain(Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+        NoErrors();
     }
 
     [Fact]
@@ -307,7 +307,7 @@ public class MovementTests : Play
             high = Mathf.Max(high, cam.localPosition.y);
         }
         Assert.True(high - low > 0.2f);
-        Assert.DoesNotContain(Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+        NoErrors();
     }
 
     [Fact]
@@ -385,7 +385,7 @@ public class MovementTests : Play
         Frames(10);
         Hold("Vertical", 1, 20);
         Assert.Equal(18.5f, carObj.transform.position.z, 1);
-        Assert.DoesNotContain(Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+        NoErrors();
     }
 
     [Fact]

@@ -51,6 +51,32 @@ public abstract class Play : IDisposable
         }
     }
 
+    // Holds the left mouse button for the given frames, then lets it go.
+    protected void Press(int frames = 1)
+    {
+        Input.Hold("mouse 0", true);
+        Frames(frames);
+        Input.Hold("mouse 0", false);
+        Frames(1);
+    }
+
+    // Clicks a button as UICamera would: OnClick, which its UIButtonMessage turns into its handler.
+    protected void Click(GameObject go)
+    {
+        go.SendMessage("OnClick");
+        Frames(1);
+    }
+
+    protected static GameObject UI(string path)
+    {
+        return Scenes.Current.ui.transform.Find(path).gameObject;
+    }
+
+    protected void NoErrors()
+    {
+        Assert.DoesNotContain(Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
+    }
+
     protected T Find<T>(string name) where T : Component
     {
         GameObject go = GameObject.Find(name);

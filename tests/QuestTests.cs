@@ -27,12 +27,6 @@ public class QuestTests : Play
         Frames(2);
     }
 
-    void Click(GameObject go)
-    {
-        go.SendMessage("OnClick");
-        Frames(1);
-    }
-
     // Clicks the NPC from the given distance in front of it.
     void ClickNpc(float distance = 3)
     {
@@ -45,15 +39,7 @@ public class QuestTests : Play
     {
         L.player.transform.position = L.npc.transform.position + new Vector3(0, 0, -distance);
         Input.mousePosition = L.camera.WorldToScreenPoint(L.npc.transform.position);
-        Input.Hold("mouse 0", true);
-        Frames(1);
-        Input.Hold("mouse 0", false);
-        Frames(1);
-    }
-
-    void NoErrors()
-    {
-        Assert.DoesNotContain(Log, s => s.StartsWith("Error") || s.StartsWith("Exception"));
+        Press();
     }
 
     string Story => Manager.QuestContent.text;

@@ -19,11 +19,6 @@ public class SettingsTests : Play
         base.Dispose();
     }
 
-    static GameObject UI(string path)
-    {
-        return Scenes.Current.ui.transform.Find(path).gameObject;
-    }
-
     static GameSettings Settings
     {
         get { return Scenes.Current.settings.GetComponent<GameSettings>(); }

@@ -122,7 +122,7 @@ public class SkyTests : Play
         day.dayCycleInMinutes = 1e6f;
         Frames(1);
         Assert.Equal(saved, day.time, 4);
-        Assert.DoesNotContain(Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
+        NoErrors();
     }
 
     [Fact]
@@ -201,7 +201,7 @@ public class SkyTests : Play
         level.settings.SendMessage("BackSounds", false);
         Frames(1);
         Assert.False(music.isPlaying);
-        Assert.DoesNotContain(Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
+        NoErrors();
     }
 
     [Fact]
@@ -242,7 +242,7 @@ public class SkyTests : Play
         Frames(2);
         Assert.False(splash.isPlaying || breath.isPlaying || water.isPlaying);
         Assert.True(fire.activeSelf);
-        Assert.DoesNotContain(Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
+        NoErrors();
     }
 
     // Notes the render settings while the camera it sits on renders (after the scripts before it).

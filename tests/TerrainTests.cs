@@ -109,7 +109,7 @@ public class TerrainTests : Play
         terrain.ApplyVerDistance(60);
         Until(() => Bed(Chunk(0, y0 + 64, 0)) != null);
         Assert.Equal(made, Chunks().Count);
-        Assert.DoesNotContain(Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+        NoErrors();
     }
 
     [Fact]

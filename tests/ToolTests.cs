@@ -66,14 +66,6 @@ public class ToolTests : Play
         Frames(1);
     }
 
-    void Hold(int frames)
-    {
-        Input.Hold("mouse 0", true);
-        Frames(frames);
-        Input.Hold("mouse 0", false);
-        Frames(1);
-    }
-
     int Exp
     {
         get { return level.player.GetComponent<Experience>().curExp; }
@@ -127,10 +119,10 @@ public class ToolTests : Play
         Equip("Pickaxe");
         var climber = level.player.AddComponent<Climber>();
         world[x, y, z + 2] = new Block(BlockTypes.Rock);
-        Hold(50);
+        Press(50);
         Assert.Equal(0, climber.stops);
         world[x, y, z + 2] = new Block(BlockTypes.Ladder);
-        Hold(50);
+        Press(50);
         Assert.Equal(BlockTypes.None, world[x, y, z + 2].type);
         Assert.Equal(1, climber.stops);
     }
@@ -144,10 +136,10 @@ public class ToolTests : Play
         GameObject tool = Equip("Pickaxe");
         tool.GetComponentInChildren<Digger>().breakrate = 2f;
         world[x, y, z + 2] = new Block(BlockTypes.Rock);
-        Hold(15 + 30);
+        Press(15 + 30);
         Assert.Equal(broken, world[x, y, z + 2].type == BlockTypes.None);
         world[x, y, z + 2] = new Block(BlockTypes.Rock);
-        Hold(15 + 20);
+        Press(15 + 20);
         Frames(40);
         Assert.Equal(BlockTypes.Rock, world[x, y, z + 2].type);
     }
@@ -158,14 +150,14 @@ public class ToolTests : Play
         Start();
         GameObject tool = Equip("Rock", 3);
         world[x, y, z + 2] = new Block(BlockTypes.Rock);
-        Hold(2);
+        Press(2);
         Assert.Equal(BlockTypes.Rock, world[x, y, z + 1].type);
         Assert.Equal(2, collector.Count("Rock", 0));
         Assert.Equal(1, Exp);
         Assert.Equal("Place", tool.GetComponentInChildren<PlaceAnimation>().animation.playingName);
         Assert.Equal("Rock", level.quests.GetComponent<QuestEventsController>().tagPlaced);
         // A longer press does not place.
-        Hold(20);
+        Press(20);
         Assert.Equal(2, collector.Count("Rock", 0));
     }
 
@@ -175,7 +167,7 @@ public class ToolTests : Play
         Start();
         Equip("Bed");
         world[x, y, z + 2] = new Block(BlockTypes.Rock);
-        Hold(2);
+        Press(2);
         Block bed = world[x, y, z + 1];
         Assert.Equal(BlockTypes.Bed, bed.type);
         Assert.Equal(Blocksters.MathLib.BlockFace.East, bed.data);
@@ -190,11 +182,11 @@ public class ToolTests : Play
         LookDown();
         world[x, y - 1, z + 1] = new Block(BlockTypes.Rock);
         world[x, y + 1, z] = new Block(BlockTypes.Rock);
-        Hold(2);
+        Press(2);
         Assert.Equal(BlockTypes.None, world[x, y - 1, z].type);
         Assert.Equal(3, collector.Count("Rock", 0));
         world[x, y + 1, z] = new Block(BlockTypes.None);
-        Hold(2);
+        Press(2);
         Assert.Equal(BlockTypes.Rock, world[x, y - 1, z].type);
     }
 
@@ -204,13 +196,13 @@ public class ToolTests : Play
         Start();
         Equip("Bucket");
         world[x, y, z + 2] = new Block(BlockTypes.Water);
-        Hold(45);
+        Press(45);
         Assert.Equal(BlockTypes.None, world[x, y, z + 2].type);
         Assert.Equal(1, collector.Count("Water", 0));
         Assert.Equal(0, collector.Count("Bucket", 0));
         Equip("Water", 0);
         world[x, y, z + 3] = new Block(BlockTypes.Rock);
-        Hold(2);
+        Press(2);
         Assert.Equal(BlockTypes.Water, world[x, y, z + 2].type);
         Assert.Equal(0, collector.Count("Water", 0));
         Assert.Equal(1, collector.Count("Bucket", 0));
@@ -308,7 +300,7 @@ public class ToolTests : Play
         {
         }
         world[x, y, z + 2] = new Block(BlockTypes.Rock);
-        Hold(45);
+        Press(45);
         BlockLoot loot = Object.FindObjectOfType(typeof(BlockLoot)) as BlockLoot;
         Transform body = loot.GetComponentInChildren<LootHowering>().transform;
         Until(() => loot.GetComponent<ItemMotor>().grounded);
@@ -351,7 +343,7 @@ public class ToolTests : Play
         Assert.Equal(5, collector.Count("Bullet", 0));
         Equip("Pickaxe");
         world[x, y, z + 2] = new Block(BlockTypes.Rock);
-        Hold(45);
+        Press(45);
         Assert.NotNull(GameObject.Find("Block Particles(Clone)"));
         Until(() => GameObject.Find("Block Drop(Clone)") == null);
         Assert.Equal(1, collector.Count("Rock", 0));
@@ -391,7 +383,7 @@ public class ToolTests : Play
         world[x, y, z + 2] = new Block(BlockTypes.Bed, 3);
         var health = level.player.GetComponent<PlayerHealth>();
         health.curHealth = 40;
-        Hold(2);
+        Press(2);
         Frames(110);
         Assert.Equal(health.maxHealth, health.curHealth);
     }
