@@ -8,7 +8,8 @@ public static partial class Scenes
     public static void Menu()
     {
         Level level = Current = new Level();
-        Make("LangSwitcher").AddComponent<LangSwitcher>();
+        GameObject langSwitcher = Make("LangSwitcher");
+        langSwitcher.AddComponent<LangSwitcher>();
         level.camera = Make("Main Camera", null, "MainCamera").AddComponent<Camera>();
         level.camera.transform.position = new Vector3(0, 40, 0);
         level.terrain = Terrain(level, "Menu", level.camera.transform);
@@ -17,7 +18,9 @@ public static partial class Scenes
         start.startPosition = new[] { new Vector3(0, 40, 0), new Vector3(60, 45, -40), new Vector3(-50, 42, 70) };
         Make("Vendor", null, "Vendor").AddComponent<Vendor>().store = Vendor.Store.GooglePlay;
 
-        GameObject settings = Make("Game Settings");
+        // The settings' preferences are children of Game Settings, which stays active, so that
+        // they send their stored values when the menu opens.
+        GameObject settings = level.settings = Make("Game Settings");
         var gameSettings = settings.AddComponent<GameSettings>();
         gameSettings.resolutions = settings.AddComponent<UIPopupList>();
         GameObject sound = Make("Back Sound");
@@ -64,7 +67,8 @@ public static partial class Scenes
         MenuButton("Create", create, menu, "NewWorld");
         MenuSwitch("Back", create, main);
 
-        var menuSettings = options.AddComponent<MenuSettings>();
+        // On the menu object, which stays active while the panel is hidden.
+        var menuSettings = menu.AddComponent<MenuSettings>();
         menuSettings.earthShader = Shader.Find("Terrain");
         menuSettings.waterShader = Shader.Find("Water");
         menuSettings.selectorShader = Shader.Find("Selector");
@@ -73,10 +77,16 @@ public static partial class Scenes
             new Material(Shader.Find("Skybox")) { name = "Sky Low" },
             new Material(Shader.Find("Skybox")) { name = "Sky High" }
         };
-        var mute = Make("Sound", options.transform).AddComponent<UICheckbox>();
-        mute.startsChecked = true;
-        mute.eventReceiver = settings;
-        mute.functionName = "Mute";
+        Bool(options, "Sound", "Mute", true, settings);
+        Int(options, "Terrain Quality", "SetTerrainLOD", 100, 500, 500, menu, 100);
+        Int(options, "Water Quality", "SetWaterLOD", 100, 400, 400, menu, 100);
+        Int(options, "Selector Quality", "SetSelectorLOD", 100, 400, 400, menu, 100);
+        int sky = menuSettings.skyboxMaterials.Length - 1;
+        Int(options, "Sky", "SetSkyboxLOD", 0, sky, sky, menu);
+        Float(options, "Volume", "SetVolume", 0f, 1f, 1f, menu);
+        Float(options, "View Distance", "SetViewDistance", 20f, 300f, 200f, menu, "Meters_Format");
+        Float(options, "Fog", "SetFog", 0f, 0.05f, 0.01f, menu);
+        LanguageRow(options, langSwitcher);
         MenuButton("Reset", options, menu, "ShowResetQuestion");
         MenuSwitch("Back", options, main);
         MenuButton("Yes", reset, menu, "DoReset");

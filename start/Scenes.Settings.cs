@@ -101,6 +101,7 @@ public static partial class Scenes
         Bool(misc, "Weather", "Weather", true, s);
         Bool(misc, "FPS Counter", "FPSCounterActive", true, s);
         Bool(misc, "Dig Particles", "DigParticles", true, s);
+        LanguageRow(misc, GameObject.Find("LangSwitcher"));
         UIPopupList photo = Choice(misc, "Photo Resolution", "CameraResolution", "1024x768", s).list;
         photo.items.AddRange(new[] { "1024x768", "2048x1536", "4096x3072" });
         GameObject name = Row(misc, "Player Name");
@@ -256,6 +257,12 @@ public static partial class Scenes
         pref.DefaultValue = value;
         pref.eventReceiver = receiver;
         return pref;
+    }
+
+    // The language choice, sent to the level's LangSwitcher; each level's row reads the same key.
+    static void LanguageRow(GameObject page, GameObject langSwitcher)
+    {
+        Choice(page, "Language", "Language", "Native", langSwitcher).list.items.AddRange(new[] { "Native", "English", "German" });
     }
 
     static UILabel Label(string name, Transform parent, float x, float y, string text)

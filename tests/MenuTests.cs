@@ -242,16 +242,22 @@ public class MenuTests : Play
     [Fact]
     public void MusicFollowsTheSoundSettingAndTheMenuObjectsSetThemselvesUp()
     {
+        // Sound turned off in the play level keeps the menu silent with its box unticked.
+        Load("PlayingMobile");
+        Frames(1);
+        Scenes.Current.settings.SendMessage("SoundPage");
+        Click(UI("Sound Page/Sound/Widget"));
         Load("Menu");
         Frames(2);
         AudioSource music = GameObject.Find("Back Sound").audio;
-        Assert.True(music.isPlaying);
+        Assert.False(music.isPlaying);
         Click("Main Panel/Settings");
-        Click("Settings Panel/Sound");
+        Assert.False(UI("Settings Panel/Sound/Widget").GetComponent<UICheckbox>().isChecked);
+        Click("Settings Panel/Sound/Widget");
+        Assert.True(music.isPlaying);
+        Click("Settings Panel/Sound/Widget");
         Frames(1);
         Assert.False(music.isPlaying);
-        Click("Settings Panel/Sound");
-        Assert.True(music.isPlaying);
         Assert.Contains(Camera.main.transform.position, Camera.main.GetComponent<MenuStartPosition>().startPosition);
         Click("Settings Panel/Back");
         Assert.False(UI("Main Panel/Purchases").activeSelf);
@@ -264,29 +270,37 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void MenuSettingsApplyTheirValues()
+    public void SettingsRowsApplyTheStoredValuesWhenTheMenuOpensAndKeepChanges()
     {
+        PlayerPrefs.SetInt("Terrain Quality", 200);
+        PlayerPrefs.SetFloat("View Distance", 150f);
+        PlayerPrefs.SetFloat("Fog", 0f);
+        PlayerPrefs.SetInt("Sky", 0);
         Load("Menu");
-        Frames(2);
-        GameObject settings = UI("Settings Panel");
-        settings.SetActive(true);
-        MenuSettings menu = settings.GetComponent<MenuSettings>();
+        Frames(1);
+        MenuSettings menu = UI("Menu").GetComponent<MenuSettings>();
         try
         {
-            settings.SendMessage("SetTerrainLOD", 200);
-            settings.SendMessage("SetWaterLOD", 300);
-            settings.SendMessage("SetSelectorLOD", 400);
-            settings.SendMessage("SetVolume", 0.25f);
-            settings.SendMessage("SetViewDistance", 150f);
-            settings.SendMessage("SetSkyboxLOD", 1);
-            Assert.Equal(new[] { 200, 300, 400 }, new[] { menu.earthShader.maximumLOD, menu.waterShader.maximumLOD, menu.selectorShader.maximumLOD });
-            Assert.Equal(0.25f, AudioListener.volume);
+            Assert.False(UI("Settings Panel").activeSelf);
+            Assert.Equal(new[] { 200, 400, 400 }, new[] { menu.earthShader.maximumLOD, menu.waterShader.maximumLOD, menu.selectorShader.maximumLOD });
             Assert.Equal(150f, Camera.main.farClipPlane);
-            Assert.Same(menu.skyboxMaterials[1], RenderSettings.skybox);
-            settings.SendMessage("SetFog", 0.02f);
-            Assert.True(RenderSettings.fog);
-            settings.SendMessage("SetFog", 0.00005f);
             Assert.False(RenderSettings.fog);
+            Assert.Same(menu.skyboxMaterials[0], RenderSettings.skybox);
+
+            Click("Main Panel/Settings");
+            UI("Settings Panel/Water Quality/Widget").GetComponent<UISlider>().sliderValue = 0f;
+            UI("Settings Panel/Volume/Widget").GetComponent<UISlider>().sliderValue = 0.25f;
+            UI("Settings Panel/Fog/Widget").GetComponent<UISlider>().sliderValue = 0.4f;
+            Assert.Equal(100, menu.waterShader.maximumLOD);
+            Assert.Equal(0.25f, AudioListener.volume);
+            Assert.True(RenderSettings.fog);
+            menu.waterShader.maximumLOD = 400;
+            AudioListener.volume = 1f;
+            Load("Menu");
+            Frames(1);
+            Assert.Equal(100, menu.waterShader.maximumLOD);
+            Assert.Equal(0.25f, AudioListener.volume);
+            Assert.Equal(0.02f, RenderSettings.fogDensity, 5);
         }
         finally
         {

@@ -64,7 +64,7 @@ public class SettingsTests : Play
     [Fact]
     public void SliderLabelsUseTheTranslatedFormatAndFollowTheLanguage()
     {
-        CultureManager.SetCulture(new CultureInfo("de"));
+        PlayerPrefs.SetString("Language", "German");
         Load("PlayingMobile");
         Frames(1);
         Assert.Equal("alle 300 s", UI("Misc Page/Save Every/Value").GetComponent<UILabel>().text);
@@ -166,9 +166,12 @@ public class SettingsTests : Play
     [Fact]
     public void PcMenuPausesResumesAppliesTheDistancesSetsQualityHidesTheCompassAndQuits()
     {
+        PlayerPrefs.SetFloat("View Distance", 160f);
         Load("PlayingMobile");
         TerrainLoader terrain = Scenes.Current.terrain;
         Until(() => terrain.world != null);
+        // The view distance preference holds while the PC menu's graphics panel is closed.
+        Assert.Equal(160f, Camera.main.farClipPlane);
         var touch = Scenes.Current.player.GetComponent<TouchControl>();
         Input.Hold(KeyCode.Escape, true);
         Frames(1);
@@ -186,6 +189,7 @@ public class SettingsTests : Play
         GUI.Click("Apply");
         GUI.Click("Low Quality");
         Frames(1);
+        Assert.Equal(300f, Camera.main.farClipPlane);
         Assert.Equal(new Vector3i(150, 100, 150), terrain.world.MinVisibleRadius);
         Assert.Equal(0, QualitySettings.GetQualityLevel());
         GUI.Click("Good Quality");

@@ -32,8 +32,8 @@ public class StringsTests : Play
     public void LanguageSwitchesTheStringsAndTellsEveryObject()
     {
         Load("Menu");
-        var listener = new GameObject("Label").AddComponent<Listener>();
         Frames(1);
+        var listener = new GameObject("Label").AddComponent<Listener>();
         Assert.Equal("Coal", T.Coal);
         Assert.Null(T.ResourceManager.GetString("No such key"));
 
@@ -51,6 +51,36 @@ public class StringsTests : Play
         Assert.Equal("en", Thread.CurrentThread.CurrentUICulture.Name);
         Assert.Equal("Coal", T.Coal);
         Assert.Equal(3, listener.changes);
+    }
+
+    static string Text(string path)
+    {
+        return Scenes.Current.ui.transform.Find(path).GetComponent<UILabel>().text;
+    }
+
+    static UIPopupList Language(string page)
+    {
+        return Scenes.Current.ui.transform.Find(page + "/Language/Widget").GetComponent<UIPopupList>();
+    }
+
+    [Fact]
+    public void LanguageChosenInEitherLevelHoldsInTheOtherAndAfterReopening()
+    {
+        Load("Menu");
+        Frames(1);
+        Assert.Equal("200 meters", Text("Settings Panel/View Distance/Value"));
+        Language("Settings Panel").selection = "German";
+        Assert.Equal("200 Meter", Text("Settings Panel/View Distance/Value"));
+        Load("PlayingMobile");
+        Frames(1);
+        Assert.Equal("German", Language("Misc Page").selection);
+        Assert.Equal("100 Meter", Text("Graphics Page/Horizontal Distance/Value"));
+        Language("Misc Page").selection = "English";
+        Assert.Equal("100 meters", Text("Graphics Page/Horizontal Distance/Value"));
+        Load("Menu");
+        Frames(1);
+        Assert.Equal("English", Language("Settings Panel").selection);
+        Assert.Equal("200 meters", Text("Settings Panel/View Distance/Value"));
     }
 
     [Fact]

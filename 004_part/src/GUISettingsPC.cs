@@ -3,8 +3,8 @@
  * what OnGUI draws (playing, main menu or graphics panel), and the buttons switch them in pairs.
  * Leaving or entering the game also broadcasts PauseGame or ResumeGame to the Player-tagged
  * object. Slider values live in fields: Update copies the view distance to the main camera's far
- * clip plane every frame, while the chunk distances reach the Terrain-tagged object only when
- * Apply is pressed.
+ * clip plane every frame while the graphics options panel is open, while the chunk distances reach
+ * the Terrain-tagged object only when Apply is pressed.
  */
 using UnityEngine;
 
@@ -51,7 +51,9 @@ public class GUISettingsPC : MonoBehaviour
 	
 	public virtual void Update ()
 	{
-		Camera.main.farClipPlane = (float)fielwiev;
+		if (graphicOptionsMode) {
+			Camera.main.farClipPlane = (float)fielwiev;
+		}
 		return;
 	}
 	
