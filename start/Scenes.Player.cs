@@ -52,11 +52,12 @@ public static partial class Scenes
         cross.transform.localPosition = new Vector3(-5, -2.5f, 0);
         string[] arrows = { "Up", "Down", "Left", "Right" };
         Vector3[] ways = { Vector3.up, Vector3.down, Vector3.left, Vector3.right };
+        var crossButtons = new CrossController[arrows.Length];
         for (int i = 0; i < arrows.Length; i++)
         {
             UISprite button = PlayerButton(arrows[i], cross.transform, null, null);
             button.transform.localPosition = ways[i];
-            button.gameObject.AddComponent<CrossController>();
+            crossButtons[i] = button.gameObject.AddComponent<CrossController>();
         }
         cross.SetActive(false);
         UIJoystick rotationJoystick = PlayerJoystick("Rotation", controls, 3, -2.5f);
@@ -74,6 +75,10 @@ public static partial class Scenes
         var touch = player.AddComponent<TouchControl>();
         touch.moveJoystick = moveJoystick;
         touch.rotationJoystick = rotationJoystick;
+        touch.crossUp = crossButtons[0];
+        touch.crossDown = crossButtons[1];
+        touch.crossLeft = crossButtons[2];
+        touch.crossRight = crossButtons[3];
         touch.motor = motor;
         var input = player.AddComponent<FPSInputController>();
         input.boatObj = level.boat;

@@ -250,6 +250,36 @@ public class MovementTests : Play
     }
 
     [Fact]
+    public void MoveCrossWalksWhileItsButtonsAreHeldAndTheJoystickWalksAgainWhenChosen()
+    {
+        Input.multiTouchEnabled = true;
+        Arena();
+        GameObject settings = Scenes.Current.settings;
+        settings.SendMessage("ControlPage");
+        Click(Scenes.Current.ui.transform.Find("Control Page/Cross Move").gameObject);
+        settings.SendMessage("GameMode");
+        Drag(OnScreen("UI Root/Controls/Move Cross/Up"), Vector2.zero, 15);
+        Frames(15);
+        Vector3 at = player.transform.position;
+        Assert.InRange(at.z, 9f, 11f);
+        Assert.Equal(8.5f, at.x, 1);
+        Frames(10);
+        Assert.Equal(at, player.transform.position);
+        Drag(OnScreen("UI Root/Controls/Move Cross/Left"), Vector2.zero, 15);
+        Assert.InRange(player.transform.position.x, 7f, 8f);
+        Assert.Equal(at.z, player.transform.position.z, 1);
+
+        settings.SendMessage("ControlPage");
+        Click(Scenes.Current.ui.transform.Find("Control Page/Joystick Move").gameObject);
+        settings.SendMessage("GameMode");
+        Assert.Null(GameObject.Find("UI Root/Controls/Move Cross"));
+        at = player.transform.position;
+        Drag(OnScreen("Move Joystick"), new Vector2(0, 10), 20);
+        Frames(15);
+        Assert.InRange(player.transform.position.z, at.z + 0.5f, at.z + 2.5f);
+    }
+
+    [Fact]
     public void CameraBobsStepsRollsAndShakes()
     {
         Arena();

@@ -1,8 +1,8 @@
 /*
  * The touch controls of the player. Each frame, while enabled, it turns the player by the
  * device's tilt (tiltRotation: the acceleration less the calibration, times the sensitivity) or by
- * the rotation joystick (joyRotation), and walks it with the move joystick when joyMove is on and
- * walking is allowed (canWalk). The camera and tool tilt flags are read by the look scripts.
+ * the rotation joystick (joyRotation), and walks it with the move joystick when joyMove is on, or
+ * with the move cross's pressed buttons when it is off, while walking is allowed (canWalk). The camera and tool tilt flags are read by the look scripts.
  */
 using UnityEngine;
 
@@ -35,6 +35,10 @@ public class TouchControl : MonoBehaviour
     public JoystickRotation joystickRotation = new JoystickRotation();
     public UIJoystick moveJoystick;
     public UIJoystick rotationJoystick;
+    public CrossController crossUp;
+    public CrossController crossDown;
+    public CrossController crossLeft;
+    public CrossController crossRight;
     public CharacterMotor motor;
 
     void Update()
@@ -58,5 +62,15 @@ public class TouchControl : MonoBehaviour
             Vector2 move = canWalk ? moveJoystick.position : Vector2.zero;
             motor.inputMoveDirection = transform.rotation * new Vector3(move.x, 0, move.y);
         }
+        else if (!joyMove && crossUp != null && motor != null)
+        {
+            Vector3 move = canWalk ? new Vector3(Axis(crossRight, crossLeft), 0, Axis(crossUp, crossDown)) : Vector3.zero;
+            motor.inputMoveDirection = transform.rotation * move;
+        }
+    }
+
+    static float Axis(CrossController plus, CrossController minus)
+    {
+        return (plus.pressed ? 1 : 0) - (minus.pressed ? 1 : 0);
     }
 }
