@@ -95,6 +95,16 @@ public static partial class Scenes
         inventory.questNPCGameObject.SetActive(false);
         GameObject die = inventory.dieGameObject = Panel(level, "Die Panel", false);
         Label("Label", die.transform, 0f, 0f, "Game Over");
+        // KillGUI turns the UI cameras off, so its respawn button is a GUITexture, at the bottom
+        // middle of the screen (a GUITexture's position is in screen fractions).
+        GameObject respawn = Make("Respawn", die.transform);
+        respawn.transform.position = new Vector3(0.5f, 0.25f, 0f);
+        var respawnTexture = respawn.AddComponent<GUITexture>();
+        respawnTexture.texture = Blank("respawn");
+        respawnTexture.pixelInset = new Rect(-96f, -32f, 192f, 64f);
+        var respawnButton = respawn.AddComponent<GUITextureButton>();
+        respawnButton.recipient = level.player;
+        respawnButton.message = "RespawnPlayer";
         die.SetActive(false);
 
         // The recipe book: the categories, and the recipes of the category chosen.

@@ -343,6 +343,26 @@ public class CombatTests : Play
     }
 
     [Fact]
+    public void AfterADeadlyFallTheDiePanelsButtonRespawnsThePlayer()
+    {
+        Scenes.Level level = Enter();
+        Health.hittable = true;
+        level.player.transform.position += new Vector3(0, 60, 0);
+        GameObject die = level.settings.GetComponent<Inventory>().dieGameObject;
+        Until(() => die.activeSelf);
+        Assert.False(level.guiCamera.enabled);
+        Input.mousePosition = new Vector3(Screen.width * 0.5f, Screen.height * 0.25f, 0);
+        Press();
+        Vector3 spawn = level.player.transform.position;
+        Assert.Equal(new Vector2(0.5f, 0.5f), new Vector2(spawn.x, spawn.z));
+        Assert.Equal(Health.maxHealth, Health.curHealth);
+        Assert.False(die.activeSelf);
+        Assert.True(level.guiCamera.enabled);
+        Assert.True(Screen.lockCursor);
+        NoErrors();
+    }
+
+    [Fact]
     public void AHardFallAndAnEarthquakeHurt()
     {
         Scenes.Level level = Enter(before: l => { l.playerHealth.earthQuakeMinFreaquency = 1; l.playerHealth.earthQuakeMaxFreaquency = 2; });
