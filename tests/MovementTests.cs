@@ -256,7 +256,7 @@ public class MovementTests : Play
         Arena();
         GameObject settings = Scenes.Current.settings;
         settings.SendMessage("ControlPage");
-        Click(Scenes.Current.ui.transform.Find("Control Page/Cross Move").gameObject);
+        Click(UI("Control Page/Cross Move"));
         settings.SendMessage("GameMode");
         Drag(OnScreen("UI Root/Controls/Move Cross/Up"), Vector2.zero, 15);
         Frames(15);
@@ -270,7 +270,7 @@ public class MovementTests : Play
         Assert.Equal(at.z, player.transform.position.z, 1);
 
         settings.SendMessage("ControlPage");
-        Click(Scenes.Current.ui.transform.Find("Control Page/Joystick Move").gameObject);
+        Click(UI("Control Page/Joystick Move"));
         settings.SendMessage("GameMode");
         Assert.Null(GameObject.Find("UI Root/Controls/Move Cross"));
         at = player.transform.position;

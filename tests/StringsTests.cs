@@ -55,12 +55,12 @@ public class StringsTests : Play
 
     static string Text(string path)
     {
-        return Scenes.Current.ui.transform.Find(path).GetComponent<UILabel>().text;
+        return UI(path).GetComponent<UILabel>().text;
     }
 
     static UIPopupList Language(string page)
     {
-        return Scenes.Current.ui.transform.Find(page + "/Language/Widget").GetComponent<UIPopupList>();
+        return UI(page + "/Language/Widget").GetComponent<UIPopupList>();
     }
 
     [Fact]

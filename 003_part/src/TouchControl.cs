@@ -2,7 +2,8 @@
  * The touch controls of the player. Each frame, while enabled, it turns the player by the
  * device's tilt (tiltRotation: the acceleration less the calibration, times the sensitivity) or by
  * the rotation joystick (joyRotation), and walks it with the move joystick when joyMove is on, or
- * with the move cross's pressed buttons when it is off, while walking is allowed (canWalk). The camera and tool tilt flags are read by the look scripts.
+ * with the move cross's pressed buttons when it is off, while walking is allowed (canWalk). The
+ * camera and tool tilt flags are read by the look scripts.
  */
 using UnityEngine;
 
