@@ -157,6 +157,25 @@ public static partial class Scenes
             storage.template.GetComponent<UIItemSlot>().mobList = mobs;
     }
 
+    const int PanelLayer = 10;
+
+    // Puts the panels that KillGUI shows, with what the parts put in them and the templates of
+    // their rows, on the panel camera's layer.
+    static void PanelLayers(Level level)
+    {
+        var inventory = level.settings.GetComponent<Inventory>();
+        GameObject[] panels =
+        {
+            inventory.questNPCGameObject, inventory.questGameObject, inventory.statsGameObject, inventory.dieGameObject,
+            inventory.recipeBookGo, inventory.categorizedRecipes.GetComponent<RecipeBook>().template,
+            inventory.recipeBookGo.GetComponentsInChildren<RecipeBookList>(true)[0].template,
+            level.questManager.questList.template.gameObject, level.questManager.questMenu.template
+        };
+        foreach (GameObject panel in panels)
+            foreach (Transform t in panel.GetComponentsInChildren<Transform>(true))
+                t.gameObject.layer = PanelLayer;
+    }
+
     // A panel under the UI root; one that holds other scripts starts active and hides itself at
     // the end of the first frame.
     static GameObject Panel(Level level, string name, bool initAndDisable)

@@ -64,6 +64,7 @@ public static partial class Scenes
         WireQuests(level);
         WireCreatures(level);
         WireSky(level);
+        PanelLayers(level);
     }
 
     static partial void BuildSettings(Level level);
@@ -90,22 +91,35 @@ public static partial class Scenes
         level.items = Make("Items");
         Make("LootSounds", null, "LootSounds").AddComponent<AudioSource>();
         level.hand = Make("Hand", level.camera.transform);
-        level.guiCamera = Make("GUI Camera", level.ui.transform).AddComponent<Camera>();
-        // An orthographic UI camera, as NGUI's, whose size is the GUI scale (1.2 by default on
-        // this screen); the UI root's scale shows the widgets where a camera of 60 degrees would
-        // show them at depth 10, seen from the near plane behind them.
-        level.guiCamera.orthographic = true;
-        level.guiCamera.orthographicSize = 1.2f;
+        level.guiCamera = OrthographicCamera(level, "GUI Camera");
+        // The UI root's scale shows the widgets where a camera of 60 degrees would show them at
+        // depth 10, seen from the near plane behind them.
         level.ui.transform.localScale = Vector3.one * (1.2f / (10f * Mathf.Tan(30f * Mathf.Deg2Rad)));
-        level.guiCamera.nearClipPlane = -10f;
-        level.guiCamera.farClipPlane = 100f;
-        level.guiCamera.gameObject.AddComponent<UICamera>();
         level.settingsCamera = Make("Settings Camera", level.ui.transform).AddComponent<Camera>();
         level.settingsCamera.enabled = false;
         level.settingsCamera.gameObject.AddComponent<UICamera>().enabled = false;
+        // The panels that KillGUI shows with both cameras above off are on their own layer (see
+        // PanelLayers), which only the panel camera sees; it stays on, above the HUD.
+        Camera panels = OrthographicCamera(level, "Panel Camera");
+        panels.cullingMask = 1 << PanelLayer;
+        panels.depth = 1f;
+        level.guiCamera.cullingMask = level.settingsCamera.cullingMask = ~(1 << PanelLayer);
         // Clicks on the game area fall through to the camera, above the hand that holds the tools.
         level.fallThrough = level.camera.gameObject;
         UICamera.fallThrough = level.fallThrough;
+    }
+
+    // An orthographic UI camera under the UI root, as NGUI's, with its UICamera; its size is the
+    // GUI scale (1.2 by default on this screen).
+    static Camera OrthographicCamera(Level level, string name)
+    {
+        Camera camera = Make(name, level.ui.transform).AddComponent<Camera>();
+        camera.orthographic = true;
+        camera.orthographicSize = 1.2f;
+        camera.nearClipPlane = -10f;
+        camera.farClipPlane = 100f;
+        camera.gameObject.AddComponent<UICamera>();
+        return camera;
     }
 
     public static GameObject Make(string name, Transform parent = null, string tag = null)

@@ -1,6 +1,6 @@
-// The quests in the play level: the NPC and its dialog, accepting and keeping quests, kill, loot,
-// reward and training steps, completing quests, the numbered tutorial, the typewriter and the
-// blinking quest button.
+// The quests in the play level: the NPC and its dialog (clicked through the panel camera),
+// accepting and keeping quests, kill, loot, reward and training steps, completing quests, the
+// numbered tutorial, the typewriter and the blinking quest button.
 using System.Linq;
 using Blocksters.Terrain.chunk;
 using UnityEngine;
@@ -155,6 +155,16 @@ public class QuestTests : Play
         Assert.True(delivery.IsCompleted());
         Assert.Equal(10, Collector.Count("Arrow", 0));
         Assert.Equal(1, L.player.GetComponent<Experience>().curLvl);
+    }
+
+    [Fact]
+    public void FirstDialogsAcceptTakesAMouseClick()
+    {
+        LoadLevel();
+        Camera panels = L.ui.transform.Find("Panel Camera").GetComponent<Camera>();
+        Input.mousePosition = panels.WorldToScreenPoint(Manager.ActionButton1.transform.position);
+        Press();
+        Assert.Equal("Training", Q("Quest Training").step.name);
     }
 
     [Fact]
