@@ -95,8 +95,8 @@ public static partial class Scenes
         inventory.questNPCGameObject.SetActive(false);
         GameObject die = inventory.dieGameObject = Panel(level, "Die Panel", false);
         Label("Label", die.transform, 0f, 0f, "Game Over");
-        // KillGUI turns the UI cameras off, so its respawn button is a GUITexture, at the bottom
-        // middle of the screen (a GUITexture's position is in screen fractions).
+        // The respawn button is a GUITexture at the bottom middle of the screen (a GUITexture's
+        // position is in screen fractions).
         GameObject respawn = Make("Respawn", die.transform);
         respawn.transform.position = new Vector3(0.5f, 0.25f, 0f);
         var respawnTexture = respawn.AddComponent<GUITexture>();
