@@ -134,7 +134,7 @@ public class SkyTests : Play
         float h = weather.humidity;
         Assert.InRange(h, Mathf.Min(weather.prevValue, weather.nextValue), Mathf.Max(weather.prevValue, weather.nextValue));
         Assert.Equal(1 - h, weather.skyMaterial.GetFloat("_CloudMin"), 4);
-        Assert.Equal(Mathf.Max(day.maxlight - h * 0.3f, day.dark), Scenes.terrainMaterial.GetColor("_SunLight").r, 2);
+        Assert.Equal(Mathf.Max(day.maxlight - h * 0.3f, day.dark), Scenes.terrainMaterial.GetColor("_SunLight").r, 0.005);
 
         GameObject rain = weather.weatherEffects[0], snow = weather.weatherEffects[1];
         AudioSource sound = weather.weatherSoundSource.audio;
