@@ -181,9 +181,20 @@ public static partial class Scenes
         stats.bowStats = PlayerLabel("Bow Shoot Force", rows);
         stats.breathStats = PlayerLabel("Breath", rows);
         stats.daysPassed = PlayerLabel("Days Passed", rows);
+        // The labels run down from the top in rows 0.75 apart; each button stands beside the label
+        // of the stat it raises, its collider within its row.
+        for (int i = 0; i < rows.childCount; i++)
+            rows.GetChild(i).localPosition = new Vector3(-3f, 5f - 0.75f * i, 0f);
+        UILabel[] raised = { stats.healthStats, stats.breathStats, stats.manaStats, stats.flySpeedStats, stats.swordAttackStats,
+            stats.magicAttackStats, stats.bowAttackStats, stats.bowStats, stats.lootStats, stats.controlStats };
         stats.buttons = new[] { "HealthLevelUp", "BreathSkillLevelUp", "ManaLevelUp", "FlySkillLevelUp",
             "SwordAttackLevelUp", "MagicAttackLevelUp", "BowAttackLevelUp", "BowShootPowerLevelUp",
             "LootSkillLevelUp", "MoveSpeedLevelUp" }.Select(f => (UIWidget)PlayerButton(f, rows, level.settings, f)).ToArray();
+        for (int i = 0; i < raised.Length; i++)
+        {
+            stats.buttons[i].transform.localPosition = raised[i].transform.localPosition + new Vector3(6f, 0f, 0f);
+            stats.buttons[i].GetComponent<BoxCollider>().size = new Vector3(0.7f, 0.7f, 1f);
+        }
         stats.activeColor = Color.green;
         stats.notActiveColor = Color.gray;
 

@@ -437,6 +437,25 @@ public class CombatTests : Play
         NoErrors();
     }
 
+    [Fact]
+    public void UpgradeButtonsTakeMouseClicksBesideTheirStats()
+    {
+        Scenes.Level level = Enter();
+        StatsCollector stats = level.statsCollector;
+        level.player.GetComponent<Experience>().skillPoints = 2;
+        Click(Button("ShowStatsPanel"));
+        string health = stats.healthStats.text;
+        Camera panels = level.ui.transform.Find("Panel Camera").GetComponent<Camera>();
+        foreach (string function in new[] { "BreathSkillLevelUp", "LootSkillLevelUp" })
+        {
+            Input.mousePosition = panels.WorldToScreenPoint(Button(function).transform.position);
+            Press();
+        }
+        Assert.StartsWith(i18n.T.Breath + " [00FF00]31.0 ", stats.breathStats.text);
+        Assert.StartsWith(i18n.T.Loot_Distance + " [00FF00]5.0 ", stats.lootStats.text);
+        Assert.Equal(health, stats.healthStats.text);
+    }
+
     public class KillProbe : MonoBehaviour
     {
         public string killed;
