@@ -168,19 +168,22 @@ public static partial class Scenes
             settings.moveCross = crosses[0].transform.parent != level.ui.transform ? crosses[0].transform.parent.gameObject : crosses[0].gameObject;
     }
 
-    // A settings page under the UI root: shown by Inventory, scrolled, hidden after the first frame.
+    // A settings page under the UI root: shown by Inventory, scrolled, hidden after the first frame;
+    // in front of the HUD, which stays shown behind it.
     static GameObject Page(Level level, string name)
     {
         GameObject page = Panel(level, name, true);
+        page.GetComponent<InitAndDisable>().startPosition = page.transform.localPosition = new Vector3(0f, 0f, 9.9f);
         page.AddComponent<ResetScrollBar>().mDrag = page.AddComponent<UIDraggablePanel>();
         return page;
     }
 
-    // The next row of a page (rows run down from the top, one unit apart), with its title label.
+    // The next row of a page (rows run down from below the tabs, 0.6 apart, so that the longest
+    // page fits on the screen), with its title label.
     static GameObject Row(GameObject page, string name)
     {
         GameObject row = Make(name, page.transform);
-        row.transform.localPosition = new Vector3(0f, 5f - page.transform.childCount, 0f);
+        row.transform.localPosition = new Vector3(0f, 4.6f - 0.6f * page.transform.childCount, 0f);
         Label("Title", row.transform, -3f, 0f, name);
         return row;
     }
@@ -189,7 +192,7 @@ public static partial class Scenes
     {
         GameObject go = Make("Widget", row.transform);
         go.transform.localPosition = new Vector3(1f, 0f, 0f);
-        go.AddComponent<BoxCollider>().size = new Vector3(width, 0.6f, 1f);
+        go.AddComponent<BoxCollider>().size = new Vector3(width, 0.5f, 1f);
         return go;
     }
 

@@ -62,6 +62,20 @@ public class SettingsTests : Play
     }
 
     [Fact]
+    public void GuiScaleSliderOnTheGraphicsPageTakesAMousePress()
+    {
+        Load("PlayingMobile");
+        Frames(1);
+        Send("MainSettings");
+        Send("GraphicksPage");
+        Input.mousePosition = Scenes.Current.settingsCamera.WorldToScreenPoint(UI("Graphics Page/GUI Scale/Widget").transform.position);
+        Assert.InRange(Input.mousePosition.y, 0f, Screen.height);
+        Press();
+        Assert.Equal(1.25f, PlayerPrefs.GetFloat("GUI Scale"), 3);
+        Assert.Equal(1.25f, Settings.guiCamera.orthographicSize, 3);
+    }
+
+    [Fact]
     public void SliderLabelsUseTheTranslatedFormatAndFollowTheLanguage()
     {
         PlayerPrefs.SetString("Language", "German");
@@ -277,7 +291,7 @@ public class SettingsTests : Play
         control.transform.localPosition = new Vector3(3f, 3f, 3f);
         Frames(1);
         Assert.False(control.activeSelf);
-        Assert.Equal(new Vector3(0f, 0f, 10f), control.transform.localPosition);
+        Assert.Equal(new Vector3(0f, 0f, 9.9f), control.transform.localPosition);
         Assert.False(UI("Settings Background").activeSelf);
         Assert.Equal(0.05f, Scenes.Current.camera.transform.Find("Dust").GetComponent<ParticleEmitter>().minSize, 4);
 
