@@ -1,6 +1,7 @@
 // The menu part of the levels: the Menu level (the world list and its panels over the terrain
-// backdrop) and the Exit level. A button is an object whose OnClick sends its handler's name to
-// its target (UIButtonMessage) or switches panels (UIButtonActivate).
+// backdrop) and the Exit level. A button is an object with a collider in the next row of its
+// panel, whose OnClick (from the UI camera) sends its handler's name to its target
+// (UIButtonMessage) or switches panels (UIButtonActivate).
 using UnityEngine;
 
 public static partial class Scenes
@@ -30,6 +31,7 @@ public static partial class Scenes
         soundController.settings = gameSettings;
 
         GameObject ui = level.ui = Make("UI Root");
+        level.guiCamera = OrthographicCamera(level, "GUI Camera");
         GameObject menu = Make("Menu", ui.transform);
         var actions = menu.AddComponent<MenuActions>();
         var manager = actions.worldManager = menu.AddComponent<WorldManager>();
@@ -39,13 +41,16 @@ public static partial class Scenes
         menu.AddComponent<CheckLVLButton>();
         actions.backSound = sound;
 
-        GameObject main = actions.mainGamePanel = MenuPanel("Main Panel", ui, true);
-        GameObject create = actions.newGamePanel = MenuPanel("New World Panel", ui, false);
-        GameObject options = actions.settingsGamePanel = MenuPanel("Settings Panel", ui, false);
-        GameObject reset = actions.resetProgressPanel = MenuPanel("Reset Question", ui, false);
-        GameObject error = actions.exeption = MenuPanel("Error Panel", ui, false);
-        GameObject question = actions.question = MenuPanel("Delete Question", ui, false);
-        GameObject unlock = actions.unlockWindow = MenuPanel("Unlock Window", ui, false);
+        // The main panel on the left with the world list beside it, the new world panel on the
+        // right (Ok after a failed load shows it with the main one), the questions and the error at
+        // the top, above what stays shown; the settings panel, shown alone, one row up to fit.
+        GameObject main = actions.mainGamePanel = MenuPanel("Main Panel", ui, true, -5f, 2f);
+        GameObject create = actions.newGamePanel = MenuPanel("New World Panel", ui, false, 3f, 2f);
+        GameObject options = actions.settingsGamePanel = MenuPanel("Settings Panel", ui, false, 0f, 1f);
+        GameObject reset = actions.resetProgressPanel = MenuPanel("Reset Question", ui, false, 0f, 5f);
+        GameObject error = actions.exeption = MenuPanel("Error Panel", ui, false, 0f, 5f);
+        GameObject question = actions.question = MenuPanel("Delete Question", ui, false, 0f, 5f);
+        GameObject unlock = actions.unlockWindow = MenuPanel("Unlock Window", ui, false, 0f, 5f);
         actions.loadingScreen = MenuPanel("Loading Screen", ui, false);
         MenuLabel("Loading", actions.loadingScreen, i18n.T.Loading_Lable);
 
@@ -63,7 +68,7 @@ public static partial class Scenes
         unique.worldManager = manager;
         unique.label = actions.worldName;
         actions.worldSeed = MenuLabel("Seed", create, "");
-        actions.worldType = Make("Story", create.transform).AddComponent<UICheckbox>();
+        actions.worldType = MenuRow("Story", create, true).AddComponent<UICheckbox>();
         MenuButton("Create", create, menu, "NewWorld");
         MenuSwitch("Back", create, main);
 
@@ -102,6 +107,9 @@ public static partial class Scenes
         var list = actions.worldList = listObject.AddComponent<UIWorldStorage>();
         list.worldManager = manager;
         list.spacing = 60f;
+        // Beside the main buttons, scaled so that its slots, spacing apart, come a row apart.
+        listObject.transform.localPosition = new Vector3(1f, 0.5f, 0f);
+        listObject.transform.localScale = Vector3.one / list.spacing;
         list.background = Make("Background", listObject.transform).AddComponent<UISprite>();
         UILabel questionLabel = MenuLabel("Question", question, "");
         var remover = question.AddComponent<WorldRemuver>();
@@ -115,8 +123,9 @@ public static partial class Scenes
         MenuButton("No", question, menu, "HideQuestion");
 
         // The list's template: a slot that loads or unlocks its world when clicked, with a padlock
-        // and the cross that asks to delete it.
+        // and, beside its name, the cross that asks to delete it (sizes and places in list units).
         GameObject slot = Make("World");
+        slot.AddComponent<BoxCollider>().size = new Vector3(2f, 0.9f, 1f) * list.spacing;
         var display = slot.AddComponent<WorldDisplay>();
         display.menuManager = menu;
         display.label = MenuLabel("Name", slot, "");
@@ -124,6 +133,8 @@ public static partial class Scenes
         display.padlock.AddComponent<UISprite>().spriteName = "padlock";
         slot.AddComponent<UIButtonMessage>().functionName = "OnWorldClick";
         var cross = Make("Cross", slot.transform).AddComponent<MenuCross>();
+        cross.transform.localPosition = Vector3.right * 1.5f * list.spacing;
+        cross.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.9f, 0.9f, 1f) * list.spacing;
         cross.question = question;
         cross.menuAction = menu;
         cross.label = display.label;
@@ -137,26 +148,40 @@ public static partial class Scenes
         Make("Exit").AddComponent<Exit>();
     }
 
-    static GameObject MenuPanel(string name, GameObject ui, bool active)
+    static GameObject MenuPanel(string name, GameObject ui, bool active, float x = 0f, float y = 0f)
     {
         GameObject panel = Make(name, ui.transform);
+        panel.transform.localPosition = new Vector3(x, y, 0f);
         panel.SetActive(active);
         return panel;
     }
 
     static UILabel MenuLabel(string name, GameObject parent, string text)
     {
-        var label = Make(name, parent.transform).AddComponent<UILabel>();
+        var label = MenuRow(name, parent).AddComponent<UILabel>();
         label.text = text;
         return label;
     }
 
     static GameObject MenuButton(string name, GameObject panel, GameObject target, string handler)
     {
-        var button = Make(name, panel.transform).AddComponent<UIButtonMessage>();
+        var button = MenuRow(name, panel, true).AddComponent<UIButtonMessage>();
         button.target = target;
         button.functionName = handler;
         return button.gameObject;
+    }
+
+    // The next row of a panel, one unit below its last child (the first at the panel's place), with
+    // a button's collider when it takes clicks.
+    static GameObject MenuRow(string name, GameObject panel, bool clickable = false)
+    {
+        Transform p = panel.transform;
+        Vector3 place = p.childCount > 0 ? p.GetChild(p.childCount - 1).localPosition + Vector3.down : Vector3.zero;
+        GameObject row = Make(name, p);
+        row.transform.localPosition = place;
+        if (clickable)
+            row.AddComponent<BoxCollider>().size = new Vector3(0.9f, 0.9f, 1f);
+        return row;
     }
 
     // A store link, shown only when the Vendor object's store is the given one.
@@ -168,7 +193,7 @@ public static partial class Scenes
     // A button that opens one panel and closes its own.
     static void MenuSwitch(string name, GameObject from, GameObject to)
     {
-        GameObject button = Make(name, from.transform);
+        GameObject button = MenuRow(name, from, true);
         button.AddComponent<UIButtonActivate>().target = to;
         var close = button.AddComponent<UIButtonActivate>();
         close.target = from;

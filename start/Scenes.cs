@@ -92,9 +92,6 @@ public static partial class Scenes
         Make("LootSounds", null, "LootSounds").AddComponent<AudioSource>();
         level.hand = Make("Hand", level.camera.transform);
         level.guiCamera = OrthographicCamera(level, "GUI Camera");
-        // The UI root's scale shows the widgets where a camera of 60 degrees would show them at
-        // depth 10, seen from the near plane behind them.
-        level.ui.transform.localScale = Vector3.one * (1.2f / (10f * Mathf.Tan(30f * Mathf.Deg2Rad)));
         level.settingsCamera = Make("Settings Camera", level.ui.transform).AddComponent<Camera>();
         level.settingsCamera.enabled = false;
         level.settingsCamera.gameObject.AddComponent<UICamera>().enabled = false;
@@ -110,9 +107,11 @@ public static partial class Scenes
     }
 
     // An orthographic UI camera under the UI root, as NGUI's, with its UICamera; its size is the
-    // GUI scale (1.2 by default on this screen).
+    // GUI scale (1.2 by default on this screen). It scales the UI root so that the widgets show
+    // where a camera of 60 degrees would show them at depth 10, seen from the near plane behind.
     static Camera OrthographicCamera(Level level, string name)
     {
+        level.ui.transform.localScale = Vector3.one * (1.2f / (10f * Mathf.Tan(30f * Mathf.Deg2Rad)));
         Camera camera = Make(name, level.ui.transform).AddComponent<Camera>();
         camera.orthographic = true;
         camera.orthographicSize = 1.2f;

@@ -21,6 +21,7 @@ public class MenuTests : Play
     {
         base.Dispose();
         TerrainLoader.GlobalPersistence = null;
+        Input.mousePosition = Vector3.zero;
     }
 
     void Click(string path)
@@ -197,6 +198,20 @@ public class MenuTests : Play
             Assert.Equal(b == button, UI("Main Panel/" + b).activeSelf);
         Click("Main Panel/" + button);
         Assert.Contains("Log: " + logged, Log);
+    }
+
+    [Fact]
+    public void MouseClicksOnNewStoryAndCreatePlayAStoryWorld()
+    {
+        Load("Menu");
+        Frames(2);
+        foreach (string button in new[] { "Main Panel/New", "New World Panel/Story", "New World Panel/Create" })
+        {
+            Input.mousePosition = Scenes.Current.guiCamera.WorldToScreenPoint(UI(button).transform.position);
+            Press();
+        }
+        Until(() => Application.loadedLevelName == "PlayingMobile");
+        Assert.Equal("Story", new FSWorldPersistence(new DirectoryInfo(Path.Combine(Data, "My World 1"))).LoadString("mode"));
     }
 
     [Fact]
