@@ -43,10 +43,10 @@ public static partial class Scenes
 
         // The main panel on the left with the world list beside it, the new world panel on the
         // right (Ok after a failed load shows it with the main one), the questions and the error at
-        // the top, above what stays shown; the settings panel, shown alone, one row up to fit.
+        // the top, above what stays shown.
         GameObject main = actions.mainGamePanel = MenuPanel("Main Panel", ui, true, -5f, 2f);
         GameObject create = actions.newGamePanel = MenuPanel("New World Panel", ui, false, 3f, 2f);
-        GameObject options = actions.settingsGamePanel = MenuPanel("Settings Panel", ui, false, 0f, 1f);
+        GameObject options = actions.settingsGamePanel = MenuPanel("Settings Panel", ui, false);
         GameObject reset = actions.resetProgressPanel = MenuPanel("Reset Question", ui, false, 0f, 5f);
         GameObject error = actions.exeption = MenuPanel("Error Panel", ui, false, 0f, 5f);
         GameObject question = actions.question = MenuPanel("Delete Question", ui, false, 0f, 5f);
