@@ -176,12 +176,12 @@ public static partial class Scenes
                 t.gameObject.layer = PanelLayer;
     }
 
-    // A panel under the UI root; one that holds other scripts starts active and hides itself at
-    // the end of the first frame.
-    static GameObject Panel(Level level, string name, bool initAndDisable)
+    // A panel under the UI root at the given depth; one that holds other scripts starts active and
+    // hides itself at the end of the first frame.
+    static GameObject Panel(Level level, string name, bool initAndDisable, float depth = 10f)
     {
         GameObject panel = Make(name, level.ui.transform);
-        panel.transform.localPosition = new Vector3(0f, 0f, 10f);
+        panel.transform.localPosition = new Vector3(0f, 0f, depth);
         if (initAndDisable)
         {
             var init = panel.AddComponent<InitAndDisable>();

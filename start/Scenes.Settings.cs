@@ -172,8 +172,7 @@ public static partial class Scenes
     // in front of the HUD, which stays shown behind it.
     static GameObject Page(Level level, string name)
     {
-        GameObject page = Panel(level, name, true);
-        page.GetComponent<InitAndDisable>().startPosition = page.transform.localPosition = new Vector3(0f, 0f, 9.9f);
+        GameObject page = Panel(level, name, true, 9.9f);
         page.AddComponent<ResetScrollBar>().mDrag = page.AddComponent<UIDraggablePanel>();
         return page;
     }
