@@ -447,10 +447,7 @@ public class CombatTests : Play
         string health = stats.healthStats.text;
         Camera panels = level.ui.transform.Find("Panel Camera").GetComponent<Camera>();
         foreach (string function in new[] { "BreathSkillLevelUp", "LootSkillLevelUp" })
-        {
-            Input.mousePosition = panels.WorldToScreenPoint(Button(function).transform.position);
-            Press();
-        }
+            PressAt(panels, Button(function).transform);
         Assert.StartsWith(i18n.T.Breath + " [00FF00]31.0 ", stats.breathStats.text);
         Assert.StartsWith(i18n.T.Loot_Distance + " [00FF00]5.0 ", stats.lootStats.text);
         Assert.Equal(health, stats.healthStats.text);

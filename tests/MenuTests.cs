@@ -206,10 +206,7 @@ public class MenuTests : Play
         Load("Menu");
         Frames(2);
         foreach (string button in new[] { "Main Panel/New", "New World Panel/Story", "New World Panel/Create" })
-        {
-            Input.mousePosition = Scenes.Current.guiCamera.WorldToScreenPoint(UI(button).transform.position);
-            Press();
-        }
+            PressAt(Scenes.Current.guiCamera, UI(button).transform);
         Until(() => Application.loadedLevelName == "PlayingMobile");
         Assert.Equal("Story", new FSWorldPersistence(new DirectoryInfo(Path.Combine(Data, "My World 1"))).LoadString("mode"));
     }

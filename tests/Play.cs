@@ -60,6 +60,15 @@ public abstract class Play : IDisposable
         Frames(1);
     }
 
+    // Presses the left mouse button at the object's place on the screen, as the camera shows it.
+    protected void PressAt(Camera camera, Transform target)
+    {
+        Input.mousePosition = camera.WorldToScreenPoint(target.position);
+        Assert.InRange(Input.mousePosition.x, 0f, Screen.width);
+        Assert.InRange(Input.mousePosition.y, 0f, Screen.height);
+        Press();
+    }
+
     // Clicks a button as UICamera would: OnClick, which its UIButtonMessage turns into its handler.
     protected void Click(GameObject go)
     {

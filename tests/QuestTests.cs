@@ -38,8 +38,7 @@ public class QuestTests : Play
     void MouseClickNpc(float distance)
     {
         L.player.transform.position = L.npc.transform.position + new Vector3(0, 0, -distance);
-        Input.mousePosition = L.camera.WorldToScreenPoint(L.npc.transform.position);
-        Press();
+        PressAt(L.camera, L.npc.transform);
     }
 
     string Story => Manager.QuestContent.text;
@@ -162,8 +161,7 @@ public class QuestTests : Play
     {
         LoadLevel();
         Camera panels = L.ui.transform.Find("Panel Camera").GetComponent<Camera>();
-        Input.mousePosition = panels.WorldToScreenPoint(Manager.ActionButton1.transform.position);
-        Press();
+        PressAt(panels, Manager.ActionButton1.transform);
         Assert.Equal("Training", Q("Quest Training").step.name);
     }
 

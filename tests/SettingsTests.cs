@@ -68,9 +68,7 @@ public class SettingsTests : Play
         Frames(1);
         Send("MainSettings");
         Send("GraphicksPage");
-        Input.mousePosition = Scenes.Current.settingsCamera.WorldToScreenPoint(UI("Graphics Page/GUI Scale/Widget").transform.position);
-        Assert.InRange(Input.mousePosition.y, 0f, Screen.height);
-        Press();
+        PressAt(Scenes.Current.settingsCamera, UI("Graphics Page/GUI Scale/Widget").transform);
         Assert.Equal(1.25f, PlayerPrefs.GetFloat("GUI Scale"), 3);
         Assert.Equal(1.25f, Settings.guiCamera.orthographicSize, 3);
     }
