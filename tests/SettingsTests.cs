@@ -74,6 +74,27 @@ public class SettingsTests : Play
     }
 
     [Fact]
+    public void SliderDraggedPastItsEndOffTheColliderStopsAtThatEnd()
+    {
+        Load("PlayingMobile");
+        Frames(1);
+        Send("MainSettings");
+        Send("GraphicksPage");
+        Camera cam = Scenes.Current.settingsCamera;
+        Bounds b = UI("Graphics Page/Texture Resolution/Widget").GetComponent<Collider>().bounds;
+        Input.mousePosition = cam.WorldToScreenPoint(b.center - new Vector3(b.extents.x * 0.9f, 0f, 0f));
+        Input.Hold("mouse 0", true);
+        for (int i = 0; i < 6; i++)
+        {
+            Frames(1);
+            Input.mousePosition += new Vector3(-20f, 8f, 0f);
+        }
+        Input.Hold("mouse 0", false);
+        Frames(1);
+        Assert.Equal(3, QualitySettings.masterTextureLimit);
+    }
+
+    [Fact]
     public void SliderLabelsUseTheTranslatedFormatAndFollowTheLanguage()
     {
         PlayerPrefs.SetString("Language", "German");

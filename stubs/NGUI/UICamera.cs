@@ -4,7 +4,8 @@
  * 0 when there are no touches, else every touch - is cast through the enabled UICameras' cameras
  * (highest depth first, each limited to its camera's cullingMask and its eventReceiverMask); the
  * first collider hit is the object under it, or fallThrough when none is. Events are sent with
- * SendMessage (DontRequireReceiver) while currentTouch is that pointer:
+ * SendMessage (DontRequireReceiver) while currentTouch is that pointer and currentCamera the camera
+ * that saw the object under it - while it is held, the camera that saw its press:
  *   press            OnPress(true) to the object under it, which becomes pressed;
  *   moving held      OnDrag(delta) to pressed, once it has moved the drag threshold in all;
  *   release          OnPress(false) to pressed; then OnDrop(pressed) to the object under it if the
@@ -33,6 +34,7 @@ public class UICamera : MonoBehaviour
         public GameObject clicked;
         public bool dragStarted;
         internal bool pressStarted;
+        internal Camera pressedCamera;
     }
 
     public int eventReceiverMask = -1;
@@ -174,8 +176,11 @@ public class UICamera : MonoBehaviour
     // Sends the pointer's events for this frame; currentTouch is the pointer.
     static void Process(MouseOrTouch t, bool press, bool release, bool canceled, float dragThreshold, float clickThreshold)
     {
+        if (t.pressStarted && !press)
+            currentCamera = t.pressedCamera;
         if (press)
         {
+            t.pressedCamera = currentCamera;
             t.pressStarted = true;
             t.dragStarted = false;
             t.totalDelta = Vector2.zero;
