@@ -157,12 +157,15 @@ public static partial class Scenes
             storage.template.GetComponent<UIItemSlot>().mobList = mobs;
     }
 
+    const int UILayer = 5;
     const int PanelLayer = 10;
 
-    // Puts the panels that KillGUI shows, with what the parts put in them and the templates of
-    // their rows, on the panel camera's layer.
+    // Puts the UI on the UI layer, and the panels that KillGUI shows, with what the parts put in
+    // them and the templates of their rows, on the panel camera's layer.
     static void PanelLayers(Level level)
     {
+        foreach (Transform t in level.ui.GetComponentsInChildren<Transform>(true))
+            t.gameObject.layer = UILayer;
         var inventory = level.settings.GetComponent<Inventory>();
         GameObject[] panels =
         {

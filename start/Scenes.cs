@@ -96,11 +96,13 @@ public static partial class Scenes
         level.settingsCamera.enabled = false;
         level.settingsCamera.gameObject.AddComponent<UICamera>().enabled = false;
         // The panels that KillGUI shows with both cameras above off are on their own layer (see
-        // PanelLayers), which only the panel camera sees; it stays on, above the HUD.
+        // PanelLayers), which only the panel camera sees; it stays on, above the HUD. The rest of
+        // the UI is on a layer that only the two cameras above see, so no world object near the
+        // UI root comes between them and the UI.
         Camera panels = OrthographicCamera(level, "Panel Camera");
         panels.cullingMask = 1 << PanelLayer;
         panels.depth = 1f;
-        level.guiCamera.cullingMask = level.settingsCamera.cullingMask = ~(1 << PanelLayer);
+        level.guiCamera.cullingMask = level.settingsCamera.cullingMask = 1 << UILayer;
         // Clicks on the game area fall through to the camera, above the hand that holds the tools.
         level.fallThrough = level.camera.gameObject;
         UICamera.fallThrough = level.fallThrough;

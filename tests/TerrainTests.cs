@@ -195,9 +195,7 @@ public class TerrainTests : Play
     {
         // At (2, 3, 2) the window's corner is the origin.
         Level("PlayingMobile", 8, () => {
-            Scenes.Current.player.GetComponent<CharacterMotor>().enabled = false;
-            Scenes.Current.player.GetComponent<TerrainAwareSpawner>().enabled = false;
-            Scenes.Current.player.GetComponent<PlayerStateSave>().enabled = false;
+            Still();
             Scenes.Current.player.transform.position = new Vector3(2, 3, 2);
         });
         World[1, 2, 1] = new Block(BlockTypes.None);
@@ -205,6 +203,32 @@ public class TerrainTests : Play
         Scenes.Current.player.transform.position = new Vector3(12.5f, 28f, 2.5f);
         Frames(2);
         Assert.Equal(96, Fitting(new Vector3i(10, 25, 0)));
+    }
+
+    [Fact]
+    public void HudAndSettingsTakeClicksAtTheBottomOfAShaftDugAtTheSpawn()
+    {
+        Level("PlayingMobile", 8, Still);
+        for (int y = -1; y < 26; y++)
+            World[0, y, 0] = new Block(BlockTypes.None);
+        Scenes.Current.player.transform.position = new Vector3(0.5f, -1.1f, 0.5f);
+        Until(() => Fitting(new Vector3i(-2, -4, -2)) == 96);
+        var inventory = Scenes.Current.settings.GetComponent<Inventory>();
+        // The NPC's quest offer that opens a new game is closed first.
+        Scenes.Current.settings.SendMessage("GameMode");
+        PressAt(Scenes.Current.guiCamera, inventory.functionButtons[0].transform);
+        Assert.True(inventory.inventoryGameObject.activeSelf);
+        Scenes.Current.settings.SendMessage("MainSettings");
+        PressAt(Scenes.Current.settingsCamera, UI("Settings Tabs/Misc").transform);
+        Assert.True(UI("Misc Page").activeSelf);
+    }
+
+    // Keeps the player where the test puts it: no motor, spawn or saved place moves it.
+    static void Still()
+    {
+        Scenes.Current.player.GetComponent<CharacterMotor>().enabled = false;
+        Scenes.Current.player.GetComponent<TerrainAwareSpawner>().enabled = false;
+        Scenes.Current.player.GetComponent<PlayerStateSave>().enabled = false;
     }
 
     // How many cells of the 4x6x4 window from corner hold a collider, enabled just if it is solid.
