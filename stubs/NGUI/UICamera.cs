@@ -176,7 +176,7 @@ public class UICamera : MonoBehaviour
     // Sends the pointer's events for this frame; currentTouch is the pointer.
     static void Process(MouseOrTouch t, bool press, bool release, bool canceled, float dragThreshold, float clickThreshold)
     {
-        if (t.pressStarted && !press)
+        if (t.pressStarted)
             currentCamera = t.pressedCamera;
         if (press)
         {
