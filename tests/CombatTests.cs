@@ -370,6 +370,11 @@ public class CombatTests : Play
         level.player.GetComponent<CharacterMotor>().movement.velocity = new Vector3(0, -30, 0);
         level.player.SendMessage("OnTerrainColliderHit", new Blocksters.Terrain.collider.TerrainColliderHit());
         Assert.True(Health.curHealth <= 70, Health.curHealth.ToString());
+        // A fall past the highest threshold hurts by that tier alone: 37 times 20.
+        Health._maxHealth = Health.curHealth = 100000;
+        level.player.GetComponent<CharacterMotor>().movement.velocity = new Vector3(0, -37, 0);
+        level.player.SendMessage("OnTerrainColliderHit", new Blocksters.Terrain.collider.TerrainColliderHit());
+        Assert.Equal(100000 - 740, Health.curHealth, 0);
         Health.curHealth = 100;
         Until(() => Health.warning.text == i18n.T.EarthQuake_Warning_Lable);
         Until(() => Health.curHealth < 96);
@@ -482,7 +487,14 @@ public class CombatTests : Play
         Loot[] loot = UnityEngine.Object.FindObjectsOfType(typeof(Loot)).Cast<Loot>().ToArray();
         Assert.Single(loot);
         Assert.Equal("GunPowder", loot[0].lootName);
-        Assert.InRange(loot[0].count, 1, 2);
+        Assert.InRange(loot[0].count, 1, 3);
+        // Of forty drops of up to three, one at least is the full three.
+        Health other = Creature(5);
+        for (int i = 0; i < 40; i++)
+            other.SendMessage("DropLoot");
+        int[] counts = UnityEngine.Object.FindObjectsOfType(typeof(Loot)).Cast<Loot>().Select(l => l.count).ToArray();
+        Assert.Contains(3, counts);
+        Assert.All(counts, c => Assert.InRange(c, 1, 3));
     }
 
     [Fact]

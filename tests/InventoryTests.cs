@@ -185,6 +185,15 @@ public class InventoryTests : Play
         Drag(Quick(1), Quick(3));
         Assert.Equal("Rock", Item(Quick(1)).name);
         Assert.Equal("Sand", Item(Quick(3)).name);
+
+        // A stack let go over no slot is still carried: a tap swaps it in and carries the other on.
+        Send(Quick(1), "OnPress", true);
+        Send(Quick(1), "OnDrag", Vector2.one);
+        Send(Quick(1), "OnPress", false);
+        Tap(Quick(3));
+        Assert.Equal("Rock", Item(Quick(3)).name);
+        Tap(Quick(2));
+        Assert.Equal("Sand", Item(Quick(2)).name);
     }
 
     [Fact]
@@ -283,7 +292,7 @@ public class InventoryTests : Play
         File.WriteAllText(Path.Combine(folder, "Broken.xml"), "<recipe name=\"Broken\"><row>");
         File.WriteAllText(Path.Combine(folder, "Notes.txt"), "not a recipe");
         manager.AddUserRecipes(folder);
-        Assert.Equal("Bark", manager.categorized["Other"].Single().name);
+        Assert.Equal("Bark", manager.categorized["Custom"].Single().name);
         Assert.Contains(Log, l => l.StartsWith("Error: Unable to load user recipe from file") && l.EndsWith("Broken.xml"));
         Assert.Equal(7, manager.recipeList.Count);
         var leaves = new InvGameItem(InvDatabase.FindItemID(InvDatabase.FindByName("Leaves"))) { count = 2 };
@@ -309,6 +318,9 @@ public class InventoryTests : Play
         Assert.Equal(new[] { "Rock", "Bark" }, arrows.craftTableIcons.Where(s => s.enabled).Select(s => s.spriteName));
         GameObject.Find("LangSwitcher").SendMessage("Language", "German");
         Assert.Equal("Vier Pfeile für den Bogen.", arrows.descriptionLabel.text);
+        // Shown on the same card, a recipe fills the cells that the one before left empty.
+        arrows.SendMessage("ShowRecipe", Scenes.Current.inventory.GetComponent<RecipeManager>().recipeList.Single(r => r.name == "Bed"));
+        Assert.Equal(6, arrows.craftTableIcons.Count(s => s.enabled));
     }
 
     [Fact]
@@ -355,6 +367,10 @@ public class InventoryTests : Play
         Tap(Quick(0));
         Scenes.Current.player.GetComponent<PlayerHealth>().curHealth = 10;
         Key(KeyCode.Tab);
+        Assert.Equal(1, Weapon.count);
+        // Return opens the exit page and uses nothing.
+        Key(KeyCode.Return);
+        Assert.True(Inv.exitPage.activeSelf);
         Assert.Equal(1, Weapon.count);
     }
 

@@ -289,6 +289,12 @@ public class ToolTests : Play
         mesh = tool.GetComponentInChildren<HandBlock>().GetComponent<MeshFilter>().sharedMesh;
         Rect side = Blocksters.Terrain.renderer.MeshBuilder.textureUv[1];
         Assert.Equal(new Vector2(side.xMin, side.yMin), mesh.uv[8]);
+        // With motion blur on, putting the block away keeps the cube that the next block is drawn on.
+        level.settings.SendMessage("MotionBlur", true);
+        level.player.GetComponent<InvEquipment>().Replace(InvBaseItem.Slot.Weapon, null);
+        Frames(2);
+        tool = Equip("Grass");
+        Assert.False(tool.GetComponentInChildren<HandBlock>().GetComponent<MeshFilter>().sharedMesh == null);
     }
 
     [Fact]

@@ -290,7 +290,7 @@ public class UICraftingSlot : UIStorageSlot
 		UIItemSlot preSlot = UIItemSlot.equipSlot;
 		UIItemSlot.equipSlot = this; // whatever you will perform a click or swap
 		UpdateItem (); // temporarily set the slot as the default equipment slot to better the logic for the generic function, such as ItemTapped(InvGameItem item) declared in UIItemSlot class
-		preSlot.UpdateItem (); // as the attribute UIItemSlot.fallbackEquipSlot or the default equipment slot is a flyweight, we need to set it back. We must call UpdateItem agagin so that we can update the backup slot.
+		if (preSlot != null) preSlot.UpdateItem (); // as the attribute UIItemSlot.fallbackEquipSlot or the default equipment slot is a flyweight, we need to set it back. We must call UpdateItem agagin so that we can update the backup slot.
 
 		base.OnClick();
 	}

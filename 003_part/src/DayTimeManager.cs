@@ -57,10 +57,15 @@ public class DayTimeManager : MonoBehaviour
 
     /// <summary>
     /// Gives the player's height above the generated terrain surface in the player's column, which
-    /// is negative when below it, as in caves.
+    /// is negative when below it, as in caves; without a world loader or player it is 0, as at the
+    /// surface.
     /// </summary>
     private float PlayerAltitude()
     {
+        if (worldLoader == null || player == null)
+        {
+            return 0;
+        }
         Blocksters.Terrain.generator.IChunkGenerator gen = worldLoader.generator;
         int x = Mathf.FloorToInt(player.position.x);
         int z = Mathf.FloorToInt(player.position.z);
@@ -174,8 +179,11 @@ public class DayTimeManager : MonoBehaviour
 		float depthHue = Mathf.Clamp01((PlayerAltitude() + 30) * 0.1f);
 
         RenderSettings.fogColor = realFog;
-        skyMaterial.SetColor("_FogColor", realFog);
-        skyMaterial.SetColor("_DepthHue", new Color(depthHue, depthHue, depthHue, 1));
+        if (skyMaterial != null)
+        {
+            skyMaterial.SetColor("_FogColor", realFog);
+            skyMaterial.SetColor("_DepthHue", new Color(depthHue, depthHue, depthHue, 1));
+        }
         if (groundMaterials != null)
         {
             foreach (Material mat in groundMaterials)

@@ -60,6 +60,7 @@ public class DisplayRecipe : MonoBehaviour {
 				else {
 					s.atlas = item.baseItem.iconAtlas;
 					s.spriteName = item.baseItem.iconName;
+					s.enabled = true;
 					count = item.count;
 				}
 				

@@ -80,8 +80,8 @@ public class GunShoot : MonoBehaviour
 		// With Doppler off, the shot's pitch does not shift when the player moves.
 		audio.dopplerLevel =0.0f;
 		
-		// Fire reads settings.enableSound, so an object named InventoryScript with a GameSettings
-		// component must exist before shooting.
+		// Fire plays its sound only when an object named InventoryScript holds a GameSettings
+		// component with enableSound on.
 		if (GameObject.Find("InventoryScript") != null)
 		{
 			settings = GameObject.Find("InventoryScript").GetComponent<GameSettings>();
@@ -143,7 +143,7 @@ public class GunShoot : MonoBehaviour
 		audio.pitch = Random.Range(SoundFirePitch.x, SoundFirePitch.y);
 
 
-		if (audio != null && settings.enableSound)
+		if (audio != null && settings != null && settings.enableSound)
 		{
 			audio.PlayOneShot(SoundFire);
 		}

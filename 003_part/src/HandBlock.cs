@@ -138,7 +138,7 @@ public class HandBlock : MonoBehaviour {
     void OnDisable(){
         MeshFilter filter = GetComponent<MeshFilter>();
         var m = filter.sharedMesh;
-        if(blur.enabled){
+        if(blur.enabled && m != cubeMesh){
             Destroy(m);
         }
     }

@@ -138,7 +138,7 @@ public class Health : MonoBehaviour {
         {
             if (Random.value < a.probability)
             {
-                int c = Random.Range(1, a.count);
+                int c = Random.Range(1, a.count + 1);
                 GameObject obj = (GameObject)Instantiate
                     (a.prefab, transform.position + Random.insideUnitSphere * 0.3f, transform.rotation);
                 obj.SendMessage("SetCount", c);

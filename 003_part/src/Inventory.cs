@@ -95,7 +95,7 @@ public class Inventory : MonoBehaviour {
 			
 			
 			
-			if(Input.GetKeyUp(KeyCode.Tab) || Input.GetKeyUp(KeyCode.Return))
+			if(Input.GetKeyUp(KeyCode.Tab))
 			{
 				UseButton.SendMessage("OnClick",SendMessageOptions.DontRequireReceiver);
 				return;

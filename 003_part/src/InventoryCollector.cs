@@ -131,7 +131,7 @@ public class InventoryCollector : MonoBehaviour {
         foreach (UIItemStorage store in storage) {
             // A copy, as the repaint of an emptied stack clears its slot in the list.
             foreach (InvGameItem item in store.items.ToArray()) {
-                if (item != null && item.baseItem.name == name && item.data == data) {
+                if (item != null && item.baseItem != null && item.baseItem.name == name && item.data == data) {
                     if (item.count >= count) {
                         item.count -= count;
                         UpdateStorage();
@@ -184,7 +184,7 @@ public class InventoryCollector : MonoBehaviour {
     private bool AddToExisting(string name, byte data, int count, out InvGameItem invItem) {
         foreach (UIItemStorage store in storage) {
             foreach (InvGameItem item in store.items) {
-                if (item != null && item.baseItem.name == name && item.data == data) {
+                if (item != null && item.baseItem != null && item.baseItem.name == name && item.data == data) {
                     item.count += count;
                     invItem = item;
                     return true;

@@ -17,6 +17,10 @@ public class LocklessQueue<T> : IQueue<T> {
 			get { return _pos < _count; }
 		}
 
+		public int Count {
+			get { return _count - _pos; }
+		}
+
 		public bool PutValue(T value) {
 			if (_count < _values.Length) {
 				_values[_count] = value;
@@ -78,6 +82,9 @@ public class LocklessQueue<T> : IQueue<T> {
 		while (_first.Next != null && !_first.IsValid)
 			_first = _first.Next;
 
-		return _first.IsValid ? 1 : 0;
+		int count = 0;
+		for (Item item = _first; item != null; item = item.Next)
+			count += item.Count;
+		return count;
 	}
 }

@@ -164,19 +164,19 @@ public class PlayerHealth : MonoBehaviour
         {
             AddjustCurrentHealth(fall * fallDamage * 20);
         }
-        if (fall < -35f)
+        else if (fall < -35f)
         {
             AddjustCurrentHealth(fall * fallDamage * 10);
         }
-        if (fall < -33f)
+        else if (fall < -33f)
         {
             AddjustCurrentHealth(fall * fallDamage * 5);
         }
-        if (fall < -31f)
+        else if (fall < -31f)
         {
             AddjustCurrentHealth(fall * fallDamage * 2);
         }
-        if (fall < -28f)
+        else if (fall < -28f)
         {
             AddjustCurrentHealth(fall * fallDamage);
         }

@@ -43,7 +43,7 @@ public class RecipeXml
 
     [XmlAttribute]
     [DefaultValue("Custom")]
-    public string category;
+    public string category = "Custom";
     [XmlAttribute]
     [DefaultValue(0f)]
     public float mana;

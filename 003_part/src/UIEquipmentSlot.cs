@@ -128,7 +128,7 @@ public class UIEquipmentSlot : UIItemSlot
 
 		UpdateItem();
 
-		oldEquipSlot.UpdateItem();
+		if (oldEquipSlot != null) oldEquipSlot.UpdateItem();
 	}
 
 	public override void OnDrag (Vector2 delta) {}

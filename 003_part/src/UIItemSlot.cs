@@ -215,7 +215,7 @@ public abstract class UIItemSlot : MonoBehaviour
         else if (mDraggedItem != null)
         {
             // A click while carrying an item acts as a drop onto this slot, with no slot to
-            // receive a displaced item.
+            // receive a displaced item, which is carried on instead.
             OnDrop(null);
         }
 
@@ -276,7 +276,7 @@ public abstract class UIItemSlot : MonoBehaviour
 		InvGameItem item = observedItem;
 
         if (item != null){
-            equipSlot.ItemDragged(item);
+            if (equipSlot != null) equipSlot.ItemDragged(item);
 
         if ( settings.enableSound) NGUITools.PlaySound(placeSound);
         }
@@ -350,8 +350,9 @@ public abstract class UIItemSlot : MonoBehaviour
             NGUITools.PlaySound(placeSound);
         }
 
-		// No longer dragging anything
-		mDraggedItem = null;
+		// No longer dragging anything, unless a click (with no slot on go) swapped out an item: that
+		// item, or the refused one, is carried on
+		mDraggedItem = go == null ? replaced : null;
 		mTouchedItem = mDraggedItem;
 		dragTouch = null;
 		UpdateCursor();

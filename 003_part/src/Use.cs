@@ -37,7 +37,10 @@ public class Use : MonoBehaviour
 	void ClickedBlock()
 	{
 		UICamera.MouseOrTouch touch = UICamera.currentTouch;
-   		if(Time.time - touch.startTime > 0.2 || !forMe) return;
+   		if(Time.time - touch.startTime > 0.2 || !forMe) {
+			forMe = false;
+			return;
+		}
 
 		Vector3 from = camera.transform.position;		
 		Vector3 to = camera.ScreenToWorldPoint(new Vector3(touch.pos.x, touch.pos.y, camera.nearClipPlane));				
