@@ -91,7 +91,7 @@ public class Bullet : MonoBehaviour
                 Instantiate(m_DebrisPrefab, transform.position, transform.rotation);
             }
 
-            if (m_ImpactSounds.Count > 0 && settings.enableSound)
+            if (m_ImpactSounds.Count > 0 && settings != null && settings.enableSound)
             {
                 audio.playOnAwake = false;
                 audio.minDistance = 3f;

@@ -210,6 +210,7 @@ public partial class MOBManagement : MonoBehaviour
         } else
         {
             time = UnityEngine.Time.time / 600;
+            time -= Mathf.Floor(time);
         }
 
         // With start before end, the time must lie between them. With start after end, the window

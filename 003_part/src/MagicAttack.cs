@@ -125,7 +125,7 @@ public class MagicAttack : MonoBehaviour {
 			}
 		}
 		
-	    if (Input.GetMouseButtonUp (0)) {
+	    if (Input.GetMouseButtonUp (0) || Input.GetKeyUp(KeyCode.Joystick1Button1)) {
             DiscardSpell();
        }
 		

@@ -173,7 +173,10 @@ public class Placer : MonoBehaviour
 		UICamera.MouseOrTouch touch = UICamera.currentTouch;
 		Debug.Log(String.Format("Clicked to place, for me? {0}", forMe));
    		// Presses held longer than 0.2 seconds, or not flagged by a press here, are ignored.
-   		if(Time.time - touch.startTime > 0.2 || !forMe) return;
+   		if(Time.time - touch.startTime > 0.2 || !forMe) {
+			forMe = false;
+			return;
+		}
 
 		Vector3 from = camera.transform.position;		
 		// Point on the near plane under the touch. Subtracting the camera position gives the ray

@@ -298,11 +298,11 @@ public class PlayerHealth : MonoBehaviour
             if (prevBreath != curBreath)
             {
                 int i = 0;
-                int h = (int)(curBreath * 10 / maxBreath);
+                float h = curBreath * 10 / maxBreath;
 
                 for (i = 0; i < 10; i++)
                 {
-                    breathBubblesBar[i].enabled = (i <= h);
+                    breathBubblesBar[i].enabled = (i < h);
                 }
 
                 prevBreath = curBreath;
@@ -407,11 +407,11 @@ public class PlayerHealth : MonoBehaviour
             curHealth = h;
 
         int i = 0;
-        int r = (int)(curHealth * 10 / h);
+        float r = curHealth * 10 / h;
 
         for (i = 0; i < 10; i++)
         {
-            hearts[i].SetActiveRecursively(i <= r);
+            hearts[i].SetActiveRecursively(i < r);
         }
 
     }

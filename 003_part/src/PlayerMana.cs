@@ -73,11 +73,11 @@ public class PlayerMana : MonoBehaviour {
 			h = 1;
 		
         int i = 0;
-		int r = (int)(curMana * 10 / h);
+		float r = curMana * 10 / h;
 		
 		for ( i =0; i < 10; i++)
 		{
-			manaIcons[i].SetActiveRecursively(i <= r);
+			manaIcons[i].SetActiveRecursively(i < r);
 		}
     }
 

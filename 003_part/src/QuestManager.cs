@@ -124,6 +124,7 @@ public class QuestManager : MonoBehaviour
 			case Step.ActionType.Close:
 		        inventory.SendMessage("GameMode");
 				quest.step = action.next;
+				quest.Save();
 				break;
 			case Step.ActionType.Complete:
 				if (quest.Complete(action.next)) {
@@ -155,7 +156,8 @@ public class QuestManager : MonoBehaviour
     {
         hints.text = stepUpdate;
 
-        StartCoroutine(FadeHint());
+        StopCoroutine("FadeHint");
+        StartCoroutine("FadeHint");
     }
 
     IEnumerator<WaitForSeconds> FadeHint()

@@ -47,7 +47,7 @@ public class TerrainAwareSpawner : MonoBehaviour
 				block0 = block1;
 				block1 = generator.get(x, y, z);
 			}
-			transform.position = new Vector3(state.defPosition.x, y+spawnOffset, state.defPosition.z);
+			transform.position = new Vector3(state.defPosition.x, y-1+spawnOffset, state.defPosition.z);
 		} else {
 			// Adding 0.5 centers the player in the bed's cell.
 			var x = spawnPosition.Value.x+0.5f;

@@ -156,6 +156,12 @@ public class UIEquipmentSlot : UIItemSlot
         UpdateItem();
     }
 
+    void OnDestroy()
+    {
+        if (equipment != null)
+            equipment.ItemEquipped -= OnItemEquipped;
+    }
+
     void LoadItems()
     {
 
