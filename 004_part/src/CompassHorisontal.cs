@@ -14,10 +14,10 @@ public class CompassHorisontal : MonoBehaviour
 	
 	public virtual void Start ()
 	{
-		// The strip width scales with 360 over the field of view, e.g. 60 degrees at 1920 wide
-		// with a 16:9 aspect gives 6 x 1.78 x 1920, about 20480 pixels; the height keeps the
-		// texture's proportions.
-		this.texWidth = (float)((360 / Camera.main.fieldOfView) * Camera.main.aspect * Screen.width);
+		// The strip width scales with 360 over the horizontal field of view, about the vertical one
+		// times the aspect, e.g. 60 degrees at 1920 wide with a 16:9 aspect gives 6 / 1.78 x 1920,
+		// about 6480 pixels; the height keeps the texture's proportions.
+		this.texWidth = (float)((360 / Camera.main.fieldOfView) / Camera.main.aspect * Screen.width);
 		this.texHeight = ((Texture)this.compTex).height * this.texWidth / ((Texture)this.compTex).width;
 	}
 	
