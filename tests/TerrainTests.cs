@@ -372,14 +372,14 @@ public class TerrainTests : Play
     [Fact]
     public void QueueHandsOverWholeValuesBetweenThreads()
     {
-        // For up to half a second, each value is put only once the reader waits for it, so the
-        // reader takes it as soon as it is counted; a large value is slow to store, so a reader
-        // that sees the count first finds it unwritten.
         var counted = new LocklessQueue<int>(2);
         for (int i = 0; i < 5; i++)
             counted.Enqueue(i);
         counted.Dequeue();
         Assert.Equal(4, counted.count());
+        // For up to half a second, each value is put only once the reader waits for it, so the
+        // reader takes it as soon as it is counted; a large value is slow to store, so a reader
+        // that sees the count first finds it unwritten.
         var queue = new LocklessQueue<Page>(10);
         int taken = 0;
         long end = Environment.TickCount64 + 500;
