@@ -237,7 +237,7 @@ public static partial class Scenes
         thumb.pixelInset = new Rect(0, 0, 128, 128);
         textures.gameObject.AddComponent<JoystickEffect>().gui = thumb;
         textures.gameObject.AddComponent<MouseBack>().mouseBack = PlayerTexture("Mouse Back", textures);
-        textures.gameObject.AddComponent<j>().jumpButton = PlayerTexture("Jump Button", textures);
+        textures.gameObject.AddComponent<JumpButton>().jumpButton = PlayerTexture("Jump Button", textures);
         textures.gameObject.AddComponent<RayFilter>().rayFilter = PlayerTexture("Ray Filter", textures);
     }
 

@@ -518,7 +518,7 @@ public static partial class Scenes
             {
                 s.camera = camera;
                 s.invFilter = Texture<InvFilter>(f => f.invFilter);
-                s.jumpButton = Texture<j>(f => f.jumpButton);
+                s.jumpButton = Texture<JumpButton>(f => f.jumpButton);
                 s.rightJoystick = Texture<MouseBack>(f => f.mouseBack);
                 s.rayFilter = Texture<RayFilter>(f => f.rayFilter);
             }

@@ -228,7 +228,7 @@ public class MovementTests : Play
         // The old textures: sized from the 1024 x 768 screen, brighter while a touch that began
         // on them lasts.
         var back = Object.FindObjectOfType(typeof(JoyBack)) as JoyBack;
-        var jump = Object.FindObjectOfType(typeof(j)) as j;
+        var jump = Object.FindObjectOfType(typeof(JumpButton)) as JumpButton;
         Assert.Equal(new Rect(-128, -96, 192, 192), back.joybackButton.pixelInset);
         Assert.Equal(new Rect(922, 0, 128, 128), jump.jumpButton.pixelInset);
         Assert.Equal(307, (Object.FindObjectOfType(typeof(MouseBack)) as MouseBack).mouseBack.pixelInset.width, 0);

@@ -5,7 +5,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class j : MonoBehaviour
+public class JumpButton : MonoBehaviour
 {
 	public GUITexture jumpButton;
 	
