@@ -11,12 +11,9 @@ public class InvFilter : MonoBehaviour
 	
 	public virtual void Start ()
 	{
-		float alph = (float)0;
 		Color color = this.invFilter.color;
-		float newAlpha = alph;
-		color.a = newAlpha;
-		Color newColor = color;
-		this.invFilter.color = newColor;
+		color.a = 0;
+		this.invFilter.color = color;
 		this.invFilter.pixelInset = new Rect(0, 0, Screen.width / 6, Screen.height / 2.4f);
 	}
 	

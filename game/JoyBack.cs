@@ -11,12 +11,9 @@ public class JoyBack : MonoBehaviour
 	
 	public virtual void Start ()
 	{
-		float alph = 0.3f;
 		Color color = this.joybackButton.color;
-		float newAlpha = alph;
-		color.a = newAlpha;
-		Color newColor = color;
-		this.joybackButton.color = newColor;
+		color.a = 0.3f;
+		this.joybackButton.color = color;
 		// The negative offsets move the square, a quarter of the screen height per side, left of
 		// and below the texture's anchor; for example, a height of 800 gives offsets -133 and -100
 		// and sides of 200.
@@ -29,22 +26,16 @@ public class JoyBack : MonoBehaviour
 		for (int j = 0; j < i; j++) {
 			Touch finger = Input.GetTouch(j);
 			if (finger.phase == TouchPhase.Began && this.joybackButton.HitTest(finger.position)) {
-				float alph = 0.5f;
 				Color color = this.joybackButton.color;
-				float pressedAlpha = alph;
-				color.a = pressedAlpha;
-				Color pressedColor = color;
-				this.joybackButton.color = pressedColor;
+				color.a = 0.5f;
+				this.joybackButton.color = color;
 			}
 			// There is no hit test here, so lifting any finger anywhere on the screen resets the
 			// button's alpha.
 			if (finger.phase == TouchPhase.Ended) {
-				float alph = 0.3f;
 				Color color = this.joybackButton.color;
-				float releasedAlpha = alph;
-				color.a = releasedAlpha;
-				Color releasedColor = color;
-				this.joybackButton.color = releasedColor;
+				color.a = 0.3f;
+				this.joybackButton.color = color;
 			}
 		}
 	}

@@ -11,12 +11,9 @@ public class JoystickEffect : MonoBehaviour
 	
 	public virtual void Start ()
 	{
-		float alph = 0.3f;
 		Color color = this.gui.color;
-		float newAlpha = alph;
-		color.a = newAlpha;
-		Color newColor = color;
-		this.gui.color = newColor;
+		color.a = 0.3f;
+		this.gui.color = color;
 	}
 	
 	public virtual void Update ()
@@ -27,21 +24,15 @@ public class JoystickEffect : MonoBehaviour
 			// Only touches that begin inside the texture count; a finger that slides onto it does
 			// not.
 			if (finger.phase == TouchPhase.Began && this.gui.HitTest(finger.position)) {
-				float alph = 0.5f;
 				Color color = this.gui.color;
-				float pressedAlpha = alph;
-				color.a = pressedAlpha;
-				Color pressedColor = color;
-				this.gui.color = pressedColor;
+				color.a = 0.5f;
+				this.gui.color = color;
 			}
 			// Any touch that ends restores the resting alpha, even one that began elsewhere.
 			if (finger.phase == TouchPhase.Ended) {
-				float alph = 0.3f;
 				Color color = this.gui.color;
-				float releasedAlpha = alph;
-				color.a = releasedAlpha;
-				Color releasedColor = color;
-				this.gui.color = releasedColor;
+				color.a = 0.3f;
+				this.gui.color = color;
 			}
 		}
 	}

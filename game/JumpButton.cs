@@ -14,12 +14,9 @@ public class JumpButton : MonoBehaviour
 		// The x offset starts a tenth of the width from the right and each side is a sixth of the
 		// height; at 1920x1080 that gives x 1728 and sides of 180.
 		this.jumpButton.pixelInset = new Rect(Screen.width - Screen.width / 10, 0, Screen.height / 6, Screen.height / 6);
-		float alph = 0.3f;
 		Color color = this.jumpButton.color;
-		float newAlpha = alph;
-		color.a = newAlpha;
-		Color newColor = color;
-		this.jumpButton.color = newColor;
+		color.a = 0.3f;
+		this.jumpButton.color = color;
 	}
 	
 	public virtual void Update ()
@@ -30,20 +27,14 @@ public class JumpButton : MonoBehaviour
 		for (int j = 0; j < i; j++) {
 			Touch finger = Input.GetTouch(j);
 			if (finger.phase == TouchPhase.Began && this.jumpButton.HitTest(finger.position)) {
-				float alph = 0.5f;
 				Color color = this.jumpButton.color;
-				float pressedAlpha = alph;
-				color.a = pressedAlpha;
-				Color pressedColor = color;
-				this.jumpButton.color = pressedColor;
+				color.a = 0.5f;
+				this.jumpButton.color = color;
 			}
 			if (finger.phase == TouchPhase.Ended) {
-				float alph = 0.3f;
 				Color color = this.jumpButton.color;
-				float releasedAlpha = alph;
-				color.a = releasedAlpha;
-				Color releasedColor = color;
-				this.jumpButton.color = releasedColor;
+				color.a = 0.3f;
+				this.jumpButton.color = color;
 			}
 		}
 	}

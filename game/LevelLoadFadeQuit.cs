@@ -53,32 +53,23 @@ public class LevelLoadFadeQuit : MonoBehaviour
 	{
 		// The overlay survives a scene change, so the fade can finish.
 		DontDestroyOnLoad(this.gameObject);
-		int alph = 0;
 		Color color = this.guiTexture.color;
-		float startAlpha = alph;
-		color.a = startAlpha;
-		Color startColor = color;
-		this.guiTexture.color = startColor;
+		color.a = 0;
+		this.guiTexture.color = color;
 		float time = (float)0;
 		while (time < fadeLength) {
 			time += Time.deltaTime;
 			// InverseLerp turns elapsed time into a clamped 0-1 alpha, e.g. 0.25 s into a 1 s fade
 			// gives 0.25; a zero fadeLength skips the loop entirely.
-			float val = Mathf.InverseLerp((float)0, fadeLength, time);
 			Color fadeInColor = this.guiTexture.color;
-			float fadeInAlpha = val;
-			fadeInColor.a = fadeInAlpha;
-			Color newFadeInColor = fadeInColor;
-			this.guiTexture.color = newFadeInColor;
+			fadeInColor.a = Mathf.InverseLerp((float)0, fadeLength, time);
+			this.guiTexture.color = fadeInColor;
 			yield return null;
 		}
 		// Forces full opacity even when the loop never ran.
-		int alphFull = 1;
 		Color fullColor = this.guiTexture.color;
-		float fullAlpha = alphFull;
-		fullColor.a = fullAlpha;
-		Color newFullColor = fullColor;
-		this.guiTexture.color = newFullColor;
+		fullColor.a = 1;
+		this.guiTexture.color = fullColor;
 		// Waits one frame so the opaque overlay is drawn before quitting.
 		yield return null;
 		// Application.Quit is ignored in the editor, so there the coroutine goes on into the
@@ -88,20 +79,14 @@ public class LevelLoadFadeQuit : MonoBehaviour
 		while (time < fadeLength) {
 			time += Time.deltaTime;
 			// The swapped bounds make alpha fall from 1 to 0 as time grows.
-			float fadeOutVal = Mathf.InverseLerp(fadeLength, (float)0, time);
 			Color fadeOutColor = this.guiTexture.color;
-			float fadeOutAlpha = fadeOutVal;
-			fadeOutColor.a = fadeOutAlpha;
-			Color newFadeOutColor = fadeOutColor;
-			this.guiTexture.color = newFadeOutColor;
+			fadeOutColor.a = Mathf.InverseLerp(fadeLength, (float)0, time);
+			this.guiTexture.color = fadeOutColor;
 			yield return null;
 		}
-		int alphNone = 0;
 		Color clearColor = this.guiTexture.color;
-		float clearAlpha = alphNone;
-		clearColor.a = clearAlpha;
-		Color newClearColor = clearColor;
-		this.guiTexture.color = newClearColor;
+		clearColor.a = 0;
+		this.guiTexture.color = clearColor;
 		yield return null;
 		// Destroy takes effect at the end of the frame, so the texture can still be read and freed
 		// just below.

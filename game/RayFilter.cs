@@ -11,12 +11,9 @@ public class RayFilter : MonoBehaviour
 	
 	public virtual void Start ()
 	{
-		float alph = (float)0;
 		Color color = this.rayFilter.color;
-		float newAlpha = alph;
-		color.a = newAlpha;
-		Color newColor = color;
-		this.rayFilter.color = newColor;
+		color.a = 0;
+		this.rayFilter.color = color;
 		this.rayFilter.pixelInset = new Rect(0, 0, Screen.width / 2.9f, Screen.height / 2.1f);
 	}
 	
