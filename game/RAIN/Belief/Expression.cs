@@ -89,9 +89,7 @@ namespace RAIN.Belief
 
 		private float ApplyOperator(float LHS, OperatorType opType, float RHS)
 		{
-			OperatorType type = opType;
-
-			switch (type) 
+			switch (opType) 
 			{
 			case OperatorType.DIVIDEDBY:
 				if (Mathf.Approximately(RHS, 0))
