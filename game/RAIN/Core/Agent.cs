@@ -513,7 +513,7 @@ namespace RAIN.Core
 			float seedTemp = (a + b) * 1103515245f + 12345;
 			// Dividing by 65536 and truncating to uint drops the fraction, and mod 100000 keeps
 			// the result within 0 to 99999, so it is never negative.
-			return (float)((uint)(seedTemp / 65536)) % 100000f;
+			return (uint)(seedTemp / 65536) % 100000f;
 		}
 
 		private float normalize(float a)
