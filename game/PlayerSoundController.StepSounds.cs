@@ -1,6 +1,6 @@
 /*
- * The part of PlayerSoundController that the other part lacks: a step-sound loop that plays a
- * random step clip while the character controller is grounded and moving.
+ * PlayerSoundController's step sounds: a loop that plays a random step clip while the character
+ * controller is grounded and moving.
  */
 using UnityEngine;
 using System.Collections;
