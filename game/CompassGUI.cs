@@ -12,13 +12,10 @@ public class CompassGUI : MonoBehaviour
 	
 	public virtual void Update ()
 	{
-		float rotation = (float)((Transform)player.transform).eulerAngles.y - 180;
-		float v = (float)rotation;
-		Vector3 arrowAngles = ((Transform)compasArrowTransform.transform).eulerAngles;
-		float arrowZ = v;
-		arrowAngles.z = arrowZ;
-		Vector3 newArrowAngles = arrowAngles;
-		((Transform)compasArrowTransform.transform).eulerAngles = newArrowAngles;
+		float rotation = player.transform.eulerAngles.y - 180;
+		Vector3 arrowAngles = compasArrowTransform.transform.eulerAngles;
+		arrowAngles.z = rotation;
+		compasArrowTransform.transform.eulerAngles = arrowAngles;
 	}
 	
 	public virtual void Main ()

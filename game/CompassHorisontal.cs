@@ -17,13 +17,13 @@ public class CompassHorisontal : MonoBehaviour
 		// The strip width scales with 360 over the horizontal field of view, about the vertical one
 		// times the aspect, e.g. 60 degrees at 1920 wide with a 16:9 aspect gives 6 / 1.78 x 1920,
 		// about 6480 pixels; the height keeps the texture's proportions.
-		this.texWidth = (float)((360 / Camera.main.fieldOfView) / Camera.main.aspect * Screen.width);
-		this.texHeight = ((Texture)this.compTex).height * this.texWidth / ((Texture)this.compTex).width;
+		this.texWidth = (360 / Camera.main.fieldOfView) / Camera.main.aspect * Screen.width;
+		this.texHeight = this.compTex.height * this.texWidth / this.compTex.width;
 	}
 	
 	public virtual void OnGUI ()
 	{
-		this.camAngle = ((Transform)Camera.main.transform).eulerAngles.y;
+		this.camAngle = Camera.main.transform.eulerAngles.y;
 		// Yaw is remapped to -180..180 so the strip shifts either way from centre; the copy drawn
 		// one width to the left fills the gap when x moves right.
 		if (!(this.camAngle <= 180)) {

@@ -52,7 +52,7 @@ public class GUISettingsPC : MonoBehaviour
 	public virtual void Update ()
 	{
 		if (graphicOptionsMode) {
-			Camera.main.farClipPlane = (float)fielwiev;
+			Camera.main.farClipPlane = fielwiev;
 		}
 		return;
 	}
@@ -68,39 +68,39 @@ public class GUISettingsPC : MonoBehaviour
 		}
 		if (optionsMode) {
 			GUILayout.BeginHorizontal();
-			// Screen.height / 4 is integer division before the cast; for example, a height of 1080
+			// Screen.height / 4 is integer division; for example, a height of 1080
 			// gives buttons 270 wide and 108 high.
-			if (GUILayout.Button("Resume", GUILayout.Width((float)(Screen.height / 4)), GUILayout.Height((float)(Screen.height / 10)))) {
+			if (GUILayout.Button("Resume", GUILayout.Width(Screen.height / 4), GUILayout.Height(Screen.height / 10))) {
 				gameMode = true;
 				optionsMode = false;
 				GameObject.FindWithTag("Player").BroadcastMessage("ResumeGame", SendMessageOptions.DontRequireReceiver);
 			}
-			if (GUILayout.Button("Graphics Options", GUILayout.Width((float)(Screen.height / 4)), GUILayout.Height((float)(Screen.height / 10)))) {
+			if (GUILayout.Button("Graphics Options", GUILayout.Width(Screen.height / 4), GUILayout.Height(Screen.height / 10))) {
 				optionsMode = false;
 				graphicOptionsMode = true;
 			}
 			GUILayout.EndHorizontal();
 			GUILayout.BeginHorizontal();
-			if (GUILayout.Button("Exit Game", GUILayout.Width((float)(Screen.height / 4)), GUILayout.Height((float)(Screen.height / 10)))) {
+			if (GUILayout.Button("Exit Game", GUILayout.Width(Screen.height / 4), GUILayout.Height(Screen.height / 10))) {
 				Application.Quit();
 			}
 			GUILayout.EndHorizontal();
 		}
 		if (graphicOptionsMode) {
 			GUILayout.BeginHorizontal("box");
-			if (GUILayout.Button("<< Back", GUILayout.Width((float)(Screen.height / 4)), GUILayout.Height((float)(Screen.height / 10)))) {
+			if (GUILayout.Button("<< Back", GUILayout.Width(Screen.height / 4), GUILayout.Height(Screen.height / 10))) {
 				optionsMode = true;
 				graphicOptionsMode = false;
 			}
-			if (GUILayout.Button("Low Quality", GUILayout.Width((float)(Screen.height / 4)), GUILayout.Height((float)(Screen.height / 10)))) {
+			if (GUILayout.Button("Low Quality", GUILayout.Width(Screen.height / 4), GUILayout.Height(Screen.height / 10))) {
 				// Quality levels are indices into the project's quality list, so 0 picks the first
 				// entry and 5 the sixth.
 				QualitySettings.SetQualityLevel(0);
 			}
-			if (GUILayout.Button("Good Quality", GUILayout.Width((float)(Screen.height / 4)), GUILayout.Height((float)(Screen.height / 10)))) {
+			if (GUILayout.Button("Good Quality", GUILayout.Width(Screen.height / 4), GUILayout.Height(Screen.height / 10))) {
 				QualitySettings.SetQualityLevel(5);
 			}
-			if (GUILayout.Button("Apply", GUILayout.Width((float)(Screen.height / 4)), GUILayout.Height((float)(Screen.height / 10)))) {
+			if (GUILayout.Button("Apply", GUILayout.Width(Screen.height / 4), GUILayout.Height(Screen.height / 10))) {
 				// The distances are sent before SetVisibleRadius, so a receiver has both values
 				// when it recomputes; DontRequireReceiver makes an unhandled message do nothing.
 				GameObject.FindWithTag("Terrain").SendMessage("ApplyHorDistance", horDistance, SendMessageOptions.DontRequireReceiver);
@@ -125,9 +125,9 @@ public class GUISettingsPC : MonoBehaviour
 			GUILayout.Label("Selector Quality " + selectorShader.maximumLOD);
 			selectorShader.maximumLOD = (int)GUILayout.HorizontalSlider(selectorShader.maximumLOD, 100.0f, 400.0f);
 			GUILayout.Label("Chunks Horisontal Load Distance " + horDistance + " Meters");
-			horDistance = (int)GUILayout.HorizontalSlider(horDistance, (float)20, (float)250);
+			horDistance = (int)GUILayout.HorizontalSlider(horDistance, 20, 250);
 			GUILayout.Label("Chunks Vertical Load Distance " + verDistance + " Meters");
-			verDistance = (int)GUILayout.HorizontalSlider(verDistance, (float)20, (float)150);
+			verDistance = (int)GUILayout.HorizontalSlider(verDistance, 20, 150);
 			GUILayout.Label("Click Apply button to apply Chunks Distance settings");
 			GUILayout.EndVertical();
 		}

@@ -26,7 +26,7 @@ public class LevelLoadFadeQuit : MonoBehaviour
 		newFadeObject.AddComponent(typeof(GUITexture));
 		// A GUITexture is placed in viewport coordinates, so 0.5, 0.5 centres it; with the default
 		// unit scale it covers the screen, and the large z draws it above other GUI elements.
-		newFadeObject.transform.position = new Vector3(0.5f, 0.5f, (float)1000);
+		newFadeObject.transform.position = new Vector3(0.5f, 0.5f, 1000);
 		newFadeObject.guiTexture.texture = fadeTexture;
 		((LevelLoadFadeQuit)newFadeObject.GetComponent(typeof(LevelLoadFadeQuit))).StartCoroutine(((LevelLoadFadeQuit)newFadeObject.GetComponent(typeof(LevelLoadFadeQuit))).DoFade(level, fadeLength, false));
 	}
@@ -42,7 +42,7 @@ public class LevelLoadFadeQuit : MonoBehaviour
 		newFadeObject.layer = 24;
 		newFadeObject.AddComponent(typeof(LevelLoadFadeQuit));
 		newFadeObject.AddComponent(typeof(GUITexture));
-		newFadeObject.transform.position = new Vector3(0.5f, 0.5f, (float)1000);
+		newFadeObject.transform.position = new Vector3(0.5f, 0.5f, 1000);
 		newFadeObject.guiTexture.texture = fadeTexture;
 		// Keeps the generated texture alive across scene loads together with the overlay object.
 		DontDestroyOnLoad(fadeTexture);
@@ -56,13 +56,13 @@ public class LevelLoadFadeQuit : MonoBehaviour
 		Color color = this.guiTexture.color;
 		color.a = 0;
 		this.guiTexture.color = color;
-		float time = (float)0;
+		float time = 0;
 		while (time < fadeLength) {
 			time += Time.deltaTime;
 			// InverseLerp turns elapsed time into a clamped 0-1 alpha, e.g. 0.25 s into a 1 s fade
 			// gives 0.25; a zero fadeLength skips the loop entirely.
 			Color fadeInColor = this.guiTexture.color;
-			fadeInColor.a = Mathf.InverseLerp((float)0, fadeLength, time);
+			fadeInColor.a = Mathf.InverseLerp(0, fadeLength, time);
 			this.guiTexture.color = fadeInColor;
 			yield return null;
 		}
@@ -75,12 +75,12 @@ public class LevelLoadFadeQuit : MonoBehaviour
 		// Application.Quit is ignored in the editor, so there the coroutine goes on into the
 		// fade-out below.
 		Application.Quit();
-		time = (float)0;
+		time = 0;
 		while (time < fadeLength) {
 			time += Time.deltaTime;
 			// The swapped bounds make alpha fall from 1 to 0 as time grows.
 			Color fadeOutColor = this.guiTexture.color;
-			fadeOutColor.a = Mathf.InverseLerp(fadeLength, (float)0, time);
+			fadeOutColor.a = Mathf.InverseLerp(fadeLength, 0, time);
 			this.guiTexture.color = fadeOutColor;
 			yield return null;
 		}

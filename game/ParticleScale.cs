@@ -17,13 +17,13 @@ public class ParticleScale : MonoBehaviour
 	/// </summary>
 	public virtual void Start ()
 	{
-		((ParticleEmitter)this.particleEmitter).minSize = ((ParticleEmitter)this.particleEmitter).minSize * this.particleScale;
-		((ParticleEmitter)this.particleEmitter).maxSize = ((ParticleEmitter)this.particleEmitter).maxSize * this.particleScale;
-		((ParticleEmitter)this.particleEmitter).worldVelocity = ((ParticleEmitter)this.particleEmitter).worldVelocity * this.particleScale;
-		((ParticleEmitter)this.particleEmitter).localVelocity = ((ParticleEmitter)this.particleEmitter).localVelocity * this.particleScale;
-		((ParticleEmitter)this.particleEmitter).rndVelocity = ((ParticleEmitter)this.particleEmitter).rndVelocity * this.particleScale;
-		((ParticleEmitter)this.particleEmitter).angularVelocity = ((ParticleEmitter)this.particleEmitter).angularVelocity * this.particleScale;
-		((ParticleEmitter)this.particleEmitter).rndAngularVelocity = ((ParticleEmitter)this.particleEmitter).rndAngularVelocity * this.particleScale;
+		this.particleEmitter.minSize = this.particleEmitter.minSize * this.particleScale;
+		this.particleEmitter.maxSize = this.particleEmitter.maxSize * this.particleScale;
+		this.particleEmitter.worldVelocity = this.particleEmitter.worldVelocity * this.particleScale;
+		this.particleEmitter.localVelocity = this.particleEmitter.localVelocity * this.particleScale;
+		this.particleEmitter.rndVelocity = this.particleEmitter.rndVelocity * this.particleScale;
+		this.particleEmitter.angularVelocity = this.particleEmitter.angularVelocity * this.particleScale;
+		this.particleEmitter.rndAngularVelocity = this.particleEmitter.rndAngularVelocity * this.particleScale;
 	}
 	
 	public virtual void Update ()
