@@ -46,7 +46,6 @@ public class GUISettingsPC : MonoBehaviour
 		earthShader.maximumLOD = 500;
 		waterShader.maximumLOD = 400;
 		selectorShader.maximumLOD = 400;
-		return;
 	}
 	
 	public virtual void Update ()
@@ -54,7 +53,6 @@ public class GUISettingsPC : MonoBehaviour
 		if (graphicOptionsMode) {
 			Camera.main.farClipPlane = fielwiev;
 		}
-		return;
 	}
 	
 	public virtual void OnGUI ()
