@@ -19,7 +19,7 @@ public class Boat : MonoBehaviour
     public bool smoothRotation = false;
     public float smoothRotationSpeed;
 
-    private Transform t;
+    private Transform boatTransform;
     private CharacterMotor motor;
 
     private Vector3 velocity;
@@ -41,7 +41,7 @@ public class Boat : MonoBehaviour
         boatObj.transform.rotation = player.rotation;
         boatObj.SetActiveRecursively(true);
 
-        t = boatObj.transform;
+        boatTransform = boatObj.transform;
     }
 
     void OnDisable()
@@ -74,16 +74,16 @@ public class Boat : MonoBehaviour
         if (useSmoothing)
         {
             // player position damp toward through boat's smooth time.
-            p1.x = Mathf.SmoothDamp(player.position.x, t.position.x, ref velocity.x, SMOOTH_TIME);
-            p1.y = Mathf.SmoothDamp(player.position.y, t.position.y + offset, ref velocity.y, SMOOTH_TIME);
-            p1.z = Mathf.SmoothDamp(player.position.z, t.position.z, ref velocity.z, SMOOTH_TIME);
+            p1.x = Mathf.SmoothDamp(player.position.x, boatTransform.position.x, ref velocity.x, SMOOTH_TIME);
+            p1.y = Mathf.SmoothDamp(player.position.y, boatTransform.position.y + offset, ref velocity.y, SMOOTH_TIME);
+            p1.z = Mathf.SmoothDamp(player.position.z, boatTransform.position.z, ref velocity.z, SMOOTH_TIME);
         }
         else
         {
             // player position directly to the boat's position
-            p1.x = t.position.x;
-            p1.y = t.position.y + offset;
-            p1.z = t.position.z;
+            p1.x = boatTransform.position.x;
+            p1.y = boatTransform.position.y + offset;
+            p1.z = boatTransform.position.z;
         }
 
         // Move player towards the target position.
@@ -96,7 +96,7 @@ public class Boat : MonoBehaviour
                 return;
             }
 
-            player.transform.rotation = Quaternion.Slerp(player.transform.rotation, t.rotation, Time.deltaTime * smoothRotationSpeed);
+            player.transform.rotation = Quaternion.Slerp(player.transform.rotation, boatTransform.rotation, Time.deltaTime * smoothRotationSpeed);
         }
     }
 }
