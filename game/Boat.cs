@@ -69,25 +69,25 @@ public class Boat : MonoBehaviour
 
     void LateUpdate()
     {
-        Vector3 p1 = Vector3.zero;
+        Vector3 targetPosition = Vector3.zero;
 
         if (useSmoothing)
         {
             // player position damp toward through boat's smooth time.
-            p1.x = Mathf.SmoothDamp(player.position.x, boatTransform.position.x, ref velocity.x, SMOOTH_TIME);
-            p1.y = Mathf.SmoothDamp(player.position.y, boatTransform.position.y + offset, ref velocity.y, SMOOTH_TIME);
-            p1.z = Mathf.SmoothDamp(player.position.z, boatTransform.position.z, ref velocity.z, SMOOTH_TIME);
+            targetPosition.x = Mathf.SmoothDamp(player.position.x, boatTransform.position.x, ref velocity.x, SMOOTH_TIME);
+            targetPosition.y = Mathf.SmoothDamp(player.position.y, boatTransform.position.y + offset, ref velocity.y, SMOOTH_TIME);
+            targetPosition.z = Mathf.SmoothDamp(player.position.z, boatTransform.position.z, ref velocity.z, SMOOTH_TIME);
         }
         else
         {
             // player position directly to the boat's position
-            p1.x = boatTransform.position.x;
-            p1.y = boatTransform.position.y + offset;
-            p1.z = boatTransform.position.z;
+            targetPosition.x = boatTransform.position.x;
+            targetPosition.y = boatTransform.position.y + offset;
+            targetPosition.z = boatTransform.position.z;
         }
 
         // Move player towards the target position.
-        player.transform.position = Vector3.Slerp(player.transform.position, p1, Time.time);
+        player.transform.position = Vector3.Slerp(player.transform.position, targetPosition, Time.time);
 
         if (smoothRotation && !look.turning && !control.joystickRotation.turning)
         {
