@@ -20,7 +20,7 @@ public class Car : MonoBehaviour {
 	public GameSettings settings;
 	public TouchLook look;
 	public TouchControl control;
-	private Transform t;
+	private Transform carTransform;
 	private CharacterMotor motor;
 	private const float SMOOTH_TIME = 0.03f;
 	private const float SMOOTH_TIME_ROT = 0.1f;
@@ -81,7 +81,7 @@ public class Car : MonoBehaviour {
 		carObj.transform.rotation = player.rotation;
 		carObj.SetActiveRecursively(true);
 		coalCountObj.SetActiveRecursively(true);
-		t = carObj.transform;
+		carTransform = carObj.transform;
 		
 		// Both coroutines are started by name so OnDisable can stop them with the same strings.
 		StartCoroutine("UseCoal");
@@ -169,14 +169,14 @@ public class Car : MonoBehaviour {
 		Vector3 newPos = Vector3.zero;
 	
         if (useSmoothing) {
-            newPos.x = Mathf.SmoothDamp(player.position.x, t.position.x, ref velocity.x, SMOOTH_TIME);
-            newPos.y = Mathf.SmoothDamp(player.position.y, t.position.y + yOffset, ref velocity.y, SMOOTH_TIME);
-            newPos.z = Mathf.SmoothDamp(player.position.z, t.position.z, ref velocity.z, SMOOTH_TIME);
+            newPos.x = Mathf.SmoothDamp(player.position.x, carTransform.position.x, ref velocity.x, SMOOTH_TIME);
+            newPos.y = Mathf.SmoothDamp(player.position.y, carTransform.position.y + yOffset, ref velocity.y, SMOOTH_TIME);
+            newPos.z = Mathf.SmoothDamp(player.position.z, carTransform.position.z, ref velocity.z, SMOOTH_TIME);
         }
         else {
-            newPos.x = t.position.x;
-            newPos.y = t.position.y + yOffset;
-            newPos.z = t.position.z;
+            newPos.x = carTransform.position.x;
+            newPos.y = carTransform.position.y + yOffset;
+            newPos.z = carTransform.position.z;
         }
 		
 		// Slerp clamps its fraction to one, so once Time.time passes one second the player is
@@ -186,7 +186,7 @@ public class Car : MonoBehaviour {
 		// Rotation follows the car only while it is moving and neither touch look nor the joystick
 		// is turning the view, so manual turning is not overridden.
 		if(smoothRotation && !look.turning && !control.joystickRotation.turning && carMotor.inputMoveDirection.sqrMagnitude >= .1f){
-			player.transform.rotation = Quaternion.Slerp(player.transform.rotation, t.rotation, Time.deltaTime * smoothRotationSpeed);
+			player.transform.rotation = Quaternion.Slerp(player.transform.rotation, carTransform.rotation, Time.deltaTime * smoothRotationSpeed);
 		}
 		
 		// With wheelRotation 100 and a full forward input of 1, the wheels turn 100 degrees per
