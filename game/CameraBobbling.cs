@@ -22,7 +22,7 @@ public class CameraBobbling : MonoBehaviour
     public BobStepDelegate BobStepCallback = null;		/// If set, a function callback will be invkoed when a camera step is detected.
 
 	public Vector3 initialLocalPos;
-	private Transform t;
+	private Transform cachedTransform;
 	private float percentage;
 
     public vp_Spring m_PositionSpring = null;
@@ -81,7 +81,7 @@ public class CameraBobbling : MonoBehaviour
 
     void Awake()
     {
-        t = transform;
+        cachedTransform = transform;
     }
 
 	void Start()
@@ -145,7 +145,7 @@ public class CameraBobbling : MonoBehaviour
 			float y = initialLocalPos.y + headBobDistance.y * Mathf.Sin(Time.time * 2 * headBobSpeedNew);
 			float finalY = initialLocalPos.y * (1 - percentage) + y * percentage;
 
-			t.localPosition = new Vector3(finalX, finalY, t.localPosition.z);
+			cachedTransform.localPosition = new Vector3(finalX, finalY, cachedTransform.localPosition.z);
 		}
 	}
 
