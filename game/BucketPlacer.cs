@@ -67,11 +67,11 @@ protected void PlaceBlock() {
     // Create a capsule of the character contact limits. This is used for the premilinary checking to see if 
     // can place the block in this place.
     Capsule capsule = new Capsule(position, c.height, c.radius);
-    Vector3d pos;
-    float time;
+    Vector3d push;
+    float depth;
     // Is we are inside, we should be able to place a block. The second clause in the if is because the player center
     // is higher than the body, and could be inside a voxel even if the body we are blocking is below.
-    if (capsule.CollidesVoxel(sel, out pos, out time) && pos.Y > 0.1) {
+    if (capsule.CollidesVoxel(sel, out push, out depth) && push.Y > 0.1) {
         // If there is a block in our head, we can't blocking
         if(world[Mathf.FloorToInt(v.x), Mathf.CeilToInt(v.y + 1), Mathf.FloorToInt(v.z)].IsSolid) {
             return;
