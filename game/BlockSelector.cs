@@ -127,8 +127,8 @@ public abstract class BlockSelector : MonoBehaviour {
 			double dx = hit.x + 0.5 - pos.x;
 			double dy = hit.y + 0.5 - pos.y;
 			double dz = hit.z + 0.5 - pos.z;
-			double b = dx * dx + dy * dy + dz * dz;
-			if (b > reach * reach) {
+			double dist = dx * dx + dy * dy + dz * dz;
+			if (dist > reach * reach) {
 				renderer.enabled = false;
 				break;
 			}
