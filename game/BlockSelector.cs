@@ -84,8 +84,8 @@ public abstract class BlockSelector : MonoBehaviour {
 				
 				GameObject player = GameObject.FindWithTag("Player");
 				CharacterController cc = (CharacterController)GameObject.FindWithTag("Player").collider;
-				Vector3 pos2 = player.transform.position;
-				Vector3d capsulePos = new Vector3d(pos2.x, pos2.y, pos2.z);
+				Vector3 playerPos = player.transform.position;
+				Vector3d capsulePos = new Vector3d(playerPos.x, playerPos.y, playerPos.z);
 				Capsule capsule = new Capsule(capsulePos, cc.height, cc.radius);
 				Debug.Log("Capsule center is " + capsulePos + " place pos is " + pos + " closest pos is " + capsule.ClosestPointInVoxel(pos));
 				Vector3d intersection;
@@ -93,7 +93,7 @@ public abstract class BlockSelector : MonoBehaviour {
 				if (capsule.CollidesVoxel(pos, out intersection, out depth)) {
 					Debug.Log("Cannot place block, it overlaps player");
 					if (intersection.Y > 0.1) {
-						if (world[Mathf.FloorToInt(pos2.x),Mathf.FloorToInt(pos2.y)+1,Mathf.FloorToInt(pos2.z)].IsSolid) {
+						if (world[Mathf.FloorToInt(playerPos.x),Mathf.FloorToInt(playerPos.y)+1,Mathf.FloorToInt(playerPos.z)].IsSolid) {
 							return;
 						}
 						player.SendMessage("DoAutojump");
