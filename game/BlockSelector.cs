@@ -88,11 +88,11 @@ public abstract class BlockSelector : MonoBehaviour {
 				Vector3d capsulePos = new Vector3d(playerPos.x, playerPos.y, playerPos.z);
 				Capsule capsule = new Capsule(capsulePos, cc.height, cc.radius);
 				Debug.Log("Capsule center is " + capsulePos + " place pos is " + pos + " closest pos is " + capsule.ClosestPointInVoxel(pos));
-				Vector3d intersection;
+				Vector3d push;
 				float depth;
-				if (capsule.CollidesVoxel(pos, out intersection, out depth)) {
+				if (capsule.CollidesVoxel(pos, out push, out depth)) {
 					Debug.Log("Cannot place block, it overlaps player");
-					if (intersection.Y > 0.1) {
+					if (push.Y > 0.1) {
 						if (world[Mathf.FloorToInt(playerPos.x),Mathf.FloorToInt(playerPos.y)+1,Mathf.FloorToInt(playerPos.z)].IsSolid) {
 							return;
 						}
