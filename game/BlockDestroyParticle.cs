@@ -29,7 +29,7 @@ public class BlockDestroyParticle : MonoBehaviour
     public void Awake()
     {
         // The product is truncated: detail 0.55 and count 10 give 5 particles.
-        int localCount = (int)((float)detail * (float)count);
+        int localCount = (int)(detail * count);
 
         for (int i = 0; i < localCount; i++)
         {
