@@ -108,7 +108,7 @@ public class Experience : MonoBehaviour {
 
 	    
 	    label.text = "Lvl " + curLvl;
-	    experienceBarLength = 1.1f * ((float)curExp/(float)maxExp);
+	    experienceBarLength = 1.1f * ((float)curExp/maxExp);
 
 	    
 	    Vector3 scale = expBar.transform.localScale;
