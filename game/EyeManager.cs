@@ -89,7 +89,7 @@ public class EyeManager : MonoBehaviour
             return null;
         }
 
-        offset *= (float) Random.Range(minEyeDistance, maxEyeDistance);
+        offset *= Random.Range(minEyeDistance, maxEyeDistance);
 
         position += offset;
 
