@@ -132,16 +132,16 @@ public class ChunkLoader : MonoBehaviour
 		int yRot = 0;
 		switch(face)
 		{
-			case 4:
+			case BlockFace.South:
 				yRot = 0;
 				break;
-			case 2:
+			case BlockFace.West:
 				yRot = 90;
 				break;				
-			case 5:
+			case BlockFace.North:
 				yRot = 180;
 				break;				
-			case 3:
+			case BlockFace.East:
 				yRot = 270;
 				break;				
 		}
