@@ -212,11 +212,11 @@ public class DayTimeManager : MonoBehaviour
 
         // The night effect is on outside hours 4..22, or when the player is 20 or more below or 40
         // or more above the terrain; it is switched only when its state differs.
-        bool b2 = (this.timeInHours >= 4 && this.timeInHours < 22 && h > -20 && h < 40);
+        bool inDaylight = (this.timeInHours >= 4 && this.timeInHours < 22 && h > -20 && h < 40);
 
-        if (nightEffect != null && nightEffect.active != !b2)
+        if (nightEffect != null && nightEffect.active != !inDaylight)
         {
-            nightEffect.SetActiveRecursively(!b2);
+            nightEffect.SetActiveRecursively(!inDaylight);
         }
     }
 
