@@ -208,11 +208,11 @@ public class DayTimeManager : MonoBehaviour
             }
         }
 
-        float h = PlayerAltitude();
+        float altitude = PlayerAltitude();
 
         // The night effect is on outside hours 4..22, or when the player is 20 or more below or 40
         // or more above the terrain; it is switched only when its state differs.
-        bool inDaylight = (this.timeInHours >= 4 && this.timeInHours < 22 && h > -20 && h < 40);
+        bool inDaylight = (this.timeInHours >= 4 && this.timeInHours < 22 && altitude > -20 && altitude < 40);
 
         if (nightEffect != null && nightEffect.active != !inDaylight)
         {
