@@ -93,14 +93,14 @@ public class DayTimeManager : MonoBehaviour
         {
             // Samples the block inLiquidOfsetY above the feet, so the player counts as in a liquid
             // once that point is inside it.
-            Blocksters.Terrain.chunk.Block b = worldLoader.world[
+            Blocksters.Terrain.chunk.Block block = worldLoader.world[
                 Mathf.FloorToInt(player.position.x),
                 Mathf.FloorToInt(player.position.y + inLiquidOfsetY),
                 Mathf.FloorToInt(player.position.z)];
 
-            inWater = b.type == Blocksters.Terrain.chunk.BlockTypes.Water;
-            inLava = b.type == Blocksters.Terrain.chunk.BlockTypes.Lava;
-            inMud = b.type == Blocksters.Terrain.chunk.BlockTypes.Swamp;
+            inWater = block.type == Blocksters.Terrain.chunk.BlockTypes.Water;
+            inLava = block.type == Blocksters.Terrain.chunk.BlockTypes.Lava;
+            inMud = block.type == Blocksters.Terrain.chunk.BlockTypes.Swamp;
         }
         float oldTime = this.time;
         // One whole unit of time is a full day and takes dayCycleInMinutes real minutes; with 12
