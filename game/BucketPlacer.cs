@@ -58,26 +58,26 @@ protected void PlaceBlock() {
     var sel = selected;
     var world = terrain.world;
     
-    GameObject p = GameObject.FindWithTag("Player");
-    CharacterController c = p.collider as CharacterController;
-    Vector3 v = p.transform.position;
-    Vector3d position = new Vector3d(v.x, v.y, v.z);
+    GameObject player = GameObject.FindWithTag("Player");
+    CharacterController controller = player.collider as CharacterController;
+    Vector3 playerPos = player.transform.position;
+    Vector3d position = new Vector3d(playerPos.x, playerPos.y, playerPos.z);
     
     
     // Create a capsule of the character contact limits. This is used for the premilinary checking to see if 
     // can place the block in this place.
-    Capsule capsule = new Capsule(position, c.height, c.radius);
+    Capsule capsule = new Capsule(position, controller.height, controller.radius);
     Vector3d push;
     float depth;
     // Is we are inside, we should be able to place a block. The second clause in the if is because the player center
     // is higher than the body, and could be inside a voxel even if the body we are blocking is below.
     if (capsule.CollidesVoxel(sel, out push, out depth) && push.Y > 0.1) {
         // If there is a block in our head, we can't blocking
-        if(world[Mathf.FloorToInt(v.x), Mathf.CeilToInt(v.y + 1), Mathf.FloorToInt(v.z)].IsSolid) {
+        if(world[Mathf.FloorToInt(playerPos.x), Mathf.CeilToInt(playerPos.y + 1), Mathf.FloorToInt(playerPos.z)].IsSolid) {
             return;
         }
     }
-    p.SendMessage("AddjustCurrentExperience", 1);
+    player.SendMessage("AddjustCurrentExperience", 1);
     if(settings.enableSound){
         audio.Play();
     }
