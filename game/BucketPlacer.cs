@@ -43,11 +43,11 @@ void OnDisable(){
 protected Block TakeEquippedBlock() {
     try{
         InvGameItem equiped = collector.equiped();
-        string s = equiped.baseItem.name;
-        byte b = equiped.data;
+        string itemName = equiped.baseItem.name;
+        byte data = equiped.data;
         collector.Consume();
-        Debug.Log("block equipped is " + s);
-        return new Block(BlockTypes.GetByName(s), b);
+        Debug.Log("block equipped is " + itemName);
+        return new Block(BlockTypes.GetByName(itemName), data);
     }catch (Exception){
         return new Block(BlockTypes.None);
     }
