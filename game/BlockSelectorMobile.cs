@@ -15,52 +15,52 @@ public class BlockSelectorMobile : BlockSelector {
 	
 	protected override void SelectBlock() {
 		if (Input.touchCount == 1) {
-			Touch t1 = Input.GetTouch(0);
-			if (t1.phase == TouchPhase.Began) {
+			Touch touch = Input.GetTouch(0);
+			if (touch.phase == TouchPhase.Began) {
 				canPlace = true;
 			}
-			if (t1.phase == TouchPhase.Moved) {
+			if (touch.phase == TouchPhase.Moved) {
 				canPlace = false;
 				if (renderer.enabled == false) {
 					selectorTimer = 0.3f;
 				}
 				return;
 			}
-			if (xButton.HitTest(new Vector3(t1.position.x, t1.position.y)))
+			if (xButton.HitTest(new Vector3(touch.position.x, touch.position.y)))
 				return;
-			if (yButton.HitTest(new Vector3(t1.position.x, t1.position.y)))
+			if (yButton.HitTest(new Vector3(touch.position.x, touch.position.y)))
 				return;
-			if (jumpButton.HitTest(new Vector3(t1.position.x, t1.position.y)))
+			if (jumpButton.HitTest(new Vector3(touch.position.x, touch.position.y)))
 				return;
-			if (invFilter.HitTest(new Vector3(t1.position.x, t1.position.y)))
+			if (invFilter.HitTest(new Vector3(touch.position.x, touch.position.y)))
 				return;
-			if (rayFilter.HitTest(new Vector3(t1.position.x, t1.position.y)))
+			if (rayFilter.HitTest(new Vector3(touch.position.x, touch.position.y)))
 				return;
-			if (rightJoystick.HitTest(new Vector3(t1.position.x, t1.position.y)))
+			if (rightJoystick.HitTest(new Vector3(touch.position.x, touch.position.y)))
 				return;
 			
-			if (t1.phase == TouchPhase.Stationary) {
+			if (touch.phase == TouchPhase.Stationary) {
 				selectorTimer -= Time.deltaTime;
 				if (selectorTimer <= 0f) {
 					selectorTimer = 0f;
 					Vector3 pos = playerCamera.position;
-					Vector3 near = camera.ScreenToWorldPoint(new Vector3(t1.position.x, t1.position.y, camera.nearClipPlane));
+					Vector3 near = camera.ScreenToWorldPoint(new Vector3(touch.position.x, touch.position.y, camera.nearClipPlane));
 					Vector3 dir = near - pos;
 					HitBlocks(pos, dir);
 				}
 				return;
 			}
 			
-			if (t1.phase == TouchPhase.Ended && inventoryCheck && canPlace) {
+			if (touch.phase == TouchPhase.Ended && inventoryCheck && canPlace) {
 				Vector3 pos = playerCamera.position;
-				Vector3 near = camera.ScreenToWorldPoint(new Vector3(t1.position.x, t1.position.y, camera.nearClipPlane));
+				Vector3 near = camera.ScreenToWorldPoint(new Vector3(touch.position.x, touch.position.y, camera.nearClipPlane));
 				Vector3 dir = near - pos;
 				HitBlocks(pos, dir);
 				selectorTimer = 0.3f;
 				return;
 			}
 			
-			if (t1.phase == TouchPhase.Canceled) {
+			if (touch.phase == TouchPhase.Canceled) {
 				renderer.enabled = false;
 				selectorTimer = 0.3f;
 				return;
@@ -81,9 +81,9 @@ public class BlockSelectorMobile : BlockSelector {
 			return;
 		} else {
 			if(Input.touchCount == 1) {
-				Touch t1 = Input.GetTouch(0);
+				Touch touch = Input.GetTouch(0);
 				if(Input.GetTouch(0).deltaTime < 0.1) {
-					if(t1.phase == TouchPhase.Stationary) {
+					if(touch.phase == TouchPhase.Stationary) {
 						if(renderer.enabled == true) {
 							if(magicMode == false)
 								PlaceBlock();
@@ -91,7 +91,7 @@ public class BlockSelectorMobile : BlockSelector {
 								DoMagic();
 						}
 					}
-					if(t1.phase == TouchPhase.Ended) {
+					if(touch.phase == TouchPhase.Ended) {
 						if(renderer.enabled == true) {
 							if(magicMode == false)
 								PlaceBlock();
