@@ -9,11 +9,11 @@ public class IfPlatform : MonoBehaviour {
 	public RuntimePlatform[] platforms;
 
 	void Start () {
-		bool b = false;
+		bool listed = false;
 		foreach (RuntimePlatform p in platforms)
 			if (Application.platform == p)
-				b = true;
-		gameObject.SetActiveRecursively(b);
+				listed = true;
+		gameObject.SetActiveRecursively(listed);
 	}
 	
 	void OnEnable(){
