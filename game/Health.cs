@@ -134,14 +134,14 @@ public class Health : MonoBehaviour {
 
     void DropLoot()
     {
-        foreach (LootDrop a in loot)
+        foreach (LootDrop drop in loot)
         {
-            if (Random.value < a.probability)
+            if (Random.value < drop.probability)
             {
-                int c = Random.Range(1, a.count + 1);
+                int count = Random.Range(1, drop.count + 1);
                 GameObject obj = (GameObject)Instantiate
-                    (a.prefab, transform.position + Random.insideUnitSphere * 0.3f, transform.rotation);
-                obj.SendMessage("SetCount", c);
+                    (drop.prefab, transform.position + Random.insideUnitSphere * 0.3f, transform.rotation);
+                obj.SendMessage("SetCount", count);
             }
         }
     }
