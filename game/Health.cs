@@ -67,7 +67,7 @@ public class Health : MonoBehaviour {
             }
         }
 
-	    healthBarLength = 400f * (curHealth / (float)maxHealth);
+	    healthBarLength = 400f * (curHealth / maxHealth);
 
         if(curHealth >= maxHealth*0.66 ) {
             widget.color = goodHealthLvl;

@@ -20,7 +20,7 @@ public class HealthBar : MonoBehaviour {
 	//adjust health by adjustment amount
 	public void AddjustCurrentHealth(int adj) {
 		health += adj;
-		healthBarLength = Screen.width / 3 * ((float)health / (float)healthMax);		
+		healthBarLength = Screen.width / 3 * ((float)health / healthMax);		
 	}
 
 }
