@@ -40,13 +40,13 @@ public class HUDFPS : MonoBehaviour
         // 0 gives an empty string.
         if (size >= 1024*1024)
         {
-            float fsize = ((float)size) / (1024.0f * 1024);
+            float fsize = size / (1024.0f * 1024);
             return String.Format("{0:F2} MB", fsize);
         }
 
         if (size >= 1024)
         {
-            float fsize = ((float)size) / (1024.0f);
+            float fsize = size / (1024.0f);
             return String.Format("{0:F2} KB", fsize);
         }
 
