@@ -60,8 +60,7 @@ public class HUDFPS : MonoBehaviour
 
     private string heapSize()
     {
-        uint size = UnityEngine.Profiler.usedHeapSize;
-        return formatMemory(size);
+        return formatMemory(UnityEngine.Profiler.usedHeapSize);
     }
 
     private string allocatedObjects()
