@@ -30,8 +30,7 @@ public class IntPreference : MonoBehaviour {
 		}
 
 		if(lable != null) {
-			int val = Get();
-			lable.text = string.Format(translatedLabel,val);
+			lable.text = string.Format(translatedLabel,Get());
 		}
 	}
 	void Start () {
@@ -58,8 +57,7 @@ public class IntPreference : MonoBehaviour {
 	}
 
 	public void Set(int v) {
-		float val = ((float)(v - min))/(max - min);
-		slider.sliderValue = val;
+		slider.sliderValue = ((float)(v - min))/(max - min);
 		if(lable!=null) {
 			lable.text = string.Format(translatedLabel,v);
 		}
