@@ -40,8 +40,7 @@ public class FloatPreference : MonoBehaviour {
 			translatedLabel = sliderLable;
 		}
 		if (lable != null) {
-			float v = Get();
-			lable.text = String.Format(translatedLabel,v);
+			lable.text = String.Format(translatedLabel,Get());
 		}
 	}
 	
@@ -73,8 +72,7 @@ public class FloatPreference : MonoBehaviour {
 		v = Mathf.Clamp(v,min,max);
 		// This is the inverse of the mapping above. A value of 1.1 gives (1.1 − 0.5) / 1.5 = 0.4.
 		// A value outside the range is clamped first, so it lands at 0 or 1.
-		float mStep = (v - min)/(max - min);
-		slider.sliderValue = mStep;
+		slider.sliderValue = (v - min)/(max - min);
 		if (lable != null) {
 			lable.text = String.Format(translatedLabel, v);
 		}
