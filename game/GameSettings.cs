@@ -290,8 +290,7 @@ public partial class GameSettings : MonoBehaviour
         {
             cam.enabled = isActive;
         }
-        bool naviVis = slider.IsNavigationVisible();
-        if (!naviVis)
+        if (!slider.IsNavigationVisible())
         {
             crosshair.SetActiveRecursively(isActive);
         }
@@ -300,8 +299,7 @@ public partial class GameSettings : MonoBehaviour
     void CameraResolution(string resolution)
     {
         string[] s = resolution.Split('x');
-        int x = int.Parse(s[0]);
-        hiResScreenShots.resWidth = x;
+        hiResScreenShots.resWidth = int.Parse(s[0]);
     }
 
 
