@@ -6,7 +6,7 @@
 using UnityEngine;
 
 [AddComponentMenu("NGUI/UI/Input (Saved)")]
-public class LabelPreference : KeyboardInput
+public class LabelPreference : UIInput
 {
     public string playerPrefsField;
 
