@@ -14,10 +14,10 @@ public class LangSwitcher : MonoBehaviour
 
     CultureInfo GetNativeCulture()
     {
-        string a = Application.systemLanguage.ToString();
+        string language = Application.systemLanguage.ToString();
 
         Debug.Log("The system language is " + Application.systemLanguage.ToString());
-        return GetBestCulture(a);
+        return GetBestCulture(language);
     }
 
     CultureInfo GetBestCulture(string name)
