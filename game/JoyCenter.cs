@@ -12,8 +12,7 @@ public class JoyCenter : MonoBehaviour {
 
             // Calculate the position of the mouse in world coordinates
             Ray ray = UICamera.currentCamera.ScreenPointToRay(UICamera.lastTouchPosition);
-            float dist = 0f;
-            Vector3 world = ray.GetPoint(dist);
+            Vector3 world = ray.GetPoint(0f);
 
             // ... then assign this world position to the target.
             Vector3 pos = world;
