@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class JoyCenter : MonoBehaviour {
 
-    public Transform t;
+    public Transform target;
     public UIJoystick joy;
     public GameObject collider;
 
     public void OnPress(bool pressed) {
-        if (pressed && t != null)
+        if (pressed && target != null)
         {
 
             // Calculate the position of the mouse in world coordinates
@@ -17,10 +17,10 @@ public class JoyCenter : MonoBehaviour {
             // ... then assign this world position to the target.
             Vector3 pos = world;
             pos.z = 0;
-            Vector3 parentPos = t.parent.position;
+            Vector3 parentPos = target.parent.position;
             Vector3 offset = pos - parentPos;
             pos = parentPos + offset;
-            t.position = pos;
+            target.position = pos;
             if (joy != null)
             {
                 UICamera.currentTouch.pressed = collider;

@@ -45,7 +45,7 @@ public static partial class Scenes
         area.transform.localPosition = new Vector3(-5, -2.5f, 0.5f);
         area.AddComponent<BoxCollider>().size = new Vector3(3, 2.5f, 1);
         var center = area.AddComponent<JoyCenter>();
-        center.t = moveJoystick.transform;
+        center.target = moveJoystick.transform;
         center.joy = moveJoystick;
         center.collider = moveJoystick.gameObject;
         GameObject cross = Make("Move Cross", controls);
