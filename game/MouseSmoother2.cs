@@ -68,11 +68,11 @@ public class MouseSmoother2
 		if (MouseAcceleration)
 		{
 			// The sign does not matter, since both values are squared below.
-			float dAbsX = smoothMouse.x;
-			float dAbsY = smoothMouse.y;
+			float dX = smoothMouse.x;
+			float dY = smoothMouse.y;
 			// There is no frame-time scaling here. (0.06,0.08) gives exactly 0.1, which is not
 			// above the threshold, so acc stays 0.
-			acc = Mathf.Sqrt((dAbsX * dAbsX) + (dAbsY * dAbsY));
+			acc = Mathf.Sqrt((dX * dX) + (dY * dY));
 			acc=(acc <= MouseAccelerationThreshold) ? 0 : acc;
 		}
 		
