@@ -1,3 +1,4 @@
+using Blocksters.MathLib;
 using Blocksters.Terrain.chunk;
 using Blocksters.Terrain.renderer;
 using UnityEngine;
@@ -57,12 +58,12 @@ public class HandBlock : MonoBehaviour {
 
         Vector2[] uvs = new Vector2[verts.Length];
         
-        Surface top = type.GetSurface(BlockTypes.None, 0);
-        Surface bottom = type.GetSurface(BlockTypes.None, 1);
-        Surface west = type.GetSurface(BlockTypes.None, 2);
-        Surface east = type.GetSurface(BlockTypes.None, 3);
-        Surface south = type.GetSurface(BlockTypes.None, 4);
-        Surface north = type.GetSurface(BlockTypes.None, 5);
+        Surface top = type.GetSurface(BlockTypes.None, BlockFace.Top);
+        Surface bottom = type.GetSurface(BlockTypes.None, BlockFace.Bottom);
+        Surface west = type.GetSurface(BlockTypes.None, BlockFace.West);
+        Surface east = type.GetSurface(BlockTypes.None, BlockFace.East);
+        Surface south = type.GetSurface(BlockTypes.None, BlockFace.South);
+        Surface north = type.GetSurface(BlockTypes.None, BlockFace.North);
         
         rectTop = MeshBuilder.textureUv[top.Texture];
         rectBottom = MeshBuilder.textureUv[bottom.Texture];
@@ -128,7 +129,7 @@ public class HandBlock : MonoBehaviour {
         Debug.Log("Setting block type" + type.name);
         MeshFilter filter = GetComponent<MeshFilter>();
         filter.mesh = makeCube(type);
-        Surface surface = type.GetSurface(BlockTypes.None, 0);
+        Surface surface = type.GetSurface(BlockTypes.None, BlockFace.Top);
         int material = surface.Material;
         MeshRenderer renderer = GetComponent<MeshRenderer>();
         renderer.materials[0] = materials[material];
