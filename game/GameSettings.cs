@@ -58,10 +58,10 @@ public partial class GameSettings : MonoBehaviour
         resolutions.items.Clear();
         resolutions.items.Add("Native");
         foreach(Resolution res in Screen.resolutions) {
-            string r = res.width+"x"+res.height;
-            if(!resolutionList.Contains(r)) {
-                resolutions.items.Add(r);
-				resolutionList.Add(r);
+            string item = res.width+"x"+res.height;
+            if(!resolutionList.Contains(item)) {
+                resolutions.items.Add(item);
+				resolutionList.Add(item);
 			}
 		}
 
