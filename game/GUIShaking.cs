@@ -28,13 +28,12 @@ public class GUIShaking: MonoBehaviour
 			if(shake) percentage=1;
 			else percentage=0;
 			
-			float speed=shakeSpeed;
-			float vx=initialLocalPos.x+shakeDistance.x*Mathf.Sin(Time.time*speed+Mathf.PI/2);
+			float vx=initialLocalPos.x+shakeDistance.x*Mathf.Sin(Time.time*shakeSpeed+Mathf.PI/2);
 			float vxx=initialLocalPos.x*(1-percentage)+vx*percentage;
 			
 			// Y runs at twice the frequency of x, which is shifted a quarter turn, so with the
 			// defaults the path is a figure-eight of ±0.2 by ±0.3.
-			float vy=initialLocalPos.y+shakeDistance.y*Mathf.Sin(Time.time*(speed*2));
+			float vy=initialLocalPos.y+shakeDistance.y*Mathf.Sin(Time.time*(shakeSpeed*2));
 			float vyy=initialLocalPos.y*(1-percentage)+vy*percentage;
 			
 			t.localPosition=new Vector3(vxx, vyy, t.localPosition.z);
