@@ -46,8 +46,8 @@ public class TerrainColliderLoader : MonoBehaviour
 	{
 		loaderCollider = (BoxCollider)collider;
 		Debug.Log("Starting TerrainColliderLoader");
-		colliders = new GameObject[MAXX,6,MAXZ];
-		newcolliders = new GameObject[MAXX,6,MAXZ];
+		colliders = new GameObject[MAXX,MAXY,MAXZ];
+		newcolliders = new GameObject[MAXX,MAXY,MAXZ];
 		terrain.chunkLoaded += OnChunkLoaded;
 		for(int x=0; x<MAXX; x++) {
 			for(int y=0; y<MAXY; y++) {
