@@ -9,6 +9,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Blocksters.Terrain.chunk;
 
 // Script used to optimize collider number (each colliders which are solid produce
 // slowdowns due to raycasting and AABB). It loads colliders for area around player
@@ -169,11 +170,11 @@ public class TerrainColliderLoader : MonoBehaviour
   
 	private void OnChunkLoaded(int cx, int cy, int cz)
 	{
-		// c1 is the collider window; c2 is a 32-unit cube centered 16 past cx, cy and cz. Any
-		// overlap reloads all slots.
+		// c1 is the collider window; c2 is the chunk, a Chunk.Size cube centered half that past
+		// cx, cy and cz. Any overlap reloads all slots.
 		var c1 = new Bounds(new Vector3(basex+MAXX/2, basey+MAXY/2, basez+MAXZ/2), 
 		                    new Vector3(MAXX, MAXY, MAXZ));
-		var c2 = new Bounds(new Vector3(cx+16, cy+16, cz+16), new Vector3(32,32,32));
+		var c2 = new Bounds(new Vector3(cx+Chunk.Size/2, cy+Chunk.Size/2, cz+Chunk.Size/2), new Vector3(Chunk.Size,Chunk.Size,Chunk.Size));
 		if(c1.Intersects(c2))
 			loadColliders(true);
 	}
