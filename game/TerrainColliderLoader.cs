@@ -170,12 +170,12 @@ public class TerrainColliderLoader : MonoBehaviour
   
 	private void OnChunkLoaded(int cx, int cy, int cz)
 	{
-		// c1 is the collider window; c2 is the chunk, a Chunk.Size cube centered half that past
-		// cx, cy and cz. Any overlap reloads all slots.
-		var c1 = new Bounds(new Vector3(basex+MAXX/2, basey+MAXY/2, basez+MAXZ/2), 
+		// The chunk is a Chunk.Size cube centered half that past cx, cy and cz. Any overlap with
+		// the collider window reloads all slots.
+		var window = new Bounds(new Vector3(basex+MAXX/2, basey+MAXY/2, basez+MAXZ/2), 
 		                    new Vector3(MAXX, MAXY, MAXZ));
-		var c2 = new Bounds(new Vector3(cx+Chunk.Size/2, cy+Chunk.Size/2, cz+Chunk.Size/2), new Vector3(Chunk.Size,Chunk.Size,Chunk.Size));
-		if(c1.Intersects(c2))
+		var chunk = new Bounds(new Vector3(cx+Chunk.Size/2, cy+Chunk.Size/2, cz+Chunk.Size/2), new Vector3(Chunk.Size,Chunk.Size,Chunk.Size));
+		if(window.Intersects(chunk))
 			loadColliders(true);
 	}
 	
