@@ -37,8 +37,7 @@ public class TerrainAwareSpawner : MonoBehaviour
 		if(!spawnPosition.HasValue) {
 			var generator = terrain.generator;
 			int x = Mathf.FloorToInt(state.defPosition.x), z = Mathf.FloorToInt(state.defPosition.z);
-			float sy = (float) generator.GetTerrainHeight(x, z);
-			int y = (int) (sy);
+			int y = generator.GetTerrainHeight(x, z);
 			var block0 = generator.get(x, y, z);
 			y++;
 			var block1 = generator.get(x, y, z);
