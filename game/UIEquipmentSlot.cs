@@ -19,8 +19,7 @@ public class UIEquipmentSlot : UIItemSlot
     {
         get
         {
-            InvGameItem item = (equipment != null) ? equipment.GetItem(slot) : null;
-            return item;
+            return (equipment != null) ? equipment.GetItem(slot) : null;
         }
     }
 
