@@ -15,9 +15,9 @@ public class PlayerMana : MonoBehaviour {
     bool exploringMode
     {
         get {
-            GameObject a = GameObject.FindGameObjectWithTag("Terrain");
-            if (a != null)
-                return a.GetComponent<TerrainLoader>().Exploring;
+            GameObject terrain = GameObject.FindGameObjectWithTag("Terrain");
+            if (terrain != null)
+                return terrain.GetComponent<TerrainLoader>().Exploring;
             return false;
         }
     }
