@@ -55,10 +55,10 @@ public class SwordAttack : MonoBehaviour {
         // True means the touch belongs to the GUI: either NGUI has no record of this finger, or
         // the finger pressed a widget other than the fallThrough object that receives touches
         // which miss the UI.
-        UICamera.MouseOrTouch m = UICamera.TryGetTouch(fingerId);
-        if (m == null)
+        UICamera.MouseOrTouch touchData = UICamera.TryGetTouch(fingerId);
+        if (touchData == null)
             return true;
-        if (m.pressed != UICamera.fallThrough)
+        if (touchData.pressed != UICamera.fallThrough)
             return true;
         return false;
     }
@@ -131,7 +131,7 @@ public class SwordAttack : MonoBehaviour {
 				// The mask hits every layer except 20 and 26.
 				if(Physics.Raycast(ray,out hit,attackDistance,~((1<<20)|(1<<26))))
 				{					
-					GameObject r=hit.collider.gameObject;
+					GameObject hitObject=hit.collider.gameObject;
 					
 					// The target is skipped when RayCastForSolid reports solid terrain between the
 					// ray origin and the hit point.
@@ -139,7 +139,7 @@ public class SwordAttack : MonoBehaviour {
 					
 					if(!obstacle)
 					{
-						if(r.CompareTag("Enemy") || (r.CompareTag("NPC") && attackNPC))
+						if(hitObject.CompareTag("Enemy") || (hitObject.CompareTag("NPC") && attackNPC))
 						{
 							target=hit.collider.transform;
 						
