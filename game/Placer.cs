@@ -100,12 +100,12 @@ public class Placer : MonoBehaviour
 		Vector3 feetPosition = player.transform.position;
 		Vector3d pos = new Vector3d(feetPosition.x, feetPosition.y, feetPosition.z);
 		Capsule playerCapsule = new Capsule(pos, controller.height, controller.radius);
-		Vector3d half;
-		float minD;
-		// Placement is refused only when the capsule overlaps the target cell with half.Y above
+		Vector3d push;
+		float depth;
+		// Placement is refused only when the capsule overlaps the target cell with push.Y above
 		// 0.1 and the block at the rounded-up feet height plus one is solid. For example, feet at
 		// y 5.2 check the block at y 7.
-		if(playerCapsule.CollidesVoxel(placePos, out half, out minD) && half.Y > 0.1 && 
+		if(playerCapsule.CollidesVoxel(placePos, out push, out depth) && push.Y > 0.1 && 
 			world[Mathf.FloorToInt(feetPosition.x), Mathf.CeilToInt(feetPosition.y+1), Mathf.FloorToInt(feetPosition.z)].IsSolid)
 		{
 			return;
