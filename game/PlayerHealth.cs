@@ -421,8 +421,8 @@ public class PlayerHealth : MonoBehaviour
         Debug.Log("Respawning player");
 
         GameObject fade = GameObject.FindWithTag("Fade");   //This is a pic upon the player, for making a flashing action
-        FadeDie f = fade.GetComponent<FadeDie>();
-        f.FadeBack(2);
+        FadeDie fadeDie = fade.GetComponent<FadeDie>();
+        fadeDie.FadeBack(2);
         ifDie = false;
         SendMessage("Respawn");    //respawn at the spawn point
         SendMessage("LostExp");    //lost exp
@@ -464,7 +464,7 @@ public class PlayerHealth : MonoBehaviour
         mana.curMana = mana.maxMana;    //after sleeping, the state will be full mana
         yield return new WaitForSeconds(2);
         GameObject fade = GameObject.FindWithTag("Fade");
-        FadeDie f = fade.GetComponent<FadeDie>();
-        f.FadeBack(2);
+        FadeDie fadeDie = fade.GetComponent<FadeDie>();
+        fadeDie.FadeBack(2);
     }
 }

@@ -75,8 +75,8 @@ public class TeleportTool : MonoBehaviour {
 		 // The fade object is found by tag, not through a field.
 		 GameObject fade = GameObject.FindWithTag("Fade");
 		
-		 FadeDie f = fade.GetComponent<FadeDie>();
-		 f.FadeBack(2.0f);
+		 FadeDie fadeDie = fade.GetComponent<FadeDie>();
+		 fadeDie.FadeBack(2.0f);
 		
 		 guiShaking.shake=false;
          guiShaking.enabled=false;
