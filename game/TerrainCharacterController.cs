@@ -29,8 +29,8 @@ public abstract class TerrainCharacterController : MonoBehaviour {
 	public virtual void Start() {
 		tr = transform;
 		
-		TerrainLoader tl = GameObject.FindGameObjectWithTag ("Terrain").GetComponent<TerrainLoader>();
-		world = tl.getWorld();
+		TerrainLoader terrain = GameObject.FindGameObjectWithTag ("Terrain").GetComponent<TerrainLoader>();
+		world = terrain.getWorld();
         collider = getCollider();
 		collider.OnCollide += OnCollisionHandler;
         controller = GetComponent<CharacterController>();
