@@ -35,14 +35,14 @@ public class TouchLook : InputLook
 			if (Screen.dpi > 0) {
 				sensitivity = Screen.dpi;
 			}
-			// The delta is normalized to a 160-DPI screen. At 320 DPI, k is 0.5. When the DPI is
-			// unknown and reported as 0, k stays at 1.
-			float k = 160/sensitivity;
+			// The delta is normalized to a 160-DPI screen. At 320 DPI, scale is 0.5. When the DPI
+			// is unknown and reported as 0, scale stays at 1.
+			float scale = 160/sensitivity;
 			
 				if (touch.phase == TouchPhase.Moved) {
 					update = true;
 					deltaTime = Time.deltaTime;
-					return touchData.delta*k;
+					return touchData.delta*scale;
 				}
 				else if (touch.phase == TouchPhase.Stationary) {
 					// A resting finger still counts as active input, so the smoother is not reset
