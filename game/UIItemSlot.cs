@@ -408,26 +408,26 @@ public abstract class UIItemSlot : MonoBehaviour
     }
 
 
-    private string getItemName(InvGameItem i){
+    private string getItemName(InvGameItem item){
 
-        if (i == null ){
+        if (item == null ){
             return null;
         }
 
         // Item names are used as translation keys; a missing translation falls back to the raw
         // name with a warning.
-        string translation = T.ResourceManager.GetString(i.name);
+        string translation = T.ResourceManager.GetString(item.name);
 
         if (translation == null ){
-            Debug.LogWarning("No translation for item " + i.name );
-            translation = i.name;
+            Debug.LogWarning("No translation for item " + item.name );
+            translation = item.name;
         }
 
         // For spawner items the translation is a format string whose placeholder receives the
         // resource of the mob that data indexes.
-        if (i.baseItem.spawner){
+        if (item.baseItem.spawner){
             return string.Format(translation, 
-                mobList.mobs[(int) i.data].resource ); 
+                mobList.mobs[(int) item.data].resource ); 
         } else {
             return translation;
         }
