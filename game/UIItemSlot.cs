@@ -427,7 +427,7 @@ public abstract class UIItemSlot : MonoBehaviour
         // resource of the mob that data indexes.
         if (item.baseItem.spawner){
             return string.Format(translation, 
-                mobList.mobs[(int) item.data].resource ); 
+                mobList.mobs[item.data].resource ); 
         } else {
             return translation;
         }
