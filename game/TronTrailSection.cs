@@ -13,8 +13,8 @@ class TronTrailSection {
 	/// <summary>
 	/// upDir is not set here and keeps its default zero vector.
 	/// </summary>
-	public TronTrailSection(Vector3 p, float t) {
-		point = p;
-		time = t;
+	public TronTrailSection(Vector3 point, float time) {
+		this.point = point;
+		this.time = time;
 	}
 }
