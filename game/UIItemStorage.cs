@@ -87,8 +87,7 @@ public class UIItemStorage : MonoBehaviour
 	{
         // Reading items pads the list first, so mItems can be indexed for slots below
         // maxItemCount; higher slots read as empty.
-        InvGameItem item = slot < items.Count ? mItems[slot] : null;
-		return item;
+        return slot < items.Count ? mItems[slot] : null;
 	}
 
 	/// <summary>
