@@ -169,7 +169,7 @@ public class UIItemStorage : MonoBehaviour
             PlayerPrefs.SetInt(prefix + "_count_" + i, 
                 (item == null) ? 0 : item.count );
             PlayerPrefs.SetInt(prefix + "_data_" + i, 
-                (item == null) ? (int) 0 : (int) item.data );
+                (item == null) ? 0 : item.data );
 
             bool equipped = item != null && equipment != null && equipment.HasEquipped(item);
             int i_equipped = equipped ? 1 : 0;
