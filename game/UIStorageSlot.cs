@@ -19,8 +19,7 @@ public class UIStorageSlot : UIItemSlot
 	/// </summary>
 
 	protected override InvGameItem observedItem { get{ 
-		InvGameItem item = (storage != null) ? storage.GetItem(slot) : null; 
-		return item;
+		return (storage != null) ? storage.GetItem(slot) : null; 
 	} }
 
 	/// <summary>
