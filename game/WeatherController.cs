@@ -209,30 +209,30 @@ public class WeatherController : MonoBehaviour
 
     private float GetHumidity()
     {
-        float t = Time.time;
+        float time = Time.time;
 
         // Finds the 120 second bucket for now and for the previous call; entering a new bucket
         // moves the old target to prevValue and draws a fresh one.
-        int t2 = (int)(t * timeFreq);
-        int prevT2 = (int)(prevTime * timeFreq);
+        int bucket = (int)(time * timeFreq);
+        int prevBucket = (int)(prevTime * timeFreq);
 
         if (prevTime < 0)
         {
             nextValue = Random.value;
         }
 
-        if (t2 != prevT2)
+        if (bucket != prevBucket)
         {
             prevValue = nextValue;
             nextValue = Random.value;
         }
 
-        prevTime = t;
+        prevTime = time;
 
-        // Gives the position inside the bucket. At t = 180 this is 1.5 - 1 = 0.5, halfway along a
+        // Gives the position inside the bucket. At time 180 this is 1.5 - 1 = 0.5, halfway along a
         // smooth step from prevValue to nextValue, so the value carries over when one bucket ends
         // and the next begins.
-        float lerpValue = t * timeFreq - t2;
+        float lerpValue = time * timeFreq - bucket;
 
         return Mathf.SmoothStep(prevValue, nextValue, lerpValue);
     }
