@@ -126,9 +126,9 @@ public class WeatherController : MonoBehaviour
         // liquid block counts as cover; the default of 10 checks nine blocks.
         for (int h = 1; h < caveHeight; h++)
         {
-            Blocksters.Terrain.chunk.BlockType b = world[playerX, playerY + h, playerZ].type;
+            Blocksters.Terrain.chunk.BlockType type = world[playerX, playerY + h, playerZ].type;
 
-            if (b.solid || b.liquid)
+            if (type.solid || type.liquid)
             {
                 return true;
             }
