@@ -26,7 +26,7 @@ public class WorldManager : MonoBehaviour
     void ValidateName(String text)
     {
         //Just delete the stuff that shouldn't be there
-        String w1 = Path.GetFileName(text);
+        String fileName = Path.GetFileName(text);
 
         //Ensure that there is not .. or / in the name
         foreach (char c in text)
@@ -38,7 +38,7 @@ public class WorldManager : MonoBehaviour
         }
         // GetFileName keeps only the last path segment, so a name such as "saves/x" would become
         // "x" and fail this comparison; ".", ".." and "" name no folder of their own.
-        if (w1 != text || w1.Trim('.') == "")
+        if (fileName != text || fileName.Trim('.') == "")
         {
             throw new Exception("Invalid world name: " + text);
         }
