@@ -150,9 +150,9 @@ public class TerrainLoader : MonoBehaviour {
 			double dy = hit.y + 0.5 - start.y;
 			double dz = hit.z + 0.5 - start.z;
 
-			double b = dx * dx + dy * dy + dz * dz;
+			double hitDistSqr = dx * dx + dy * dy + dz * dz;
 
-			if (b > distsqr) {
+			if (hitDistSqr > distsqr) {
 				return false;
 			}
 
