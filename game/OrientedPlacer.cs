@@ -12,8 +12,8 @@ public class OrientedPlacer : Placer
 	protected override void PlaceBlock(IWorld world, Vector3i placePos, GameObject player){
         var block = TakeEquippedBlock();
         int selFace = this.selectedFace;
-        if(selFace == 0 || selFace == 1 ) {
-            selFace = 4;
+        if(selFace == BlockFace.Top || selFace == BlockFace.Bottom ) {
+            selFace = BlockFace.South;
         }
         block = new Block(block.type, (byte)selFace, block.light);
         world[placePos.X, placePos.Y, placePos.Z] = block;
