@@ -7,6 +7,7 @@
  * textures. OnDisable destroys the mesh currently on the filter, so each generated cube is freed
  * when the object is disabled.
  */
+using Blocksters.MathLib;
 using Blocksters.Terrain.chunk;
 using Blocksters.Terrain.renderer;
 using UnityEngine;
@@ -85,14 +86,13 @@ public class ParticlesTexture : MonoBehaviour
         // build UVs
         var uvs = new Vector2[vertices.Length];
 
-        // Face indices 0 to 5 are requested with BlockTypes.None as the first argument, and their
-        // order matches the variable names used below.
-        Surface topSurface = type.GetSurface(BlockTypes.None, 0);
-        Surface bottomSurface = type.GetSurface(BlockTypes.None, 1);
-        Surface westSurface = type.GetSurface(BlockTypes.None, 2);
-        Surface eastSurface = type.GetSurface(BlockTypes.None, 3);
-        Surface southSurface = type.GetSurface(BlockTypes.None, 4);
-        Surface northSurface = type.GetSurface(BlockTypes.None, 5);
+        // Each face is requested with BlockTypes.None as the first argument.
+        Surface topSurface = type.GetSurface(BlockTypes.None, BlockFace.Top);
+        Surface bottomSurface = type.GetSurface(BlockTypes.None, BlockFace.Bottom);
+        Surface westSurface = type.GetSurface(BlockTypes.None, BlockFace.West);
+        Surface eastSurface = type.GetSurface(BlockTypes.None, BlockFace.East);
+        Surface southSurface = type.GetSurface(BlockTypes.None, BlockFace.South);
+        Surface northSurface = type.GetSurface(BlockTypes.None, BlockFace.North);
 
         // Each Surface.Texture value indexes the atlas rectangle table, so it must be a valid
         // index into MeshBuilder.textureUv.
@@ -185,7 +185,7 @@ public class ParticlesTexture : MonoBehaviour
         // has just set.
         meshFilter.mesh = makeCube(block.type);
 
-        Surface topSurface = type.GetSurface(BlockTypes.None, 0);
+        Surface topSurface = type.GetSurface(BlockTypes.None, BlockFace.Top);
 
         // One material, chosen by the top surface, is used for the whole cube. Its index must lie
         // within the materials array.
