@@ -40,16 +40,16 @@ public class NPCButton : MonoBehaviour
         // Periodically check whether there are quests available for this npc
         while (true)
         {
-            bool enabled = false;
+            bool anyAvailable = false;
             foreach (Quest quest in quests)
             {
                 if (quest.IsAvailable())
                 {
-                    enabled = true;
+                    anyAvailable = true;
                     break;
                 }
             }
-            button.gameObject.active = enabled;
+            button.gameObject.active = anyAvailable;
 
             yield return new WaitForSeconds(1);
         }
