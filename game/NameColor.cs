@@ -2,16 +2,16 @@ using UnityEngine;
 
 public class NameColor : MonoBehaviour {
 
-    UILabel name;
+    UILabel nameLabel;
     public Color angryNameColor;
 
 	// Use this for initialization
 	void Start () {
-        name = GetComponent<UILabel>();
+        nameLabel = GetComponent<UILabel>();
 	}
 
     void ChangeNameColor() {
-      name.color = angryNameColor;
+      nameLabel.color = angryNameColor;
     }
 
   
