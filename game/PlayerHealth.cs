@@ -119,11 +119,11 @@ public class PlayerHealth : MonoBehaviour
             adj = -5f;
         }
         bool protect = false;
-        foreach (GameObject s in shieldsTools)
+        foreach (GameObject shield in shieldsTools)
         {
-            if (s.active)
+            if (shield.active)
             {
-                s.SendMessage("Protect", adj, SendMessageOptions.DontRequireReceiver);
+                shield.SendMessage("Protect", adj, SendMessageOptions.DontRequireReceiver);
                 protect = true;
             }
         }
