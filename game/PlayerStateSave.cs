@@ -164,9 +164,9 @@ public class PlayerStateSave : MonoBehaviour
         motor.movement.maxBackwardsSpeed = PlayerPrefs.GetFloat("Backward Speed", 4);
         motor.movement.maxSidewaysSpeed = PlayerPrefs.GetFloat("Sideway Speed", 4);
 
-        bool touchLookE = PlayerPrefs.GetInt("Drag To Look", 1) == 1;
-        foreach (TouchLook tl in touchLook) {
-            tl.enabled = touchLookE;
+        bool dragToLook = PlayerPrefs.GetInt("Drag To Look", 1) == 1;
+        foreach (TouchLook look in touchLook) {
+            look.enabled = dragToLook;
         }
 
         control.tiltRotation = PlayerPrefs.GetInt("Tilt Rotation", 0) == 1;
