@@ -31,11 +31,11 @@ public class RecipeManager : MonoBehaviour
 
     private InvGameItem[,] ToGameItems(RecipeXml.Row[] rows)
     {
-        int maxRow = rows.Select(row => row.items.Length).Max();
+        int maxRowLength = rows.Select(row => row.items.Length).Max();
 
-        InvGameItem[,] items = new InvGameItem[rows.Length, maxRow];
+        InvGameItem[,] items = new InvGameItem[rows.Length, maxRowLength];
         for (int i = 0; i < rows.Length; ++i)
-            for (int j = 0; j < maxRow; ++j)
+            for (int j = 0; j < maxRowLength; ++j)
                 items[i, j] = j < rows[i].items.Length ? ToGameItem(rows[i].items[j]) : null;
 
         return items;
